@@ -1,0 +1,38 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.Unity.Math;
+using BehaviorDesigner.Runtime.Tasks.Unity.UnityCharacterController;
+using System;
+using Spine.Unity;
+using Spine;
+using AnimationState = Spine.AnimationState;
+using Event = Spine.Event;
+using Random = UnityEngine.Random;
+
+namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
+{
+    /// <summary>
+    /// Spawns minions and succeeds only when SpawnMinions calls back.
+    /// </summary>
+    [TaskCategory("BOSS")]
+    public class TreeMomSpawnMinions : CreatureAction
+    {
+        BossTreeMomObject boss;
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            if (boss == null)
+            {
+                boss = creature as BossTreeMomObject;
+            }
+
+            boss.SpawnMinions(() =>
+            {
+                isFinished = true;
+            });
+        }
+    }
+
+}

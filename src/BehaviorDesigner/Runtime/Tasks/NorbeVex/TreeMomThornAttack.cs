@@ -1,0 +1,38 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.Unity.Math;
+using BehaviorDesigner.Runtime.Tasks.Unity.UnityCharacterController;
+using System;
+using Spine.Unity;
+using Spine;
+using AnimationState = Spine.AnimationState;
+using Event = Spine.Event;
+using Random = UnityEngine.Random;
+
+namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
+{
+    /// <summary>
+    /// Runs the thorn attack and succeeds only when ThornAttack calls back.
+    /// </summary>
+    [TaskCategory("BOSS")]
+    public class TreeMomThornAttack : CreatureAction
+    {
+        BossTreeMomObject boss;
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            if (boss == null)
+            {
+                boss = creature as BossTreeMomObject;
+            }
+
+            boss.ThornAttack(() =>
+            {
+                isFinished = true;
+            });
+        }
+    }
+
+}

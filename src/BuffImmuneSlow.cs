@@ -1,0 +1,10 @@
+using Mirror;
+using SimpleJSON;
+
+/// <summary>
+/// Holds no logic of its own; it has effect only while present on the target. Unique.
+/// </summary>
+public class BuffImmuneSlow : ResidentBuff
+{
+    public BuffImmuneSlow() : base() { isUnique = true; }
+}

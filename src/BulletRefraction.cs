@@ -1,0 +1,6 @@
+/// <summary>
+/// Base type for bullets that can refract.
+/// </summary>
+public class BulletRefraction : Bullet
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Takes all its behaviour from NormalRangedWeapon.
+/// </summary>
+public class HuntingSnipeGun : NormalRangedWeapon
+{
+}

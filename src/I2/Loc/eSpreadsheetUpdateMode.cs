@@ -1,0 +1,13 @@
+namespace I2.Loc
+{
+	/// <summary>
+	/// None is 0, the value an unset update mode reads as.
+	/// </summary>
+	public enum eSpreadsheetUpdateMode
+	{
+		None,
+		Replace,
+		Merge,
+		AddNewTerms
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Single callback with no arguments; implementers keep any task state themselves.
+/// </summary>
+public interface ITask
+{
+    void OnFinishTask();
+}

@@ -1,0 +1,10 @@
+using NorbeVex;
+using UnityEngine;
+
+/// <summary>
+/// Has no members of its own.
+/// </summary>
+public class LevelRoom : MonoBehaviour
+{
+
+}

@@ -1,0 +1,10 @@
+using System.Globalization;
+
+
+public class PlatformNativeLocale
+{
+	public static string GetCountry()
+	{
+		return RegionInfo.CurrentRegion.Name;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing; everything comes from CreatureObject.
+/// </summary>
+public class RaspberryObject : CreatureObject
+{
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using I2.Loc;
+
+/// <summary>
+/// This has no members.
+/// </summary>
+public class ShaderHide : MonoBehaviour
+{
+    
+}
