@@ -53,11 +53,11 @@ public class BossPearGodObject : BossObject
 
         if (lasers[0] == null)
         {
-            StartCoroutine(StartCoroutine());
+            StartCoroutine(StartBossCoroutine());
         }
     }
 
-    private IEnumerator StartCoroutine()
+    private IEnumerator StartBossCoroutine()
     {
         //等客户端场景加载完再生成
         yield return new WaitUntil(() =>

@@ -186,6 +186,7 @@ public class ClientManager : NetworkBehaviour
     {
         go.transform.position = position;
     }
+    public void RpcSpawnWithTransform(string name, Vector3 pos) => RpcSpawnWithTransform(name, pos, Quaternion.identity);
     [ClientRpc]
     public void RpcSpawnWithTransform(string name, Vector3 pos, Quaternion rot)
     {
@@ -887,7 +888,7 @@ public class ClientManager : NetworkBehaviour
     {
         GameManager.GetManager<LogicManager>().ResetInventory();
     }
-    public void PutInInventory(BuffAddWeaponBuff buff, int index)
+    public void PutInInventory(BuffAddWeaponBuff buff, int index = -1)
     {
         var json = buff.Serialize().SaveToBinaryBase64();
         if (!NetworkServer.active)

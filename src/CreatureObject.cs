@@ -131,6 +131,7 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     [HideInInspector]
     [SyncVar]
     public Vector2 faceDirection;
+    public Vector2 NetworkfaceDirection { get { return faceDirection; } set { faceDirection = value; } }
 
     public string spawnBuff;
     public Buff currentSpawnBuff;
@@ -164,9 +165,11 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     protected Transform shadow;
     [SyncVar]
     public bool isAlive = true;
+    public bool NetworkisAlive { get { return isAlive; } set { isAlive = value; } }
     [HideInInspector]
     [SyncVar]
     public bool isMinoin = false;
+    public bool NetworkisMinoin { get { return isMinoin; } set { isMinoin = value; } }
 
     public MultiBool isStun = new MultiBool();
     public MultiBool isStopSpine = new MultiBool();
@@ -194,6 +197,7 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     [HideInInspector]
     [SyncVar]
     public Vector3 velocity;
+    public Vector3 Networkvelocity { get { return velocity; } set { velocity = value; } }
     [HideInInspector]
     public Vector3 ControlVelocity { get; protected set; }
     [HideInInspector]
@@ -668,7 +672,7 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     /// <summary>Play a Free animation</summary>
     /// The other Behavior will not break it.
     /// This method will be use some by One-time animation.
-    public virtual float FreeAction(string aniName, bool isLoop) {
+    public virtual float FreeAction(string aniName, bool isLoop = false) {
         // To stop velocity.
         velocity = Vector3.zero;
         TrackEntry trackEntry = PlayAnimation(0, aniName, isLoop);
@@ -1457,7 +1461,7 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
         }
     }
 
-    public virtual void Aim(Vector2 targetVector, bool isDir) {
+    public virtual void Aim(Vector2 targetVector, bool isDir = true) {
         // Non-player creatures only turn while they have a target.
         if(target != null || this is PlayerObject) {
             if(isDir) {
@@ -1737,8 +1741,8 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     }
 
     /// <summary>Play animation by spine and trackEntry.Duration = Spine.Animation.Duration / Spine.Timebase.</summary>
-    public TrackEntry PlayAnimation(int trackId, string aniName, bool isLoop, bool isReset = false, bool isInterrupt = false) {
-        return SpineAnimationHelper.PlayAnimation(spine, trackId, aniName, isLoop, isReset, isInterrupt);
+    public TrackEntry PlayAnimation(int trackId, string aniName, bool loop = false, bool reset = false, bool isInterrupt = false) {
+        return SpineAnimationHelper.PlayAnimation(spine, trackId, aniName, loop, reset, isInterrupt);
     }
 
     public void AddAnimation(int trackID, string aniName, bool isLoop, float delay = 0) {

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using SimpleJSON;
 using UnityEngine;
+using NorbeVex;
 
 
 public class DisappearTrap : MonoBehaviour

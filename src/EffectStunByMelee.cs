@@ -11,7 +11,7 @@ public class EffectStunByMelee : Effect
     public float coolDown;
     private Timing timing;
 
-    public EffectStunByMelee(float duration, float coolDown, Timing timing)
+    public EffectStunByMelee(float duration, float coolDown = 0f, Timing timing = Timing.OnHit)
     {
         this.duration = duration;
         this.coolDown = coolDown;

@@ -16,7 +16,7 @@ public class EnemySpawnLayer : MonoBehaviour
         }
     }
 
-    public IEnumerator StartSpawn(bool isFirst, bool loadHpBar = true)
+    public IEnumerator StartSpawn(bool isFirst = false, bool loadHpBar = true)
     {
         gameObject.SetActive(true);
         var spawns = GetComponentsInChildren<EnemySpawn>();

@@ -5,5 +5,6 @@ public enum Faction
 {
     Neutral = 0,
     Player  = 1,
-    Monster = 2
+    Monster = 2,
+    None    = Neutral
 }

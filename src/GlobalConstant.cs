@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds only static readonly fields, not const ones. They are read at run time, so they cannot be
-/// used as switch case labels or as attribute arguments.
+/// Holds static readonly fields, read at run time, so they cannot be used as switch case labels or
+/// as attribute arguments; only the values used as default parameters are const.
 /// </summary>
 public class GlobalConstant
 {
@@ -274,4 +274,11 @@ public class GlobalConstant
     public static readonly string KeySoundDash = "Dash";
     public static readonly string KeySoundHitShield = "HitShield";
     #endregion
+
+    public const float DefaultCritMultiple = 2f;
+
+    public class PopupWindow
+    {
+        public const int YES_NO = 1;
+    }
 }

@@ -20,7 +20,7 @@ public class GlobalFunction
     /// weights {1, 0, 3} the total is 4, and a roll of 2.5 passes index 0 (sum 1) and lands on 2
     /// (sum 4). Empty input returns 0, and so do all-zero weights.
     /// </summary>
-    public static int Choose(float[] probs)
+    public static int Choose(params float[] probs)
     {
         if (probs.Length == 0)
         {
@@ -109,13 +109,13 @@ public class GlobalFunction
         ClientManager.Instance.RpcSpawnWarning(GlobalConstant.KeyFXAttackWarningS, pos, rot, maxDistance, fixedDistance);
     }
 
-    public static void GetAttackWarningL(Vector3 pos, Quaternion rot, float maxDistance = -1, float fixedDistance = -1)
+    public static void GetAttackWarningL(Vector3 startPos, Quaternion rot, float maxDistance = -1, float fixedDistance = -1)
     {
         if (GameManager.GetManager<LogicManager>().HardModeDegree > 0)
         {
             return;
         }
-        ClientManager.Instance.RpcSpawnWarning(GlobalConstant.KeyFXAttackWarningL, pos, rot, maxDistance, fixedDistance);
+        ClientManager.Instance.RpcSpawnWarning(GlobalConstant.KeyFXAttackWarningL, startPos, rot, maxDistance, fixedDistance);
     }
 
     public static void AddAllControllerToPlayer(Rewired.Player target)
@@ -200,7 +200,7 @@ public class GlobalFunction
     }
 
     //此设计存在 near的近可能 在这里最低-0.3 ， 所需的结果是 minDistance
-    public static Vector3? FindSafePos(Vector3 originPos, float radius, float minDistance, float maxDistance)
+    public static Vector3? FindSafePos(Vector3 originPos, float radius = 1f, float minDistance = 0f, float maxDistance = 10f)
     {
         // Rings start at minDistance and step outward by radius, always staying below maxDistance.
         // With min 2, max 5 and radius 1 the distances tried are 2, 3 and 4.

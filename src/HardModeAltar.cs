@@ -1,4 +1,5 @@
 using UnityEngine;
+using NorbeVex;
 using TMPro;
 using Mirror;
 using I2.Loc;
@@ -6,6 +7,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine.Playables;
+using SimpleJSON;
 
 /// <summary>
 /// 困难模式的祭坛

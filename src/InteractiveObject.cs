@@ -71,11 +71,11 @@ public class InteractiveObject : NetworkBehaviour, IInteraction
         // them.
         if (!isInit && NetworkServer.active)
         {
-            StartCoroutine(StartCoroutine());
+            StartCoroutine(StartInteractionCoroutine());
         }
     }
 
-    IEnumerator StartCoroutine()
+    IEnumerator StartInteractionCoroutine()
     {
         yield return new WaitUntil(() => JRNetworkManager.Instance.IsClientsReady);
         // Checked again because repeated enables can start several waits before any finishes.
@@ -291,8 +291,3 @@ public class InteractiveObject : NetworkBehaviour, IInteraction
     }
 }
 
-public interface IAimable
-{
-    Vector3 AimPos { get; }
-    float AimPriority { get; }
-}

@@ -4,6 +4,7 @@ using UnityEngine;
 using Mirror;
 using DG.Tweening;
 using NorbeVex;
+using SimpleJSON;
 
 public class MonumentShop : ShopBase
 {

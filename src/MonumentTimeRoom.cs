@@ -4,6 +4,7 @@ using NorbeVex;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSON;
 
 /// <summary>
 /// Server-driven timed reward room: if the run reached it within the task's time, one item is shown

@@ -1,6 +1,7 @@
 using NorbeVex;
 using System;
 using UnityEngine;
+using SimpleJSON;
 
 
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SimpleJSON;
 
 /// <summary>
 /// Keeps key-value settings in one JSON object, loaded from file the first time any setter or

@@ -15,7 +15,7 @@ public class PearGodDropIronPear : NetworkBehaviour
     public PearGodIronPear ironPearPrefab;
     private float fireDuration = 1.5f;
     
-    public void Fire(int ownerID, Vector3 pos, System.Action onActive)
+    public void Fire(int ownerID, Vector3 pos, System.Action onActive = null)
     {
         RpcFire(pos);
 

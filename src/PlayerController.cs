@@ -1,7 +1,7 @@
 using NorbeVex;
 using System;
 using System.Collections;
-using GunAim;
+using static GunAim;
 using BehaviorDesigner.Runtime;
 using Rewired;
 using UnityEngine;

@@ -20,6 +20,7 @@ public class PlayerObject : HumanoidObject
 
     [SyncVar]
     public float energyHealRateMultiple = 1;
+    public float NetworkenergyHealRateMultiple { get { return energyHealRateMultiple; } set { energyHealRateMultiple = value; } }
 
     private float itemCDSpeed = 1;
     private float magnetCoinRange = 2.5f;
@@ -50,6 +51,7 @@ public class PlayerObject : HumanoidObject
 
     [SyncVar, HideInInspector]
     public int weaponBuffCountMax = 4;
+    public int NetworkweaponBuffCountMax { get { return weaponBuffCountMax; } set { weaponBuffCountMax = value; } }
 
     private IInteraction currentInteraction;
     private Collider2D[] colList = new Collider2D[10];

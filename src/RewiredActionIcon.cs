@@ -9,6 +9,8 @@ public class RewiredActionIcon : MonoBehaviour {
     // 预控制 Dont Destroy On Load 用的参考对象
     static RewiredActionIcon instance;
 
+    public const string Attack = "Attack";
+
     /// <summary>
     /// Created lazily on first use and kept across scene loads.
     /// </summary>

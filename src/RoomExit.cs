@@ -18,7 +18,9 @@ public class RoomExit : NetworkBehaviour
         Top = 2,
         Right = 4,
         Bottom = 1,
-        Left = 8
+        Left = 8,
+        Up = Top,
+        Down = Bottom
     }
 
     public int length = 2;

@@ -26,7 +26,7 @@ public class SCPlayer
 
     public NetworkConnection con;
 
-    public SCPlayer(int playerIndex, NorbeVex.Character character, PlayerObject creature, NetworkConnection con)
+    public SCPlayer(int playerIndex, NorbeVex.Character character, PlayerObject creature, NetworkConnection con = null)
     {
         this.playerId = playerIndex;
         this.character = character;

@@ -178,7 +178,7 @@ public class SFXManager : MonoBehaviour
     {
         PlaySound(clip, 1, 1, Vector3.zero, isLowPriority);
     }
-    public void PlaySound(AudioClip clip, float volume, float pitch, Vector3 position, bool isLowPriority)
+    public void PlaySound(AudioClip clip, float volume, float pitch, Vector3 position, bool isLowPriority = false)
     {
         PlaySound(clip, volume, pitch, position, 1f, isLowPriority);
     }

@@ -1,5 +1,6 @@
 using NorbeVex;
 using UnityEngine;
+using SimpleJSON;
 
 
 public class StarShop : ShopBase

@@ -6,17 +6,6 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine.SceneManagement;
 
-public enum ChestType
-{
-    Normal,
-    Guide,
-    Nice,
-    Pro,
-    EndPro,
-    Trap,
-    Hurt,
-}
-
 public class TreasureChest : InteractiveObject, IDamageable
 {
     public ChestType chestType;

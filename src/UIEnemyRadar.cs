@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using NorbeVex;
 using UnityEngine.UI;
 
 public class UIEnemyRadar : MonoBehaviour {

@@ -47,9 +47,9 @@ public class UIGameClear : UIBase
 
 
         // Removes icons left over from the previous showing before new ones are added.
-        for (int i = 0; i < weaponList.childCount; i++)
+        for (int i = 0; i < this.weaponList.childCount; i++)
         {
-            Destroy(weaponList.GetChild(i).gameObject);
+            Destroy(this.weaponList.GetChild(i).gameObject);
         }
 
 

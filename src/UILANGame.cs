@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using NorbeVex;
 using Mirror;
 using Mirror.Websocket;
 using System.Net;

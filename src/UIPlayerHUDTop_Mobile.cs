@@ -1,4 +1,5 @@
 using UnityEngine;
+using NorbeVex;
 using UnityEngine.EventSystems;
 
 public class UIPlayerHUDTop_Mobile : MonoBehaviour, IPointerClickHandler

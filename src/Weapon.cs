@@ -20,6 +20,7 @@ public class Weapon : ItemObject
     [HideInInspector]
     [SyncVar]
     public float attackRateMultiple = 1;                //攻击速度倍率
+    public float NetworkattackRateMultiple { get { return attackRateMultiple; } set { attackRateMultiple = value; } }
     [HideInInspector]
     public float reloadRateMultiple = 1;                //装填速度倍率
 
@@ -33,14 +34,17 @@ public class Weapon : ItemObject
     public GameObject damageEntity;                     //产生的伤害实体
     [SyncVar]
     public float damage;                                //武器伤害
+    public float Networkdamage { get { return damage; } set { damage = value; } }
     public DamageAttribute damageAttribute;             //武器属性
     [SyncVar]
     public float critRate;                              //暴击率
+    public float NetworkcritRate { get { return critRate; } set { critRate = value; } }
     [SyncVar]
     public float attackInterval;                        //攻击间隔
     public float reloadTime;                            //装填时间
     [SyncVar]
     public float range;                                 //攻击距离
+    public float Networkrange { get { return range; } set { range = value; } }
     public float rangeOffset;                           //攻击距离偏移量（可强化）
     public float recoil;                                //后坐力
     public float force;                                 //攻击击退力
@@ -761,6 +765,10 @@ public class Weapon : ItemObject
         end,                                                                        //攻击结束动画时
         delay,                                                                      //攻击开始后一定时间
         endDelay,                                                                   //攻击结束后一定时间
+        now = begin,
+        instant = begin,
+        start = begin,
+        ready = end,
     }
     public enum Type                                                                //武器类型
     {

@@ -1,3 +1,4 @@
+using SimpleJSON;
 namespace NorbeVex
 {
 public class StatisticManager : IManager

@@ -1,4 +1,5 @@
 using UnityEngine;
+using BehaviorDesigner.Runtime.Tasks.Steering;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 

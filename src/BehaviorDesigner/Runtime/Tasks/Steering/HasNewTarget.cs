@@ -1,5 +1,6 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.NorbeVex;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime.Tasks.Steering

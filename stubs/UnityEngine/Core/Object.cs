@@ -1,0 +1,160 @@
+// Stand-in for UnityEngine (engine core, Object): plain stand-in that runs the game headless
+// (Unity's fake null, instance ids, Instantiate as a deep clone, deferred Destroy).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int s_NextInstanceID = 1;
+
+        [NonSerialized] internal int m_InstanceID;
+        [NonSerialized] internal bool m_Destroyed;
+        [NonSerialized] internal bool m_DestroyPending;
+        [NonSerialized] internal string m_Name;
+
+        public Object()
+        {
+            m_InstanceID = s_NextInstanceID++;
+        }
+
+        public virtual string name
+        {
+            get { return m_Name ?? ""; }
+            set { m_Name = value; }
+        }
+
+        public int GetInstanceID() { return m_InstanceID; }
+
+        internal bool IsAlive { get { return !m_Destroyed; } }
+
+        static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xn = IsNull(x), yn = IsNull(y);
+            if (xn && yn) return true;
+            if (xn || yn) return false;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+        public static implicit operator bool(Object exists) { return !IsNull(exists); }
+
+        public override bool Equals(object other)
+        {
+            Object o = other as Object;
+            if (o == null && other != null && !(other is Object)) return false;
+            return this == o;
+        }
+
+        public override int GetHashCode() { return m_InstanceID; }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        // ---- Instantiate ----
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion));
+        }
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
+        }
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, default(Vector3), default(Quaternion));
+        }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, null, true, true, position, rotation);
+        }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, true, true, position, rotation);
+        }
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion));
+        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
+        }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, worldPositionStays, false, default(Vector3), default(Quaternion));
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, true, true, position, rotation);
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, true, true, position, rotation);
+        }
+
+        // ---- Destroy ----
+        public static void Destroy(Object obj)
+        {
+            Engine.Destroy(obj, false);
+        }
+        public static void DestroyImmediate(Object obj)
+        {
+            Engine.Destroy(obj, true);
+        }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            Engine.DontDestroyOnLoad(target);
+        }
+
+        // ---- Find ----
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (Object o in Engine.FindObjects(typeof(T), false)) return (T)o;
+            return null;
+        }
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        {
+            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive)) return (T)o;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> list = new List<T>();
+            foreach (Object o in Engine.FindObjects(typeof(T), false)) list.Add((T)o);
+            return list.ToArray();
+        }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            List<T> list = new List<T>();
+            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
+            return list.ToArray();
+        }
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in Engine.FindObjects(type, false)) return o;
+            return null;
+        }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(Engine.FindObjects(type, false)).ToArray();
+        }
+    }
+
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+}

@@ -1,0 +1,283 @@
+// Stand-in for UnityEngine (engine core, runtime services: Time, Debug, Random, Application, Screen,
+// QualitySettings, Input): plain stand-in with simulated time, log to standard output and host-set input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_TimeScale = 1f;
+
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; internal set; }
+
+        public static float timeScale
+        {
+            get { return s_TimeScale; }
+            set
+            {
+                if (value < 0f || float.IsNaN(value)) { Debug.LogError("Time.timeScale is out of range. The value must be between 0.0 and 100.0."); return; }
+                s_TimeScale = value;
+            }
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            deltaTime = dt * s_TimeScale;
+            time += deltaTime;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            fixedDeltaTime = deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            fixedDeltaTime = 0.02f;
+            s_TimeScale = 1f;
+            frameCount = 0;
+        }
+    }
+
+    public static class Debug
+    {
+
+        static void Write(string kind, object message)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            Console.Out.WriteLine("[" + kind + "] " + text.Replace("\r", "").Replace("\n", " | "));
+        }
+
+        public static void Log(object message) { Write("Log", message); }
+        public static void Log(object message, Object context) { Write("Log", message); }
+        public static void LogWarning(object message) { Write("Warning", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning", message); }
+        public static void LogError(object message) { Write("Error", message); }
+        public static void LogError(object message, Object context) { Write("Error", message); }
+
+        public static void LogException(Exception exception) { LogException(exception, null); }
+
+        public static void LogException(Exception exception, Object context)
+        {
+            if (exception == null) { Write("Exception", "null"); return; }
+            string text = exception.GetType().FullName + ": " + exception.Message;
+            string trace = exception.StackTrace;
+            if (!string.IsNullOrEmpty(trace))
+            {
+                int n = 0;
+                foreach (string line in trace.Split('\n'))
+                {
+                    string l = line.Trim();
+                    if (l.StartsWith("at System.", StringComparison.Ordinal) || l.StartsWith("at InvokeStub_", StringComparison.Ordinal)) continue;
+                    text += " | " + l;
+                    if (++n == 4) break;
+                }
+            }
+            Write("Exception", text);
+        }
+
+    }
+
+    public static class Random
+    {
+        // Xorshift128, seeded like Unity's InitState.
+        static uint s0, s1, s2, s3;
+
+        static Random() { InitState(0x5EED); }
+
+        public static void InitState(int seed)
+        {
+            s0 = (uint)seed;
+            s1 = s0 * 1812433253u + 1u;
+            s2 = s1 * 1812433253u + 1u;
+            s3 = s2 * 1812433253u + 1u;
+        }
+
+        static uint Next()
+        {
+            uint t = s0 ^ (s0 << 11);
+            s0 = s1; s1 = s2; s2 = s3;
+            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
+            return s3;
+        }
+
+        // A float in [0, 1], both ends included.
+        public static float value { get { return (Next() & 0x7FFFFFu) / 8388607f; } }
+
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            float t = value;
+            return minInclusive + (maxInclusive - minInclusive) * t;
+        }
+
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (minInclusive == maxExclusive) return minInclusive;
+            if (minInclusive < maxExclusive)
+                return (int)(minInclusive + (long)(Next() % (uint)((long)maxExclusive - minInclusive)));
+            return (int)(minInclusive - (long)(Next() % (uint)((long)minInclusive - maxExclusive)));
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float a = value * 2f * Mathf.PI;
+                float r = Mathf.Sqrt(value);
+                return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float z = value * 2f - 1f;
+                float a = value * 2f * Mathf.PI;
+                float r = Mathf.Sqrt(1f - z * z);
+                return new Vector3(Mathf.Cos(a) * r, Mathf.Sin(a) * r, z);
+            }
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+        PS4 = 25,
+        XboxOne = 27,
+        Switch = 32
+    }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version { get { return "1.0"; } }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                if (string.IsNullOrEmpty(dir))
+                {
+                    string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                    dir = Path.Combine(home, ".local", "share", "NorbeVex");
+                }
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        public static void Quit() { EngineHost.QuitRequested = true; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset()
+        {
+            width = 1920;
+            height = 1080;
+            fullScreen = true;
+        }
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Prev = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get; internal set; }
+
+        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
+        public static bool anyKey { get { return s_Held.Count > 0; } }
+        public static bool anyKeyDown { get { return s_Down.Count > 0; } }
+
+        internal static void SetKey(KeyCode key, bool down)
+        {
+            if (down) s_Held.Add(key);
+            else s_Held.Remove(key);
+        }
+
+        // Called at the start of each frame: presses and releases since the last frame become edges.
+        internal static void NewFrame()
+        {
+            s_Down.Clear();
+            s_Up.Clear();
+            foreach (KeyCode k in s_Held) if (!s_Prev.Contains(k)) s_Down.Add(k);
+            foreach (KeyCode k in s_Prev) if (!s_Held.Contains(k)) s_Up.Add(k);
+            s_Prev.Clear();
+            s_Prev.UnionWith(s_Held);
+        }
+
+        internal static void Reset()
+        {
+            s_Held.Clear();
+            s_Prev.Clear();
+            s_Down.Clear();
+            s_Up.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Pause = 19,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52,
+        Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106,
+        K = 107, L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116,
+        U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+        Delete = 127,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289,
+        F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.Grid/GridLayout and UnityEngine.Tilemaps: plain stand-in that runs the
+// game headless. Cell maths is real; a tilemap holds no tiles, since scenes are not written.
+
+namespace UnityEngine
+{
+    public class GridLayout : Behaviour
+    {
+        public Vector3 cellSize
+        {
+            get { return CellSize(); }
+        }
+
+        internal virtual Vector3 CellSize()
+        {
+            return Vector3.one;
+        }
+
+        // The cell holding a world point: local position divided by the cell size, floored.
+        public Vector3Int WorldToCell(Vector3 worldPosition)
+        {
+            Vector3 local = transform.InverseTransformPoint(worldPosition);
+            Vector3 size = cellSize;
+            return new Vector3Int(
+                Mathf.FloorToInt(size.x != 0f ? local.x / size.x : 0f),
+                Mathf.FloorToInt(size.y != 0f ? local.y / size.y : 0f),
+                Mathf.FloorToInt(size.z != 0f ? local.z / size.z : 0f));
+        }
+
+        // The world position of a cell's lower-left corner.
+        public Vector3 CellToWorld(Vector3Int cellPosition)
+        {
+            Vector3 size = cellSize;
+            return transform.TransformPoint(new Vector3(cellPosition.x * size.x, cellPosition.y * size.y, cellPosition.z * size.z));
+        }
+    }
+
+    public class Grid : GridLayout
+    {
+        [SerializeField] private Vector3 m_CellSize = Vector3.one;
+
+        public new Vector3 cellSize
+        {
+            get { return m_CellSize; }
+            set { m_CellSize = value; }
+        }
+
+        internal override Vector3 CellSize()
+        {
+            return m_CellSize;
+        }
+    }
+}
+
+namespace UnityEngine.Tilemaps
+{
+    public class Tilemap : GridLayout
+    {
+        // A tilemap uses the cell size of the Grid it sits under.
+        internal override Vector3 CellSize()
+        {
+            var grid = GetComponentInParent<Grid>();
+            return grid != null ? grid.CellSize() : Vector3.one;
+        }
+
+        public bool HasTile(Vector3Int position)
+        {
+            return false;
+        }
+    }
+}

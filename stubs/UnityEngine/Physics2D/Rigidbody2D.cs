@@ -1,0 +1,118 @@
+// Stand-in for UnityEngine (2D physics: Rigidbody2D, Collision2D, ContactPoint2D): plain stand-in that
+// runs the game headless; bodies really move by their velocity, forces and drag each physics step.
+using System;
+
+namespace UnityEngine
+{
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
+        public float mass = 1f;
+        public float drag;
+        public float gravityScale = 1f;
+        public bool simulated = true;
+
+        [NonSerialized] internal int registryIndex = -1;
+        [NonSerialized] internal Vector2 pendingForce;
+        [NonSerialized] internal bool hasMove;
+        [NonSerialized] internal Vector2 moveTarget;
+
+        public bool isKinematic
+        {
+            get { return bodyType == RigidbodyType2D.Kinematic; }
+            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+        }
+
+        public Vector2 position
+        {
+            get { return transform.position; }
+            set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); }
+        }
+
+        // Moves the body to the position at the next physics step.
+        public void MovePosition(Vector2 position)
+        {
+            moveTarget = position;
+            hasMove = true;
+            PhysicsWorld.Register(this);
+        }
+
+        public void AddForce(Vector2 force)
+        {
+            AddForce(force, ForceMode2D.Force);
+        }
+
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            if (bodyType != RigidbodyType2D.Dynamic) return;
+            PhysicsWorld.Register(this);
+            if (mode == ForceMode2D.Impulse) velocity += force * InverseMass;
+            else pendingForce += force;
+        }
+
+        internal float InverseMass { get { return mass > 1e-4f ? 1f / mass : 1e4f; } }
+
+        internal bool IsLive
+        {
+            get { return this != null && simulated && gameObject != null && gameObject.activeInHierarchy; }
+        }
+
+        internal void Awake() { PhysicsWorld.Register(this); }
+        internal void OnEnable() { PhysicsWorld.Register(this); }
+        internal void OnDisable() { PhysicsWorld.Unregister(this); }
+        internal void OnDestroy() { PhysicsWorld.Unregister(this); }
+    }
+
+    public struct ContactPoint2D
+    {
+        Vector2 m_Point;
+        Vector2 m_Normal;
+        float m_Separation;
+        Collider2D m_Collider;
+        Collider2D m_OtherCollider;
+
+        internal ContactPoint2D(Vector2 point, Vector2 normal, float separation, Collider2D collider, Collider2D otherCollider)
+        {
+            m_Point = point; m_Normal = normal; m_Separation = separation;
+            m_Collider = collider; m_OtherCollider = otherCollider;
+        }
+
+        public Vector2 point { get { return m_Point; } }
+        public Vector2 normal { get { return m_Normal; } }
+        public float separation { get { return m_Separation; } }
+        public Collider2D collider { get { return m_Collider; } }
+        public Collider2D otherCollider { get { return m_OtherCollider; } }
+    }
+
+    // What a collider receives in OnCollision*2D: "collider" is the other one, "otherCollider" its own.
+    public class Collision2D
+    {
+        Collider2D m_Collider;
+        Collider2D m_OtherCollider;
+        ContactPoint2D[] m_Contacts;
+        Vector2 m_RelativeVelocity;
+
+        internal Collision2D(Collider2D collider, Collider2D otherCollider, ContactPoint2D[] contacts, Vector2 relativeVelocity)
+        {
+            m_Collider = collider; m_OtherCollider = otherCollider;
+            m_Contacts = contacts ?? new ContactPoint2D[0];
+            m_RelativeVelocity = relativeVelocity;
+        }
+
+        public Collider2D collider { get { return m_Collider; } }
+        public Collider2D otherCollider { get { return m_OtherCollider; } }
+        public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
+        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+        public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
+        public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
+        public ContactPoint2D[] contacts { get { return (ContactPoint2D[])m_Contacts.Clone(); } }
+
+        public int GetContacts(ContactPoint2D[] contacts)
+        {
+            int n = Math.Min(contacts.Length, m_Contacts.Length);
+            Array.Copy(m_Contacts, contacts, n);
+            return n;
+        }
+    }
+}
