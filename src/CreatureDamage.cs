@@ -27,6 +27,16 @@ public class CreatureDamage : DamageObject
     }
 
     /// <summary>
+    /// Init keeping damage and force, with contact hits repeated damageSpeed times a second on a
+    /// target that stays in touch (2 gives a hit every 0.5 s); 0 hits once per touch.
+    /// </summary>
+    public void Init(int ownerID, Faction faction, float damageSpeed)
+    {
+        Init(ownerID, faction, damage, force, 0f, 2f, null);
+        damageCooldown = damageSpeed > 0 ? 1f / damageSpeed : 0f;
+    }
+
+    /// <summary>
     /// Raises the trigger enter2 d inside event.
     /// </summary>
     /// <param name="other">Other.</param>
