@@ -37,12 +37,10 @@ public class UIManualList : MonoBehaviour {
     public List<UIManualListItem> itemList = new List<UIManualListItem>();
 
     UIManual manual;
-    int lineCount = 1;
-
     /// <summary>
     /// Entries per row, from the last GetScrollviewWidth.
     /// </summary>
-    public int LineCount { get { return lineCount; } }
+    int lineCount = 1;
 
     /// <summary>
     /// Builds one entry per config row of this page's category: every weapon, the Normal enemies,

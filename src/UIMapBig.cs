@@ -44,11 +44,6 @@ public class UIMapBig : UITabBase
     private readonly Dictionary<Vector3Int, UIMapRoomItem> roomItems = new Dictionary<Vector3Int, UIMapRoomItem>();
     private readonly List<UIMapCorridorItem> corridorItems = new List<UIMapCorridorItem>();
 
-    public LevelMap Map { get { return map; } }
-    public RoomNode CurrentRoom { get { return currentRoom; } }
-    public IDictionary<Vector3Int, UIMapRoomItem> RoomItems { get { return roomItems; } }
-    public IList<UIMapCorridorItem> CorridorItems { get { return corridorItems; } }
-
     public override void Init()
     {
         base.Init();

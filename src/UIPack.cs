@@ -271,7 +271,7 @@ public class UIPack : UITabBase, IPointerUpHandler
         uiWeaponBuffLevelUp.transform.localScale = Vector3.one;
         uiWeaponBuffLevelUp.SetActive(false);
         // The level-up effect starts hidden; LevelUp turns it on again at the item's position.
-        uiWeaponBuffLevelUp.GetComponentInChildren<UIPackBuffShow>().gameObject.SetActive(false);
+        uiWeaponBuffLevelUp.GetComponentInChildren<UIPackBuffShow>(true).gameObject.SetActive(false);
 
         SetSell(false, playerCount);
     }

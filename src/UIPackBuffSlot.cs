@@ -13,7 +13,7 @@ public class UIPackBuffSlot : UIPackChild
     /// <summary>
     /// PlayerObject.GetBuffWeaponBuffs never returns more than this many slots.
     /// </summary>
-    public static readonly int MaxSlotCount = 9;
+    private static readonly int MaxSlotCount = 9;
 
     /// <summary>
     /// Coin display, shown only while the seller's offer is open.
@@ -34,8 +34,6 @@ public class UIPackBuffSlot : UIPackChild
     private PlayerObject player;
 
     protected override int ColumnCount { get { return 3; } }
-
-    public int PlayerIndex { get { return playerIndex; } }
 
     public void Init(int playerIndex)
     {
@@ -76,7 +74,7 @@ public class UIPackBuffSlot : UIPackChild
     /// <summary>
     /// Slots the player owns, at most MaxSlotCount; 0 without a player.
     /// </summary>
-    public int UnlockedCount
+    private int UnlockedCount
     {
         get
         {

@@ -23,12 +23,7 @@ public class UIPackItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
     /// <summary>
     /// True while the item is picked up; its icon is then drawn faded.
     /// </summary>
-    public bool IsSelected { get; private set; }
-
-    /// <summary>
-    /// True when the item has no icon to show.
-    /// </summary>
-    public bool IsEmpty { get { return icon == null || icon.sprite == null || !icon.gameObject.activeSelf; } }
+    private bool isSelected;
 
     public void OnPointerEnter(PointerEventData eventData)
     {
@@ -93,7 +88,7 @@ public class UIPackItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
     public void SetSelected(bool isSelected)
     {
-        IsSelected = isSelected;
+        this.isSelected = isSelected;
         UpdateIconColor();
     }
 
@@ -101,7 +96,7 @@ public class UIPackItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
     {
         if (icon == null) return;
         // The picked-up chip is shown by the select sign, so the slot keeps only a faint copy.
-        icon.color = IsSelected ? new Color(1f, 1f, 1f, 0.3f) : Color.white;
+        icon.color = isSelected ? new Color(1f, 1f, 1f, 0.3f) : Color.white;
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ public class UIPackPlayerInfo : UIPackChild
     /// <summary>
     /// A humanoid carries at most two weapons (HumanoidObject.AddWeapon).
     /// </summary>
-    public static readonly int WeaponCount = 2;
+    private static readonly int WeaponCount = 2;
 
     public Image avatar;
     public Text coinText;

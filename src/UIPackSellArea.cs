@@ -44,7 +44,7 @@ public class UIPackSellArea : UIPackChild
     /// <summary>
     /// The seller's price, halved (rounded) once the weapon-increase discount of the level is on.
     /// </summary>
-    public static int GetPrice(WeaponBuffDefine define)
+    private static int GetPrice(WeaponBuffDefine define)
     {
         if (define == null) return 0;
         LevelManager levelManager = GameManager.GetManager<LevelManager>();

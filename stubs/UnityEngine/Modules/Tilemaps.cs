@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Grid/GridLayout and UnityEngine.Tilemaps: plain stand-in that runs the
-// game headless. Cell maths is real; a tilemap holds no tiles, since scenes are not written.
+// game headless. Cell maths is real. Tiles are not kept one by one: a tilemap is filled within its
+// bounds (origin and size, the scene's data; none unless set), since scenes are not written.
 
 namespace UnityEngine
 {
@@ -62,9 +63,14 @@ namespace UnityEngine.Tilemaps
             return grid != null ? grid.CellSize() : Vector3.one;
         }
 
+        [SerializeField] private Vector3Int m_Origin;
+        [SerializeField] private Vector3Int m_Size;
+
         public bool HasTile(Vector3Int position)
         {
-            return false;
+            return position.x >= m_Origin.x && position.x < m_Origin.x + m_Size.x
+                && position.y >= m_Origin.y && position.y < m_Origin.y + m_Size.y
+                && position.z >= m_Origin.z && position.z < m_Origin.z + Mathf.Max(1, m_Size.z);
         }
     }
 }
