@@ -48,6 +48,7 @@ public class SplashScene : MonoBehaviour
         {
             sceneName = "OpeningScene";
             NorbeVexPlayerPrefs.SetBool("IS_NOT_FIRST_GAME", true);
+            NorbeVexPlayerPrefs.Save(false);
         }
         else
         {
