@@ -84,7 +84,8 @@ public class PlayerGhost : InteractiveObject
     protected override void Init()
     {
         base.Init();
-        if (!NetworkServer.active)
+        // Null while the interaction starts inside Instantiate, before Setup names the player.
+        if (!NetworkServer.active || player == null)
             return;
         // The skin key is sent so clients can dress the ghost like its player.
         RpcInit(player.key);

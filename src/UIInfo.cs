@@ -32,6 +32,7 @@ public class UIInfo : UITabBase
         for (int i = 0; i < maxCount; i++)
         {
             uiInfoPlayers[i] = Instantiate(uiInfoPlayerPrefab, transform).GetComponent<UIInfoPlayer>();
+            uiInfoPlayers[i].Init(i);
         }
         uiInfoHardMode.Init();
     }

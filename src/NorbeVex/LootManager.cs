@@ -581,7 +581,7 @@ namespace NorbeVex
 				return;
 			}
 			// Player and fixed drops ignore the money multiplier; e.g. 25 coins with UpgradeMoney
-			// 1.2 gives ceil(30) = 30, which is 3 gold and 0 silver.
+			// 1.2 give 30.000002 in single precision, so ceil gives 31: 3 gold and 1 silver.
 			int num = Mathf.CeilToInt((float)value * ((isDropFromPlayer || isDropFixed) ? 1f : UpgradeMoney));
 			// Each gold coin counts for 10, the remainder is paid in silver.
 			int num2 = num / 10;

@@ -68,6 +68,11 @@ namespace Spine.Unity
     public class SkeletonAnimation : SkeletonRenderer
     {
         public float timeScale = 1;
+        /// <summary>The animation the inspector sets to play on track 0 from the start.</summary>
+        [SerializeField] protected string _animationName;
+        public bool loop;
+
+        public string AnimationName { get { return _animationName; } set { _animationName = value; } }
 
         [NonSerialized] private Spine.AnimationState stateInstance;
 
@@ -87,6 +92,7 @@ namespace Spine.Unity
             if (valid && !overwrite) return;
             base.Initialize(overwrite);
             stateInstance = new Spine.AnimationState(new AnimationStateData(skeleton.Data));
+            if (!string.IsNullOrEmpty(_animationName)) stateInstance.SetAnimation(0, _animationName, loop);
         }
 
         /// <summary>The old state's tracks end before a new state replaces it.</summary>

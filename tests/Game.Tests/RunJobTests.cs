@@ -1,0 +1,613 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Mirror;
+using NorbeVex;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
+using Xunit;
+
+public class RunJobTests
+{
+    [Fact]
+    public void J18_ExitsLeadFromTheBasementThroughTheForestAndItsBridgeToTheDesert()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            var level = GameManager.GetManager<LevelManager>();
+
+            // Down through the start trigger and out of the bottom exit: the run starts in the
+            // Forest's first room, entered by its left exit. Exits with no room behind them are
+            // walled up; the way on is open.
+            EnterForest(player);
+            RoomNode start = level.CurrentRoom;
+            Assert.Equal(LevelCategory.Forest, level.LevelType);
+            Assert.Equal(Vector3Int.zero, start.pos);
+            Assert.Equal(start.sceneName, SceneManager.GetActiveScene().name);
+            Assert.InRange(player.transform.position.x, -RoomScenes.ExitX + 2f, -RoomScenes.ExitX + 4f);
+            foreach (RoomExit exit in rooms.exits.Values)
+                Assert.Equal(start.connectDirs.Contains(RoomExit.GetContraryInDirection(exit.exitLocation)), exit.enabled);
+
+            // The shortest way to the boss, room by room; each exit leads to the room the map
+            // has on that side.
+            List<RoomNode> path = level.Map.GetShortestPath(start, level.Map.BossNode, null);
+            for (int i = 1; i < path.Count; i++)
+            {
+                Assert.Same(path[i], GoToNeighbour(player, rooms, path[i]));
+                Assert.Same(path[i], level.CurrentRoom);
+                Assert.True(path[i - 1].HadLoad);
+                Assert.True(path[i].HadExplored);
+            }
+
+            // The map (Map button, then one tab back from the pack) shows the explored rooms, the
+            // current one framed and the rooms passed through marked.
+            Press("Map");
+            var tab = Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
+            EngineHost.SetAxis(0, "UINext", -1);
+            EngineHost.Step(Frame);
+            EngineHost.SetAxis(0, "UINext", 0);
+            EngineHost.Step(Frame);
+            var map = UnityEngine.Object.FindObjectOfType<UIMapBig>();
+            Assert.NotNull(map);
+            var roomItems = map.mapContent.GetComponentsInChildren<UIMapRoomItem>(true);
+            Assert.Equal(level.Map.nodes.Values.Count(n => !n.IsVirtual), roomItems.Length);
+            foreach (UIMapRoomItem item in roomItems)
+            {
+                Assert.Equal(item.node.HadExplored, item.gameObject.activeSelf);
+                Assert.Equal(item.node.pos == level.CurrentRoom.pos, item.ingFrame.activeSelf);
+                Assert.Equal(item.node.HadLoad && item.node.pos != level.CurrentRoom.pos, item.passedFrame.activeSelf);
+            }
+            Press("Map");
+            Assert.Null(GameManager.GetManager<UIManager>().TopUI);
+
+            // Out of the boss room's top exit: the Forest's bridge, a rest room; out of its right
+            // exit: the Desert's first room.
+            Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Top].transform.position, () => SceneManager.GetActiveScene().name == "Forest_Rest1", 5f));
+            WaitForEntry();
+            Assert.Equal(RoomCategory.Rest, level.CurrentRoom.type);
+            Assert.Equal(LevelCategory.Forest, level.LevelType);
+            Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Right].transform.position, () => SceneManager.GetActiveScene().name.StartsWith("Desert"), 5f));
+            WaitForEntry();
+            Assert.Equal(LevelCategory.Desert, level.LevelType);
+            Assert.Equal(Vector3Int.zero, level.CurrentRoom.pos);
+            Assert.Equal(level.CurrentRoom.sceneName, SceneManager.GetActiveScene().name);
+            Assert.True(logic.IsGameStart());
+        }
+    }
+
+    [Fact]
+    public void J31_ATeamWipeShowsTheGameOverScreenAndRestartBeginsAgainInTheBasement()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            EnterForest(player);
+
+            // A monster's shot takes the lone player's last life: the run is over.
+            Shoot(player, 100f);
+            Assert.True(EngineHost.RunUntil(() => GameManager.GetManager<UIManager>().TopUI is UIGameOver, 2f, Frame));
+            var gameOver = (UIGameOver)GameManager.GetManager<UIManager>().TopUI;
+            Assert.False(player.isAlive);
+            Assert.True(logic.IsGameOver());
+            Assert.False(logic.IsGameStart());
+            Assert.Equal("000", gameOver.enemyKillText.text);
+            Assert.Equal("000", gameOver.coinText.text);
+
+            // Restart: the Basement again, a new living player of the same character, a new run
+            // prepared.
+            PickMenuButton(0);
+            Assert.False(gameOver.gameObject.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement" && logic.IsGamePrepair(), 3f, Frame));
+            SCPlayer again = Assert.Single(logic.GetPlayers());
+            Assert.Equal(Character.player_alpha, again.character);
+            Assert.NotSame(player, again.creature);
+            Assert.True(again.creature.isAlive);
+            Assert.False(logic.IsGameOver());
+            Assert.Null(GameManager.GetManager<UIManager>().TopUI);
+        }
+    }
+
+    [Fact]
+    public void J32_BreakingTheFinalGrassFinishesTheRunAndTheFirstClearShowsItsTipBeforeTheBasement()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            var level = GameManager.GetManager<LevelManager>();
+            var data = GameManager.GetManager<DataManager>();
+
+            // The run is taken straight to the Final level, as the game's test key does
+            // (LevelManager.JumpFinalLevel): the levels before it are not needed here. Its boss
+            // room's top exit leads to the ending room, the level queue being empty.
+            level.JumpFinalLevel();
+            WaitForEntry();
+            Assert.Equal(LevelCategory.Final, level.LevelType);
+            List<RoomNode> path = level.Map.GetShortestPath(level.CurrentRoom, level.Map.BossNode, null);
+            for (int i = 1; i < path.Count; i++)
+                GoToNeighbour(player, rooms, path[i]);
+            Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Top].transform.position, () => SceneManager.GetActiveScene().name == "EndingRoom", 5f));
+            WaitForEntry();
+            var grass = UnityEngine.Object.FindObjectOfType<FinalGrass>();
+
+            // Shots at the grass, each more than minHurtDuration after the last, count down its
+            // maxCount of 3; the third makes it burst, which finishes the run.
+            Assert.True(WalkTo(player, grass.transform.position + Vector3.down * 3f, () => Mathf.Abs(player.transform.position.x - grass.transform.position.x) < 0.2f, 3f));
+            EngineHost.SetAxis(0, "Fire Vertical", 1f, Rewired.ControllerType.Joystick);
+            for (int shot = 0; shot < 3; shot++)
+            {
+                EngineHost.SetButton(0, "Attack", true, Rewired.ControllerType.Joystick);
+                EngineHost.Run(0.1f, Frame);
+                EngineHost.SetButton(0, "Attack", false, Rewired.ControllerType.Joystick);
+                EngineHost.Step(Frame);
+                Console.WriteLine("bullets " + UnityEngine.Object.FindObjectsOfType<Bullet>().Length + " player " + player.transform.position + " grass " + grass.transform.position + " count " + typeof(FinalGrass).GetField("currentCount", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(grass) + " weapon " + player.CurrentWeapon + " face " + player.faceDirection + " disabled " + player.GetComponent<PlayerController>().isDisableValue + " can " + player.CurrentWeapon.CanAttack() + " humanCan " + player.CanAttack() + " top " + GameManager.GetManager<UIManager>().TopUI + " alive " + player.isAlive + " stun " + player.isStun);
+                EngineHost.Run(0.6f, Frame);
+            }
+            EngineHost.SetAxis(0, "Fire Vertical", 0f, Rewired.ControllerType.Joystick);
+            var clear = Assert.IsType<UIGameClear>(GameManager.GetManager<UIManager>().TopUI);
+            Assert.False(logic.IsGameStart());
+            Assert.True(data.PassGame);
+            Assert.Equal(1, data.GetPassGameCount(0));
+            Assert.False(data.IsRoundExist);
+
+            // The result board takes submit after 2 s. A first clear at degree 0 goes by the tip
+            // that hard modes are open, and that tip's submit (after 1 s) back to the Basement,
+            // where the intro plays again without characters.
+            EngineHost.Run(2f, Frame);
+            Press("UISubmit");
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "TipScene", 2f, Frame));
+            Assert.Empty(logic.GetPlayers());
+            TipScene tipScene = UnityEngine.Object.FindObjectOfType<TipScene>();
+            Assert.True(tipScene.tipConfigs[0].go.activeSelf);
+            Assert.False(tipScene.tipConfigs[1].go.activeSelf);
+            EngineHost.Run(1f, Frame);
+            Press("UISubmit");
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
+            Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null && !BasementScene.WillShowIntro, 3f, Frame));
+            Assert.Empty(logic.GetPlayers());
+        }
+    }
+
+    [Fact]
+    public void J34_SaveAndQuitFromThePauseMenuThenContinueFromTheHomeMenu()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var level = GameManager.GetManager<LevelManager>();
+            EnterForest(player);
+            RoomNode first = level.CurrentRoom;
+            RoomNode second = GoToNeighbour(player, rooms);
+            int roomCount = level.Map.nodes.Count;
+
+            // Menu, then the fourth button: save and quit. The run ends without a game over and the
+            // players are back in the Basement without characters.
+            Press("Menu");
+            Assert.IsType<UIPause>(GameManager.GetManager<UIManager>().TopUI);
+            PickMenuButton(3);
+            Console.WriteLine("top " + GameManager.GetManager<UIManager>().TopUI + " started " + GameManager.GetManager<LogicManager>().IsGameStart() + " scale " + Time.timeScale);
+            EngineHost.Run(1f, Frame);
+            Console.WriteLine("scene " + SceneManager.GetActiveScene().name + " loading " + SceneStorageManager.SharedInstance.IsLoading);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
+            EngineHost.Run(0.2f, Frame);
+            Assert.Empty(GameManager.GetManager<LogicManager>().GetPlayers());
+            Assert.False(GameManager.GetManager<LogicManager>().IsGameStart());
+
+            // The next launch offers Continue, which brings the run back in the room it was left
+            // in, on the same map.
+            TestGame.Reset(rooms.dataDir);
+            RoomScenes.Launch();
+            Assert.True(GameManager.GetManager<DataManager>().IsRoundExist);
+            NetworkManager.singleton.StartHost();
+            Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 1f));
+            GameManager.GetManager<UIManager>().OpenUIWindow(GlobalConstant.KeyUIHomeMenu);
+            PickMenuButton(0);
+            level = GameManager.GetManager<LevelManager>();
+            var logic = GameManager.GetManager<LogicManager>();
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == second.sceneName, 3f, Frame));
+            EngineHost.Run(1f, Frame);
+            Assert.True(logic.IsGameStart());
+            Assert.Equal(LevelCategory.Forest, level.LevelType);
+            Assert.Equal(second.pos, level.CurrentRoom.pos);
+            Assert.Equal(roomCount, level.Map.nodes.Count);
+            Assert.True(level.Map.GetNode(first.pos).HadLoad);
+            SCPlayer resumed = Assert.Single(logic.GetPlayers());
+            Assert.Equal(Character.player_alpha, resumed.character);
+            Assert.True(resumed.creature.gameObject.activeSelf);
+        }
+    }
+
+    // ---------------------------------------------------------------------------------------------
+    // The run, as the Basement leaves it after character selection.
+
+    /// <summary>
+    /// A fresh game in the Basement as a solo host, with player_alpha made and the run prepared
+    /// (BasementScene.OnPlayerSelectionFinish), standing in the middle of the room.
+    /// </summary>
+    static PlayerObject StartInBasement(RoomScenes rooms)
+    {
+        var logic = GameManager.GetManager<LogicManager>();
+        NetworkManager.singleton.StartHost();
+        Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 1f));
+        SceneManager.LoadScene("Basement");
+        EngineHost.Step(Frame);
+        PlayerObject player = logic.CreatePlayer(0, Character.player_alpha).GetComponent<PlayerObject>();
+        logic.PrepairGame();
+        EngineHost.Run(0.5f, Frame);
+        return player;
+    }
+
+    const float Frame = 1f / 30f;
+
+    /// <summary>
+    /// Walks player 0 down from the Basement through the start trigger and out of the bottom exit,
+    /// and waits until the run has started in the Forest's first room and the player has walked in.
+    /// </summary>
+    static void EnterForest(PlayerObject player)
+    {
+        var logic = GameManager.GetManager<LogicManager>();
+        Assert.True(WalkUntil(player, Vector2.down, () => SceneManager.GetActiveScene().name.StartsWith("Forest"), 5f));
+        Assert.True(EngineHost.RunUntil(() => logic.IsGameStart() && !CutsceneManager.Instance.IsCutSceneRunning, 3f, Frame));
+    }
+
+    /// <summary>
+    /// Walks player 0 out of the current room by the exit toward a neighbour the map joins it to
+    /// (the given one, else the first), and waits until the player has walked into that room.
+    /// </summary>
+    static RoomNode GoToNeighbour(PlayerObject player, RoomScenes rooms, RoomNode next = null)
+    {
+        var level = GameManager.GetManager<LevelManager>();
+        if (next == null)
+        {
+            foreach (Vector3Int dir in level.CurrentRoom.connectDirs)
+            {
+                RoomNode node = level.Map.GetNode(level.CurrentRoom.pos + dir);
+                if (node != null && !node.IsVirtual && level.Map.GetCorridor(level.CurrentRoom, node) != null)
+                {
+                    next = node;
+                    break;
+                }
+            }
+        }
+        Assert.NotNull(next);
+        RoomExit.Location location = RoomExit.GetLocationByDirection(next.pos - level.CurrentRoom.pos);
+        string scene = next.sceneName;
+        Assert.True(WalkTo(player, rooms.exits[location].transform.position, () => SceneManager.GetActiveScene().name == scene, 5f));
+        WaitForEntry();
+        return level.CurrentRoom;
+    }
+
+    /// <summary>Waits while the room's entry walk runs after a room scene has loaded.</summary>
+    static void WaitForEntry()
+    {
+        Assert.True(EngineHost.RunUntil(() => CutsceneManager.Instance.IsCutSceneRunning, 2f, Frame));
+        Assert.True(EngineHost.RunUntil(() => !CutsceneManager.Instance.IsCutSceneRunning, 3f, Frame));
+    }
+
+    /// <summary>
+    /// A monster's bullet fired at the player from two units to the right, with this damage.
+    /// </summary>
+    static void Shoot(PlayerObject player, float damage)
+    {
+        var emitter = new GameObject("MonsterGun").AddComponent<BulletEmitter>();
+        emitter.transform.position = player.Center.position + Vector3.right * 2f;
+        emitter.damageEntity = Resources.Load<GameObject>("Enemy/Bullet/BulletEnemy");
+        emitter.damage = damage;
+        emitter.speed = 20;
+        emitter.range = 5;
+        emitter.Init(-1, Faction.Monster);
+        emitter.Emit(Vector2.left);
+    }
+
+    /// <summary>Presses and releases an action of player 0; the release is seen a frame later.</summary>
+    static void Press(string action, Rewired.ControllerType device = Rewired.ControllerType.Keyboard)
+    {
+        EngineHost.SetButton(0, action, true, device);
+        EngineHost.Step(Frame);
+        EngineHost.SetButton(0, action, false, device);
+        EngineHost.Step(Frame);
+        EngineHost.Step(Frame);
+    }
+
+    /// <summary>
+    /// Moves the top menu's selection down to the button at this place of its list (from nothing
+    /// selected) and submits it, as a pad would.
+    /// </summary>
+    static void PickMenuButton(int place)
+    {
+        for (int i = 0; i <= place; i++)
+        {
+            EngineHost.Run(0.25f, Frame);
+            EngineHost.SetAxis(0, "UIVertical", -1);
+            EngineHost.Step(Frame);
+            EngineHost.SetAxis(0, "UIVertical", 0);
+            var top = GameManager.GetManager<UIManager>().TopUI;
+            Console.WriteLine("menu " + top + " index " + typeof(UIMenu).GetField("index", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(top) + " rt " + Time.realtimeSinceStartup);
+        }
+        EngineHost.Step(Frame);
+        Press("UISubmit");
+    }
+
+    /// <summary>Holds the move stick of player 0 until the condition holds.</summary>
+    static bool WalkUntil(PlayerObject player, Vector2 dir, Func<bool> condition, float maxSeconds)
+    {
+        EngineHost.SetAxis(0, "Horizontal", dir.x);
+        EngineHost.SetAxis(0, "Vertical", dir.y);
+        try
+        {
+            return EngineHost.RunUntil(condition, maxSeconds, Frame);
+        }
+        finally
+        {
+            EngineHost.SetAxis(0, "Horizontal", 0);
+            EngineHost.SetAxis(0, "Vertical", 0);
+        }
+    }
+
+    /// <summary>
+    /// Steers player 0 toward a point (first along x, then along y) until the condition holds.
+    /// </summary>
+    static bool WalkTo(PlayerObject player, Vector3 target, Func<bool> condition, float maxSeconds)
+    {
+        try
+        {
+            return EngineHost.RunUntil(() =>
+            {
+                if (condition())
+                    return true;
+                if (player != null)
+                {
+                    Vector3 d = target - player.transform.position;
+                    Vector2 dir = Mathf.Abs(d.x) > 0.2f ? new Vector2(Mathf.Sign(d.x), 0) : new Vector2(0, Mathf.Sign(d.y));
+                    EngineHost.SetAxis(0, "Horizontal", dir.x);
+                    EngineHost.SetAxis(0, "Vertical", dir.y);
+                }
+                return false;
+            }, maxSeconds, Frame);
+        }
+        finally
+        {
+            EngineHost.SetAxis(0, "Horizontal", 0);
+            EngineHost.SetAxis(0, "Vertical", 0);
+        }
+    }
+
+    // ---------------------------------------------------------------------------------------------
+    // What the room scenes hold. Scenes have no content, so each is made here as it loads.
+
+    /// <summary>
+    /// Builds each scene's objects when the scene loads: the terrain (a Terrain-tagged grid whose
+    /// tilemap covers the room, 16 x 12 around the origin) and the room exits with their
+    /// locations (a Rest or Boss room keeps the exits its scene is built with; other rooms have
+    /// all four, covered by the level manager where the map has no neighbour). Tests add the
+    /// scene scripts of the rooms they use through OnScene.
+    /// </summary>
+    sealed class RoomScenes : IDisposable
+    {
+        public const float ExitX = 7f, ExitY = 5f;
+        public event Action<string> OnScene;
+        public readonly Dictionary<RoomExit.Location, RoomExit> exits = new Dictionary<RoomExit.Location, RoomExit>();
+        public readonly string dataDir;
+
+        public RoomScenes()
+        {
+            dataDir = TestGame.Reset();
+            Launch();
+            SceneManager.sceneLoaded += Build;
+        }
+
+        /// <summary>
+        /// What the Splash scene sets up before the Basement: the kept input manager and event
+        /// system (SplashScene.cs:35-36), and the game manager with every manager.
+        /// </summary>
+        public static void Launch()
+        {
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("InputManager")));
+            UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/EventSystem")));
+            GameManager.GetManager<DataManager>();
+        }
+
+        public void Dispose()
+        {
+            SceneManager.sceneLoaded -= Build;
+        }
+
+        void Build(Scene scene, LoadSceneMode mode)
+        {
+            exits.Clear();
+            string name = scene.name;
+            if (name == "TipScene")
+            {
+                MakeTipScene();
+                return;
+            }
+            if (name == "BossRushEnding")
+            {
+                OnScene?.Invoke(name);
+                return;
+            }
+            MakeTerrain();
+            RoomExit.Location[] locations;
+            if (name == "Basement")
+                locations = new[] { RoomExit.Location.Left, RoomExit.Location.Bottom };
+            else if (name.EndsWith("Rest1"))
+                locations = new[] { RoomExit.Location.Left, RoomExit.Location.Right };
+            else if (name.EndsWith("Boss1") || name == "ToBossRushRoom")
+                locations = new[] { RoomExit.Location.Bottom, RoomExit.Location.Top };
+            else if (name == "BossRushRoom" || name == "EndingRoom")
+                locations = new[] { RoomExit.Location.Bottom };
+            else
+                locations = new[] { RoomExit.Location.Top, RoomExit.Location.Bottom, RoomExit.Location.Left, RoomExit.Location.Right };
+            foreach (var location in locations)
+                exits[location] = MakeExit(location);
+            if (name == "EndingRoom")
+                MakeFinalGrass(new Vector3(0, 2f));
+            if (name == "Basement")
+            {
+                MakeStartGameTrigger(new Vector3(0, -ExitY + 1.5f), false);
+                MakeBasementScene(exits[RoomExit.Location.Left]);
+            }
+            OnScene?.Invoke(name);
+        }
+
+        static void MakeTerrain()
+        {
+            var terrain = new GameObject("Terrain");
+            terrain.tag = "Terrain";
+            terrain.AddComponent<Grid>();
+            var tiles = new GameObject("Tilemap");
+            tiles.transform.SetParent(terrain.transform, false);
+            var tilemap = tiles.AddComponent<Tilemap>();
+            SetField(tilemap, "m_Origin", new Vector3Int(-8, -6, 0));
+            SetField(tilemap, "m_Size", new Vector3Int(16, 12, 1));
+        }
+
+        static RoomExit MakeExit(RoomExit.Location location)
+        {
+            var go = new GameObject("RoomExit" + location);
+            go.SetActive(false);
+            go.layer = LayerMask.NameToLayer("Trigger");
+            Vector3Int inward = RoomExit.GetInDirection(location);
+            go.transform.position = new Vector3(-inward.x * ExitX, -inward.y * ExitY);
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = inward.x != 0 ? new Vector2(1f, 2.56f) : new Vector2(2.56f, 1f);
+            go.AddComponent<SpriteRenderer>();
+            var exit = go.AddComponent<RoomExit>();
+            exit.exitLocation = location;
+            exit.mapCover = new GameObject("MapCover").transform;
+            exit.mapCover.SetParent(go.transform, false);
+            exit.mapLight = new GameObject("MapLight").transform;
+            exit.mapLight.SetParent(go.transform, false);
+            go.SetActive(true);
+            return exit;
+        }
+
+        /// <summary>
+        /// The Basement's scene script: its timelines (without assets, so they last no time), the
+        /// tent the players walk out of, no character NPCs, the left exit to the Guide.
+        /// </summary>
+        static BasementScene MakeBasementScene(RoomExit guideExit)
+        {
+            var go = new GameObject("BasementScene");
+            go.SetActive(false);
+            var basement = go.AddComponent<BasementScene>();
+            basement.intro = Child<UnityEngine.Playables.PlayableDirector>(go, "Intro");
+            basement.holding = Child<UnityEngine.Playables.PlayableDirector>(go, "Holding");
+            basement.turnTo = Child<UnityEngine.Playables.PlayableDirector>(go, "TurnTo");
+            basement.turnBack = Child<UnityEngine.Playables.PlayableDirector>(go, "TurnBack");
+            basement.selection = Child<UnityEngine.Playables.PlayableDirector>(go, "Selection");
+            basement.tent = Child<Transform>(go, "Tent");
+            basement.tent.position = new Vector3(0, 2f);
+            basement.bgm = Child<Transform>(go, "BGM").gameObject;
+            basement.bgm.SetActive(false);
+            basement.npcs = new NPCCharacter[0];
+            basement.logoEN = Child<Animator>(go, "LogoEN").gameObject;
+            basement.logoCN = Child<Animator>(go, "LogoCN").gameObject;
+            basement.guideRoomExit = guideExit;
+            basement.hideInMultiPlayer = new GameObject[0];
+            go.SetActive(true);
+            return basement;
+        }
+
+        /// <summary>
+        /// The ending room's grass: a creature that bursts after maxCount hits, with its camera and
+        /// its ending. The ending's timeline has no asset, so it is over at once and its result
+        /// board (the UIGameClear window) is what the ending shows.
+        /// </summary>
+        static FinalGrass MakeFinalGrass(Vector3 position)
+        {
+            var go = new GameObject("FinalGrass");
+            go.SetActive(false);
+            go.layer = LayerMask.NameToLayer("Enemy");
+            go.transform.position = position;
+            go.AddComponent<NetworkIdentity>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<Spine.Unity.SkeletonAnimation>();
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+            go.AddComponent<CircleCollider2D>().radius = 0.5f;
+            go.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+            Child<Transform>(go, "Center").localPosition = new Vector3(0, 0.5f);
+            var hitbox = Child<BoxCollider2D>(go, "Hitbox");
+            hitbox.gameObject.layer = LayerMask.NameToLayer("Enemy");
+            hitbox.isTrigger = true;
+            hitbox.offset = new Vector2(0, 0.5f);
+            hitbox.size = new Vector2(1.5f, 1.5f);
+            var grass = go.AddComponent<FinalGrass>();
+            grass.key = "final_grass";
+            SetField(grass, "faction", Faction.Monster);
+            SetField(grass, "hpMax", 1000f);
+            grass.maxCount = 3;
+            grass.virtualCamera = Child<Cinemachine.CinemachineVirtualCamera>(go, "GrassCamera");
+            grass.hurtDt = go.AddComponent<DG.Tweening.DOTweenAnimation>();
+            grass.ending = new GameObject("Ending");
+            grass.ending.SetActive(false);
+            grass.ending.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UIGameClear"), grass.ending.transform);
+            go.SetActive(true);
+            return grass;
+        }
+
+        /// <summary>
+        /// The tip scene's script, with one tip page (and its button) for each tip type.
+        /// </summary>
+        static TipScene MakeTipScene()
+        {
+            var go = new GameObject("TipScene");
+            go.SetActive(false);
+            var tipScene = go.AddComponent<TipScene>();
+            tipScene.fadeOutBg = Child<UnityEngine.UI.Image>(go, "FadeOutBg");
+            var types = (TipType[])Enum.GetValues(typeof(TipType));
+            tipScene.tipConfigs = new Tip[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                var page = Child<RectTransform>(go, types[i].ToString()).gameObject;
+                page.SetActive(false);
+                tipScene.tipConfigs[i] = new Tip { type = types[i], go = page, button = Child<UnityEngine.UI.Button>(page, "Button") };
+            }
+            go.SetActive(true);
+            return tipScene;
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child.GetComponent<T>() ?? child.AddComponent<T>();
+        }
+
+        public static StartGameTrigger MakeStartGameTrigger(Vector3 position, bool isBossRush)
+        {
+            var go = new GameObject("StartGameTrigger");
+            go.layer = LayerMask.NameToLayer("Trigger");
+            go.transform.position = position;
+            var box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(4f, 1f);
+            var trigger = go.AddComponent<StartGameTrigger>();
+            trigger.isBossRush = isBossRush;
+            return trigger;
+        }
+    }
+
+    /// <summary>Sets a serialized field, as the scene's data would.</summary>
+    static void SetField(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+}
