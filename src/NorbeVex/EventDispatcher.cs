@@ -7,7 +7,8 @@ namespace NorbeVex
 {
     /// <summary>
     /// Routes events to the listeners registered for the event's exact type. Listeners are called
-    /// in the order they were added; one added twice is called twice.
+    /// in the order they were added; adding one that is already there does nothing, so a single
+    /// remove takes it away.
     /// </summary>
     public class EventDispatcher
     {
@@ -30,6 +31,8 @@ namespace NorbeVex
         public void AddListener<T>(EventDelegate<T> del) where T : Event
         {
             delegates.TryGetValue(typeof(T), out Delegate d);
+            if (d != null && Array.IndexOf(d.GetInvocationList(), del) >= 0)
+                return;
             delegates[typeof(T)] = Delegate.Combine(d, del);
         }
 

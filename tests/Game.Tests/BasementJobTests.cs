@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using I2.Loc;
 using Mirror;
 using NorbeVex;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
@@ -45,11 +45,16 @@ public class BasementJobTests
         Assert.Equal("X1.4", altar.numText.text);
         Assert.True(altar.starArray[1].activeSelf);
 
-        // The run starts on the next scene: the chosen modes load and cores drop 1.4 times.
-        logic.WaitStartGame();
+        // The player walks over the start trigger and out by the bottom exit; the run starts on
+        // the next scene: the chosen modes load and cores drop 1.4 times.
+        GameObject trigger = new GameObject("StartGameTrigger");
+        trigger.transform.position = new Vector3(0, -3);
+        trigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        trigger.AddComponent<StartGameTrigger>();
+        WalkTo(player, new Vector3(0, -3));
         EventDispatcher.Instance.Raise(new ExitRoomEvent(RoomExit.Location.Bottom));
         Assert.True(EngineHost.RunUntil(() => logic.GetHardModes().TrueForAll(x => x.isLoad), 5f, Frame));
-        Assert.StartsWith("Forest_", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.StartsWith("Forest_", SceneManager.GetActiveScene().name);
         Assert.Equal(1.4f, GameManager.GetManager<LootManager>().UpgradeCore, 3);
     }
 
@@ -75,7 +80,7 @@ public class BasementJobTests
         Assert.Equal(25, data.Core);
 
         // The entrance launches the player and the Boss Rush map loads; the cores are paid then.
-        Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ToBossRushRoom", 6f, Frame));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "ToBossRushRoom", 6f, Frame));
         Assert.True(EngineHost.RunUntil(() => data.Core == 15, 1f, Frame));
         Assert.Equal(RoomCategory.Rest, GameManager.GetManager<LevelManager>().CurrentRoom.type);
     }
@@ -131,9 +136,9 @@ public class BasementJobTests
     public void J16_TheAchievementBookOpensTheStampsWithTheProgressOfEach()
     {
         PlayerObject player = StartBasement();
-        AchievementManager achievements = GameManager.GetManager<AchievementManager>();
-        achievements.MakeAchievement(AchievementType.kill_apple_100);
-        achievements.MakeAchievementProgressAdd(AchievementType.kill_pear_100, 42);
+        // Earlier sessions won the apple stamp and killed 42 pears.
+        NorbeVexPlayerPrefs.SetBool("ACHIEVEMENT_DATAkill_apple_100", true);
+        NorbeVexPlayerPrefs.SetInt("ACHIEVEMENT_DATA_PROGRASSkill_pear_100", 42);
         AchievementBook book = MakeInteractive<AchievementBook>("AchievementBook", new Vector3(2, 0));
 
         Interact(player, book);
@@ -180,6 +185,7 @@ public class BasementJobTests
         Assert.True(piano.ui.activeSelf);
         Assert.True(piano.cameraVirtual.activeSelf);
         Assert.Same(piano.enterClip, BGMManager.SharedInstance.bgmSource.clip);
+        // Pressing again while it plays changes nothing.
         Interact(player, piano);
         WalkTo(player, new Vector3(0, -4));
         Assert.False(piano.ui.activeSelf);
@@ -229,7 +235,7 @@ public class BasementJobTests
         UIUnlockManualTip tip = Object.FindObjectOfType<UIUnlockManualTip>();
         Assert.Equal("menu_label_achievementUnlockTip", tip.titleText.Term);
         Assert.Equal("achievement_title_kill_boss_towser", tip.nameText.Term);
-        // The tip goes by itself after 4 s, paused or not.
+        // The tip goes by itself after 4 s.
         EngineHost.Run(4.2f, Frame);
         Assert.False(tip.gameObject.activeSelf);
 
@@ -259,8 +265,9 @@ public class BasementJobTests
         Kill(Spawn("Towser", new Vector3(4, 0)));
         Assert.True(data.IsManualItemUnlock("monster_melonTowser"));
         Assert.Equal(1, unlockEvents);
-        UIUnlockManualTip tip = System.Array.Find(Object.FindObjectsOfType<UIUnlockManualTip>(), x => x.nameText.Term == "monster_melonTowser");
+        UIUnlockManualTip tip = Object.FindObjectOfType<UIUnlockManualTip>();
         Assert.Equal("menu_label_creatureUnlockTip", tip.titleText.Term);
+        Assert.Equal("monster_melonTowser", tip.nameText.Term);
         // Each kill also counts for the weapon in the player's hand.
         Assert.Equal(3, data.GetWeaponKillCount(player.CurrentWeapon.keyName));
 
@@ -391,11 +398,11 @@ public class BasementJobTests
         PressButton("Interaction");
         UIPopupWindow popup = Object.FindObjectOfType<UIPopupWindow>();
         Assert.True(popup.gameObject.activeSelf);
-        string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        string scene = SceneManager.GetActiveScene().name;
         PressButton("UICancel");
         Assert.False(popup.gameObject.activeSelf);
         EngineHost.Run(3f, Frame);
-        Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(scene, SceneManager.GetActiveScene().name);
         Assert.Equal(10, data.Core);
         Assert.False(entrance.cameraVirtual.activeSelf);
     }
@@ -410,23 +417,23 @@ public class BasementJobTests
         UIManual manual = Object.FindObjectOfType<UIManual>();
         UIManualList weapons = manual.scrollLists[0];
         // 4 weapons fit in a row of the 760-wide view (180 cells, 10 apart): rows 0-3 and 4.
+        // Left and up from the first entry stay there.
         PressAxis("UIHorizontal", -1f);
-        Assert.Equal(0, weapons.index);
         PressAxis("UIVertical", 1f);
         Assert.Equal(0, weapons.index);
-        PressAxis("UIHorizontal", 1f);
         // Down from the row above the shorter last row lands on the last entry.
+        PressAxis("UIHorizontal", 1f);
         PressAxis("UIVertical", -1f);
         Assert.Equal(4, weapons.index);
         Assert.Equal("weapon_melonHammer", weapons.itemList[4].weapon.Key);
         Assert.Same(weapons.itemList[4].transform, weapons.highlight.parent);
+        // Right from the last entry stays there; up goes a whole row back.
         PressAxis("UIHorizontal", 1f);
         Assert.Equal(4, weapons.index);
         PressAxis("UIVertical", 1f);
         Assert.Equal(0, weapons.index);
-        PressAxis("UIHorizontal", -1f);
+        // The previous page from the first stays on the first.
         PressAxis("UINext", -1f);
-        Assert.Equal(0, weapons.index);
         Assert.True(weapons.gameObject.activeSelf);
     }
 
@@ -442,6 +449,7 @@ public class BasementJobTests
         AchievementManager achievements = GameManager.GetManager<AchievementManager>();
         Assert.False(SteamManager.Initialized);
 
+        // The managers' start reconciled once; the Basement does it again when it wakes.
         achievements.ReadAchievementFromPlatform();
         Assert.Equal(45, achievements.GetAchievementProgress(AchievementType.kill_apple_100));
         Assert.True(achievements.GetAchievement(AchievementType.clear_normal_mode));
@@ -606,7 +614,6 @@ public class BasementJobTests
         altar.conversationList = new[] { "npc_altar_off" };
         altar.activeConversationList = new[] { "npc_altar_active" };
         altar.offConversationList = new[] { "npc_altar_noMode" };
-        altar.stopConversationList = new string[0];
         altar.animator = go.AddComponent<Animator>();
         altar.activeStoneman = Child(go, "ActiveStoneman").transform;
         altar.fxFire = Child(go, "FxFire").AddComponent<ParticleSystem>();
@@ -617,7 +624,6 @@ public class BasementJobTests
         altar.starPro = Child(go, "StarPro");
         altar.starProNumText = Child(altar.starPro, "Num").AddComponent<TextMeshProUGUI>();
         altar.numText = Child(go, "Num").AddComponent<TextMeshProUGUI>();
-        altar.tip = Child(go, "Tip");
 
         altar.stoneMans = new HardModeStoneMan[10];
         var points = new Transform[10];

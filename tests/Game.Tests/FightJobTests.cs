@@ -304,7 +304,7 @@ public class FightJobTests
         StartHost();
         CreateFloor();
         var logic = GameManager.GetManager<LogicManager>();
-        PlayerObject player = CreatePlayer(Character.player_alpha, prepairOnly: true);
+        PlayerObject player = CreatePlayer(Character.player_emy, prepairOnly: true);
         Guide guide = CreateGuide();
         Animator door(int i) => guide.doors[i];
 

@@ -384,6 +384,37 @@ public class LootJobTests
         Console.WriteLine("cells " + string.Join(",", area.ItemList.Select(i => i.priceText.text + "/" + i.icon.gameObject.activeSelf)));
     }
 
+    [Fact]
+    public void ProbeJ26()
+    {
+        PlayerObject player = StartRun();
+        ClientManager.Instance.PutInInventory(new BuffAddWeaponBuff("weaponBuff_addForce", 1, -1));
+        Tap("Map");
+        UIPack pack = Object.FindObjectOfType<UIPack>();
+        Assert.True(pack.isActiveAndEnabled);
+        Dump(pack);
+        Push("UIVertical", -1);
+        Dump(pack);
+        Push("UIVertical", -1);
+        Dump(pack);
+        Push("UIVertical", 1);
+        Dump(pack);
+        UISubmit();
+        Dump(pack);
+        Push("UIVertical", 1);
+        Dump(pack);
+        UISubmit();
+        Dump(pack);
+        Console.WriteLine("slot " + string.Join(",", player.GetBuffWeaponBuffs().Select(b => b == null ? "-" : b.BuffKey + b.Level)) + " weapon chips " + player.CurrentWeapon.GetIncreaseWeaponBuffs().Length);
+    }
+
+    static void Dump(UIPack pack)
+    {
+        foreach (var c in pack.GetComponentsInChildren<UIPackChild>())
+            Console.WriteLine(c.GetType().Name + ": " + string.Join("", c.ItemList.Select(i => (i.highlightGO.activeSelf ? "H" : "") + (i.icon.gameObject.activeSelf ? "I" + i.levelText.text : "") + (i.lockGO.activeSelf ? "L" : "") + (i.icon.color.a < 1 ? "S" : "") + "|")) + " " + c.GetComponentsInChildren<Text>().Where(t => t.transform.parent == c.transform).Select(t => t.text).FirstOrDefault());
+        Console.WriteLine("--");
+    }
+
     // ---------------------------------------------------------------------------------------------
     // Helpers
 
@@ -499,6 +530,33 @@ public class LootJobTests
     {
         GameObject panel = Object.FindObjectsOfType<Canvas>().Select(c => c.gameObject).Last(g => g.name == key && g.activeInHierarchy);
         return panel.GetComponentInChildren<Text>().text;
+    }
+
+    static void Tap(string action)
+    {
+        EngineHost.SetButton(0, action, true);
+        EngineHost.Run(0.1f, Frame);
+        EngineHost.SetButton(0, action, false);
+        EngineHost.Run(0.3f, Frame);
+    }
+
+    static void Axis(string action, float value, float seconds)
+    {
+        EngineHost.SetAxis(0, action, value);
+        EngineHost.Run(seconds, Frame);
+        EngineHost.SetAxis(0, action, 0);
+        EngineHost.Run(0.1f, Frame);
+    }
+
+    /// <summary>
+    /// Pushes a UI axis of player 1 for a moment: one step of the cursor.
+    /// </summary>
+    static void Push(string action, float value)
+    {
+        EngineHost.SetAxis(0, action, value);
+        EngineHost.Run(0.05f, Frame);
+        EngineHost.SetAxis(0, action, 0);
+        EngineHost.Run(0.25f, Frame);
     }
 
     static void UISubmit()

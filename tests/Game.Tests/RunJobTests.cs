@@ -175,6 +175,60 @@ public class RunJobTests
     }
 
     [Fact]
+    public void J33_ClearingBossRushSetsTheRecordUnlocksAWeaponAndGoesBackToTheBasement()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            var level = GameManager.GetManager<LevelManager>();
+            var data = GameManager.GetManager<DataManager>();
+
+            // The Boss Rush map, as the entrance's launch loads it (J14): its first room holds
+            // the Boss Rush start trigger; its top exit leads to the Boss Rush room, where the
+            // run starts with the timer on screen and one wave of one monster comes.
+            level.LoadBossRush(null);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "ToBossRushRoom", 2f, Frame));
+            WaitForEntry();
+            Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Top].transform.position, () => SceneManager.GetActiveScene().name == "BossRushRoom", 5f));
+            Assert.True(EngineHost.RunUntil(() => logic.IsGameStart(), 2f, Frame));
+            Assert.True(logic.IsBossRush());
+            var timer = UnityEngine.Object.FindObjectOfType<UITimer>();
+            Assert.NotNull(timer);
+            Assert.True(EngineHost.RunUntil(() => logic.monsterList.Count == 1, 8f, Frame));
+            EngineHost.Run(0.5f, Frame);
+            CreatureObject monster = logic.monsterList[0];
+
+            // Shot down, the last wave is over: after 3.5 s the Boss Rush ending shows the clear.
+            Assert.True(FireAt(player, monster.transform.position, () => !monster.isAlive, 4f));
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "BossRushEnding", 5f, Frame));
+            EngineHost.Step(Frame);
+            var clear = Assert.IsType<UIBossRushClear>(GameManager.GetManager<UIManager>().TopUI);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UITimer>());
+
+            // The first clear is a new solo record, at degree 0; the one weapon Boss Rush unlocks
+            // at degree 0 (lock level 1) becomes available; the run is finished and cleared.
+            data.GetBossRushRecord(1, out float time, out Character[] characters, out int star);
+            Assert.True(time > 0);
+            Assert.Equal(new[] { Character.player_alpha }, characters);
+            Assert.Equal(0, star);
+            Assert.True(clear.newRecordSign.activeSelf);
+            Assert.Equal(GlobalFunction.TimeToStringSpecial(time), clear.timeText.text);
+            Assert.True(clear.starList.TrueForAll(x => !x.activeSelf));
+            Assert.True(data.IsItemAvailable("weapon_melonHammer"));
+            Assert.True(clear.weaponObj.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => logic.GetPlayers().Count == 0, 1f, Frame));
+            Assert.True(data.PassGame);
+            Assert.Equal(0, data.GetPassGameCount(0));
+
+            // Submit is taken after 2 s and leads back to the Basement.
+            EngineHost.Run(2f, Frame);
+            Press("UISubmit");
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
+        }
+    }
+
+    [Fact]
     public void J34_SaveAndQuitFromThePauseMenuThenContinueFromTheHomeMenu()
     {
         using (var rooms = new RoomScenes())
@@ -220,6 +274,301 @@ public class RunJobTests
             SCPlayer resumed = Assert.Single(logic.GetPlayers());
             Assert.Equal(Character.player_alpha, resumed.character);
             Assert.True(resumed.creature.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void J35_CoinsAndCoresOfARunBecomeFruitCoresAtItsEndAndSpendingThemIsSavedAtOnce()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            var data = GameManager.GetManager<DataManager>();
+            data.Core = 5;
+            EnterForest(player);
+
+            // A chest's drop beside the player (TreasureChest.DropLoot raises these): 500 coins,
+            // of which a solo run gets 70% (350), and 2 fruit cores. Coins fly to the player; the
+            // player walks to the cores.
+            var statistic = GameManager.GetManager<StatisticManager>();
+            EventDispatcher.Instance.Raise(new CoinDropEvent(500, player.transform.position + Vector3.right));
+            EventDispatcher.Instance.Raise(new CoreDropEvent(2, player.transform.position + Vector3.right));
+            Assert.True(EngineHost.RunUntil(() => player.Coin == 350, 3f, Frame));
+            foreach (BossCore core in UnityEngine.Object.FindObjectsOfType<BossCore>())
+                WalkTo(player, core.transform.position, () => !core.gameObject.activeSelf, 3f);
+            Assert.Equal(2, statistic.onceCore);
+            Assert.Equal(350, statistic.onceGold);
+
+            // The run ends: its coins convert at 50 a core (350 / 50 = 7) and its 2 cores are
+            // added, 5 + 9 = 14. The game-over board counts the cores up from the 2 picked up, one
+            // for each 50 coins, after 5.5 s.
+            Shoot(player, 100f);
+            Assert.True(EngineHost.RunUntil(() => GameManager.GetManager<UIManager>().TopUI is UIGameOver, 2f, Frame));
+            Assert.Equal(14, data.Core);
+            var gameOver = (UIGameOver)GameManager.GetManager<UIManager>().TopUI;
+            Assert.Equal("350", gameOver.coinText.text);
+            Assert.Equal("002", gameOver.coreText.text);
+            EngineHost.Run(9f, Frame);
+            Assert.Equal("009", gameOver.coreText.text);
+
+            // Back in the Basement, the counter shows the balance while a spender (a talent, the
+            // Boss Rush entrance) charges 3: 11 at once, and on disk at once.
+            PickMenuButton(0);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement" && logic.IsGamePrepair(), 3f, Frame));
+            var ui = GameManager.GetManager<UIManager>();
+            ui.FruitCoreShow("Spender");
+            EngineHost.Step(Frame);
+            var counter = UnityEngine.Object.FindObjectOfType<UICoreCounter>();
+            Assert.Equal("14", counter.coreCount.text);
+            ClientManager.Instance.CostCore(logic.GetPlayers()[0].creature, 3);
+            EngineHost.Step(Frame);
+            Assert.Equal("11", counter.coreCount.text);
+            ui.FruitCoreHide("Spender");
+            Assert.False(counter.gameObject.activeSelf);
+
+            TestGame.Reset(rooms.dataDir);
+            Assert.Equal(11, GameManager.GetManager<DataManager>().Core);
+        }
+    }
+
+    // ---------------------------------------------------------------------------------------------
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void EachLevelMapHasItsRoomCountsABossStraightAboveItsPathAndOneSceneARoom()
+    {
+        TestGame.Reset();
+        var data = GameManager.GetManager<DataManager>();
+        // (main path rooms after the start, branch rooms): RandomMapGenerator.cs:22-39; each
+        // count is drawn between equal bounds (RandomMapGenerator.cs:60), so it is fixed.
+        var counts = new Dictionary<LevelCategory, (int main, int branch)>
+        {
+            { LevelCategory.Forest, (5, 3) },
+            { LevelCategory.Desert, (6, 4) },
+            { LevelCategory.SnowWorld, (6, 5) },
+            { LevelCategory.Mushroom, (6, 5) },
+            { LevelCategory.Final, (3, 0) },
+        };
+        foreach (var pair in counts)
+        {
+            for (int n = 0; n < 10; n++)
+            {
+                LevelMap map = RandomMapGenerator.Generate(pair.Key);
+                var rooms = map.nodes.Values.Where(x => !x.IsVirtual).ToList();
+                Assert.Equal(1 + pair.Value.main + pair.Value.branch, rooms.Count);
+                Assert.Equal(1 + pair.Value.main, rooms.Count(x => x.MainIndex > 0));
+
+                RoomNode start = map.nodes[Vector3Int.zero];
+                Assert.Equal(1, start.MainIndex);
+                Assert.Equal(new[] { Vector3Int.left }, start.lockDownDirs);
+
+                // The boss ends the main path, straight above the room before it, with the
+                // level's way out (a virtual room) straight above it.
+                RoomNode boss = Assert.Single(rooms, x => x.type == RoomCategory.Boss);
+                Assert.Equal(pair.Value.main + 1, boss.MainIndex);
+                Assert.Equal(pair.Value.main, map.nodes[boss.pos + Vector3Int.down].MainIndex);
+                RoomNode exit = Assert.Single(map.nodes.Values, x => x.IsVirtual);
+                Assert.Equal(boss.pos + Vector3Int.up, exit.pos);
+                Assert.NotNull(map.GetCorridor(boss, exit));
+
+                // A path of more than 4 rooms has its elite room second after the start.
+                var elites = rooms.Where(x => x.type == RoomCategory.Elite).ToList();
+                if (pair.Value.main > 4)
+                    Assert.Equal(3, Assert.Single(elites).MainIndex);
+                else
+                    Assert.Empty(elites);
+
+                // Every room has a scene of its level and type from the RoomScene table, no two
+                // the same.
+                foreach (RoomNode room in rooms)
+                    Assert.Contains(data.config.RoomScene, row => row.Key == room.sceneName && row.Level == pair.Key && row.Room == room.type);
+                Assert.Equal(rooms.Count, rooms.Select(x => x.sceneName).Distinct().Count());
+            }
+        }
+    }
+
+    [Fact]
+    public void MapDirectionsGoUpLeftDownRightAndAnExitLeadsTheWayItFaces()
+    {
+        TestGame.Reset();
+        // LevelMap.cs:14: up, left, down, right; a taken cell is left out.
+        var map = new LevelMap(LevelCategory.Forest);
+        map.AddRoomNode(new RoomNode(Vector3Int.zero));
+        Assert.Equal(new[] { Vector3Int.up, Vector3Int.left, Vector3Int.down, Vector3Int.right }, map.GetSurroundSpace(Vector3Int.zero));
+        map.AddRoomNode(new RoomNode(Vector3Int.up));
+        Assert.Equal(new[] { Vector3Int.left, Vector3Int.down, Vector3Int.right }, map.GetSurroundSpace(Vector3Int.zero));
+
+        // RoomExit.cs:277: an exit points into its room (Top gives (0,-1)); the room it leads to
+        // lies the other way. A diagonal gives no side.
+        Assert.Equal(new Vector3Int(0, -1, 0), RoomExit.GetInDirection(RoomExit.Location.Top));
+        Assert.Equal(Vector3Int.up, RoomExit.GetContraryInDirection(RoomExit.Location.Top));
+        Assert.Equal(Vector3Int.left, RoomExit.GetContraryInDirection(RoomExit.Location.Left));
+        Assert.Equal(RoomExit.Location.Bottom, RoomExit.GetLocationByDirection(new Vector3Int(0, -3, 0)));
+        Assert.Equal(RoomExit.Location.None, RoomExit.GetLocationByDirection(new Vector3Int(1, 1, 0)));
+    }
+
+    [Fact]
+    public void ABossRushRecordGoesToMoreStarsThenALowerTimeAndTeamsOfTwoKeepTheirOwn()
+    {
+        string dir = TestGame.Reset();
+        var data = GameManager.GetManager<DataManager>();
+        var solo = new[] { Character.player_alpha };
+        var duo = new[] { Character.player_alpha, Character.player_ponpon };
+
+        // DataManager.cs:290-292: none yet; with 2 stars in 90 s stored, 2 stars in 85 s replaces
+        // it and 1 star in 60 s does not; a tie in time does not; more stars do, however slow.
+        Assert.True(data.SetBossRushRecord(90f, solo, 2));
+        Assert.True(data.SetBossRushRecord(85f, solo, 2));
+        Assert.False(data.SetBossRushRecord(60f, solo, 1));
+        Assert.False(data.SetBossRushRecord(85f, solo, 2));
+        Assert.True(data.SetBossRushRecord(125.5f, solo, 3));
+        // DataManager.cs:304: any other team size is the couple record.
+        Assert.True(data.SetBossRushRecord(200f, duo, 0));
+
+        // Both are on disk for the next launch.
+        TestGame.Reset(dir);
+        data = GameManager.GetManager<DataManager>();
+        data.GetBossRushRecord(1, out float time, out Character[] characters, out int star);
+        Assert.Equal(125.5f, time);
+        Assert.Equal(solo, characters);
+        Assert.Equal(3, star);
+        data.GetBossRushRecord(2, out time, out characters, out star);
+        Assert.Equal(200f, time);
+        Assert.Equal(duo, characters);
+        Assert.Equal(0, star);
+        // The time is shown as minutes, seconds and hundredths: 125.5 s is 02:05:50, the
+        // hundredths smaller (GlobalFunction.cs:280).
+        Assert.Equal("02:05<size=-140>:50</size>", GlobalFunction.TimeToStringSpecial(125.5f));
+    }
+
+    [Fact]
+    public void FruitCoresGainedWaitForTheNextSaveWhileSpendingSavesAtOnceAndNeverGoesBelowZero()
+    {
+        // DataManager.cs:59-65.
+        string dir = TestGame.Reset();
+        GameManager.GetManager<DataManager>().Core = 30;
+        TestGame.Reset(dir);
+        var data = GameManager.GetManager<DataManager>();
+        Assert.Equal(0, data.Core);
+
+        data.Core = 30;
+        data.Core = 20;
+        TestGame.Reset(dir);
+        data = GameManager.GetManager<DataManager>();
+        Assert.Equal(20, data.Core);
+
+        // -5 is spending too, and stores 0.
+        data.Core = -5;
+        Assert.Equal(0, data.Core);
+        data.Core = 0;
+        TestGame.Reset(dir);
+        Assert.Equal(0, GameManager.GetManager<DataManager>().Core);
+    }
+
+    [Fact]
+    public void ARunsCoinsTurnIntoCoresAtFiftyACoreWithoutTheCoinsAPlayerDroppedAndPickedUpAgain()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            var data = GameManager.GetManager<DataManager>();
+            logic.StartGame();
+            // LogicManager.CoinToCore: the comment's example at the constant's rate of 50 (not the
+            // 100 it names): 250 coins and 3 cores give 5 + 3 = 8; 49 more coins make no core;
+            // coins a player dropped and picked up again do not count.
+            player.LootCoin(250, false);
+            player.LootCoin(49, false);
+            player.LootCoin(40, true);
+            player.LootCore(3);
+            data.Core = 10;
+            logic.CoinToCore();
+            Assert.Equal(18, data.Core);
+        }
+    }
+
+    [Fact]
+    public void OnlyAStartedSoloRunIsSavedOnLeavingARoom()
+    {
+        TestGame.Reset();
+        RoomScenes.Launch();
+        var data = GameManager.GetManager<DataManager>();
+        var logic = GameManager.GetManager<LogicManager>();
+        NetworkManager.singleton.StartHost();
+        Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 1f));
+
+        // A prepared run not yet started, and a local team of two, leave no round.
+        logic.PrepairGame();
+        data.SaveRound();
+        Assert.False(data.IsRoundExist);
+        logic.localTeamSize = 2;
+        logic.StartGame();
+        data.SaveRound();
+        Assert.False(data.IsRoundExist);
+
+        logic.localTeamSize = 1;
+        data.SaveRound();
+        Assert.True(data.IsRoundExist);
+    }
+
+    [Fact]
+    public void ADamagedRoundCannotBeContinuedAndIsDeletedAtTheNextSceneLoad()
+    {
+        string dir = TestGame.Reset();
+        // A round file whose level lost its map: the current room is nowhere.
+        var round = new SimpleJSON.JSONObject();
+        round["IsBossRush"] = false;
+        round["LevelManager"] = new SimpleJSON.JSONObject();
+        MultiPlatformFileIO.Save("ROUND_DATA", round, false);
+
+        TestGame.Reset(dir);
+        RoomScenes.Launch();
+        var data = GameManager.GetManager<DataManager>();
+        var logic = GameManager.GetManager<LogicManager>();
+        NetworkManager.singleton.StartHost();
+        Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 1f));
+        Assert.True(data.IsRoundExist);
+        var ui = GameManager.GetManager<UIManager>();
+        ui.OpenUIWindow(GlobalConstant.KeyUIHomeMenu);
+        var menu = Assert.IsType<UIHomeMenu>(ui.TopUI);
+        Assert.True(menu.allButtons[0].gameObject.activeSelf);
+
+        // Continue fails: the menu stays, without its Continue button, and no run starts
+        // (DataManager.cs:712-719).
+        PickMenuButton(0);
+        Assert.Same(menu, ui.TopUI);
+        Assert.False(menu.allButtons[0].gameObject.activeSelf);
+        Assert.False(data.IsRoundExist);
+        Assert.False(logic.IsGameStart());
+        Assert.Empty(logic.GetPlayers());
+
+        // The emptied round is written at the next scene load; the next launch has none.
+        SceneStorageManager.SharedInstance.LoadNewScene("Basement");
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 2f, Frame));
+        TestGame.Reset(dir);
+        Assert.False(GameManager.GetManager<DataManager>().IsRoundExist);
+    }
+
+    [Fact]
+    public void TheGameOverScreensSecondButtonGoesBackToTheBasementWithoutCharacters()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement(rooms);
+            var logic = GameManager.GetManager<LogicManager>();
+            EnterForest(player);
+            Shoot(player, 100f);
+            Assert.True(EngineHost.RunUntil(() => GameManager.GetManager<UIManager>().TopUI is UIGameOver, 2f, Frame));
+
+            // Back: the Basement with the intro, a new host, no characters, no run.
+            PickMenuButton(1);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
+            Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null && !BasementScene.WillShowIntro, 3f, Frame));
+            Assert.Empty(logic.GetPlayers());
+            Assert.False(logic.IsGamePrepair());
+            Assert.True(logic.IsGameOver());
+            Assert.Null(GameManager.GetManager<UIManager>().TopUI);
         }
     }
 
@@ -303,6 +652,28 @@ public class RunJobTests
         emitter.range = 5;
         emitter.Init(-1, Faction.Monster);
         emitter.Emit(Vector2.left);
+    }
+
+    /// <summary>
+    /// Holds Attack with the fire stick of a pad pushed toward a point until the condition holds.
+    /// </summary>
+    static bool FireAt(PlayerObject player, Vector3 target, Func<bool> condition, float maxSeconds)
+    {
+        Vector2 dir = ((Vector2)(target - player.Center.position)).normalized;
+        EngineHost.SetAxis(0, "Fire Horizontal", dir.x, Rewired.ControllerType.Joystick);
+        EngineHost.SetAxis(0, "Fire Vertical", dir.y, Rewired.ControllerType.Joystick);
+        EngineHost.SetButton(0, "Attack", true, Rewired.ControllerType.Joystick);
+        try
+        {
+            return EngineHost.RunUntil(condition, maxSeconds, Frame);
+        }
+        finally
+        {
+            EngineHost.SetButton(0, "Attack", false, Rewired.ControllerType.Joystick);
+            EngineHost.SetAxis(0, "Fire Horizontal", 0f, Rewired.ControllerType.Joystick);
+            EngineHost.SetAxis(0, "Fire Vertical", 0f, Rewired.ControllerType.Joystick);
+            EngineHost.Step(Frame);
+        }
     }
 
     /// <summary>Presses and releases an action of player 0; the release is seen a frame later.</summary>
@@ -429,7 +800,7 @@ public class RunJobTests
             }
             if (name == "BossRushEnding")
             {
-                OnScene?.Invoke(name);
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UIBossRushClear"));
                 return;
             }
             MakeTerrain();
@@ -448,6 +819,10 @@ public class RunJobTests
                 exits[location] = MakeExit(location);
             if (name == "EndingRoom")
                 MakeFinalGrass(new Vector3(0, 2f));
+            if (name == "ToBossRushRoom")
+                MakeStartGameTrigger(new Vector3(0, ExitY - 1.5f), true);
+            if (name == "BossRushRoom")
+                MakeBossRushRoom(EnemyType.Ahpple, new Vector3(0, 2f));
             if (name == "Basement")
             {
                 MakeStartGameTrigger(new Vector3(0, -ExitY + 1.5f), false);
@@ -552,6 +927,36 @@ public class RunJobTests
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UIGameClear"), grass.ending.transform);
             go.SetActive(true);
             return grass;
+        }
+
+        /// <summary>
+        /// The Boss Rush room with one wave: one monster of this type at this place.
+        /// </summary>
+        static BossRushRoom MakeBossRushRoom(EnemyType type, Vector3 position)
+        {
+            var go = new GameObject("BossRushRoom");
+            go.SetActive(false);
+            go.AddComponent<NetworkIdentity>();
+            var room = go.AddComponent<BossRushRoom>();
+            var layer = Child<EnemySpawnLayer>(go, "Layer1");
+            var spawn = Child<EnemySpawn>(layer.gameObject, "Spawn");
+            spawn.transform.position = position;
+            spawn.type = type;
+            spawn.addedTypes = new EnemyType[0];
+            room.layers = new[] { layer };
+            room.roundStartAni = Child<RectTransform>(go, "RoundStart").gameObject;
+            room.roundStartAni.SetActive(false);
+            room.clearAni = Child<RectTransform>(go, "Clear").gameObject;
+            room.clearAni.SetActive(false);
+            room.numberImage = Child<UnityEngine.UI.Image>(room.roundStartAni, "Number");
+            room.bossIcons = new List<GameObject> { Child<RectTransform>(room.roundStartAni, "Boss").gameObject };
+            room.leaderIcons = new List<GameObject> { Child<RectTransform>(room.roundStartAni, "Leader").gameObject };
+            room.rounds = new[] { new RoundSetting { numberSprite = Resources.Load<Sprite>("Textures/BossRush/round_1"), enemyCount = new Vector2Int(0, 1) } };
+            room.winCamera = Child<Cinemachine.CinemachineVirtualCamera>(go, "WinCamera");
+            room.winCamera.gameObject.SetActive(false);
+            go.SetActive(true);
+            NetworkServer.Spawn(go);
+            return room;
         }
 
         /// <summary>
