@@ -38,14 +38,14 @@ public class LootJobTests
         // A tap on a weapon lying beside the player takes it in hand; the pistol goes to slot 2.
         Weapon pistol = player.CurrentWeapon;
         Weapon first = Place(loot.GenerateWeaponLoot(0, 0, 0), player, 0.8f).GetComponent<Weapon>();
-        Press(player);
+        Press();
         Assert.Equal(new[] { first, pistol }, player.weaponList);
         Assert.Same(player, first.owner);
 
         // With two weapons held, the next one replaces the one in hand, which is dropped at the
         // player's feet and can be picked up again.
         Weapon second = Place(loot.GenerateWeaponLoot(0, 0, 0), player, 0.8f).GetComponent<Weapon>();
-        Press(player);
+        Press();
         Assert.Equal(new[] { second, pistol }, player.weaponList);
         Assert.Null(first.owner);
         Assert.True(first.GetComponent<LootObject>().enabled);
@@ -60,7 +60,7 @@ public class LootJobTests
 
         // With only the pistol held, holding on a weapon does not sell it; releasing picks it up.
         Weapon onGround = Place(loot.GenerateWeaponLoot(0, 0, 0), player, 0.8f).GetComponent<Weapon>();
-        Press(player, 2.5f);
+        Press(2.5f);
         Assert.Equal(0, player.Coin);
         Assert.Same(onGround, player.CurrentWeapon);
 
@@ -69,7 +69,7 @@ public class LootJobTests
         Weapon sold = Place(loot.GenerateWeaponLoot(0, 0, 0), player, 0.8f).GetComponent<Weapon>();
         sold.price = 100;
         sold.InitalStarRate = 2;
-        Press(player, 2.5f);
+        Press(2.5f);
         Assert.False(sold.gameObject.activeSelf);
         Assert.Equal(2, player.weaponList.Count);
         Assert.DoesNotContain(sold, player.weaponList);
@@ -85,27 +85,27 @@ public class LootJobTests
 
         // Items are taken on the press itself. Candy heals its healValue (4).
         GameObject candy = Place(loot.GenerateItem("Candy"), player, 0.8f);
-        Press(player);
+        Press();
         Assert.Equal(7, player.CurrentHp);
         Assert.False(candy.activeSelf);
 
         // The shield item gives exactly one shield point.
         float shield = player.CurrentShield;
         Place(loot.GenerateItem("HealShieldItem"), player, 0.8f);
-        Press(player);
+        Press();
         Assert.Equal(shield + 1, player.CurrentShield);
 
         // The buff-count item adds a chip slot to the 4 a player starts with.
         Place(loot.GenerateItem("AddBuffCountItem"), player, 0.8f);
-        Press(player);
+        Press();
         Assert.Equal(5, player.weaponBuffCountMax);
 
         // A chip item goes to the first free chip slot at level 1; a second of the same kind
         // merges into it (level 2) instead of taking a slot.
         Place(loot.GenerateChestWeaponBuffItem("weaponBuff_addDamage"), player, 0.8f);
-        Press(player);
+        Press();
         Place(loot.GenerateChestWeaponBuffItem("weaponBuff_addDamage"), player, 0.8f);
-        Press(player);
+        Press();
         BuffAddWeaponBuff[] slots = player.GetBuffWeaponBuffs();
         Assert.Equal(5, slots.Length);
         Assert.Equal("weaponBuff_addDamage", slots[0].BuffKey);
@@ -158,7 +158,7 @@ public class LootJobTests
         Assert.True(chest.CanInteractive(player));
 
         // Releasing Interaction starts the open animation; the chest cannot be opened twice.
-        Press(player);
+        Press();
         Assert.Contains(chestGO.GetComponent<Animator>().parameters, p => p.name == "open");
         Assert.False(chest.CanInteractive(player));
 
@@ -191,12 +191,12 @@ public class LootJobTests
 
         // Paying may not bring HP to 0: with 4 HP the chest stays shut.
         player.CurrentHp = 4;
-        Press(player);
+        Press();
         Assert.Equal(4, player.CurrentHp);
         Assert.True(chest.CanInteractive(player));
 
         player.CurrentHp = 8;
-        Press(player);
+        Press();
         Assert.Equal(4, player.CurrentHp);
         Assert.False(chest.CanInteractive(player));
     }
@@ -221,7 +221,7 @@ public class LootJobTests
         CenterShow stand = onSale[0].GetComponentInParent<CenterShow>();
         Stand(player, onSale[0]);
         Assert.Equal(weapon.price.ToString(), PanelText("PanelPrice"));
-        Press(player);
+        Press();
         Assert.Equal(100 - weapon.price, player.Coin);
         Assert.Same(weapon, player.CurrentWeapon);
         Assert.False(onSale[0].enabled);
@@ -238,7 +238,7 @@ public class LootJobTests
 
         player.LootCoin(slotItem.price - 1, false);
         Stand(player, onSale[3]);
-        Press(player);
+        Press();
         Assert.Equal(slotItem.price - 1, player.Coin);
         Assert.Equal(4, player.weaponBuffCountMax);
         Assert.True(onSale[3].enabled);
@@ -248,7 +248,7 @@ public class LootJobTests
         Stand(player, onSale[4]);
         Stand(player, onSale[3]);
         Assert.Equal("0", PanelText("PanelPrice"));
-        Press(player);
+        Press();
         Assert.Equal(slotItem.price - 1, player.Coin);
         Assert.Equal(5, player.weaponBuffCountMax);
         Assert.False(onSale[3].enabled);
@@ -270,14 +270,14 @@ public class LootJobTests
             s.outPosition = Child(s, "Out", new Vector3(0, -0.5f, 0));
         });
         player.LootCoin(20, false);
-        Press(player);
+        Press();
         Assert.Equal(5, player.Coin);
         HealItem candy = null;
         Assert.True(EngineHost.RunUntil(() => (candy = Object.FindObjectsOfType<HealItem>().FirstOrDefault(c => c.GetComponent<LootObject>().enabled)) != null, 2f, Frame));
         Assert.True((candy.transform.position - (seller.outPosition.transform.position + new Vector3(0, -1.5f, 0))).magnitude < 0.05f);
 
         // With 5 coins left a second press buys nothing.
-        Press(player);
+        Press();
         EngineHost.Run(1f, Frame);
         Assert.Equal(5, player.Coin);
         Assert.Single(Object.FindObjectsOfType<HealItem>(), c => c.gameObject.activeInHierarchy);
@@ -289,11 +289,11 @@ public class LootJobTests
         {
             s.outPosition = Child(s, "Out", new Vector3(0, -0.5f, 0));
         });
-        Press(player);
+        Press();
         Assert.Equal(6, player.CurrentHp);
         Assert.True(EngineHost.RunUntil(() => player.Coin == 35, 4f, Frame));
         player.CurrentHp = 2;
-        Press(player);
+        Press();
         EngineHost.Run(2f, Frame);
         Assert.Equal(2, player.CurrentHp);
         Assert.Equal(35, player.Coin);
@@ -325,7 +325,7 @@ public class LootJobTests
         {
             int price = 20 + 20 * spins;
             Assert.Equal(price, seller.price);
-            Press(player);
+            Press();
             coins -= price;
             Assert.Equal(coins, player.Coin);
             EngineHost.Run(4.2f, 0.1f);
@@ -346,7 +346,7 @@ public class LootJobTests
             seller.DropOutItem();
             coins += Mathf.Clamp(spins, 2, 6);
             Assert.True(EngineHost.RunUntil(() => player.Coin == coins, 3f, Frame));
-            Press(player);
+            Press();
             Assert.Equal(coins, player.Coin);
             break;
         }
@@ -368,7 +368,9 @@ public class LootJobTests
         player.LootBuffWeaponBuff(new BuffAddWeaponBuff(offer.Key, 1, -1), -1);
         player.LootCoin(100, false);
 
-        Press(player);
+        // The press opens the tab window on the pack tab in sell mode: the tab headers are hidden,
+        // the seller's five chips are on offer with their prices, and the cursor is on the first.
+        Press();
         UITab tab = Object.FindObjectOfType<UITab>();
         UIPack pack = Object.FindObjectOfType<UIPack>();
         Assert.Same(tab, GameManager.GetManager<UIManager>().TopUI);
@@ -376,43 +378,197 @@ public class LootJobTests
         Assert.False(tab.itemGOs[0].activeSelf);
         UIPackSellArea area = pack.uiPackSellArea;
         Assert.True(area.isActiveAndEnabled);
-        Console.WriteLine("offers " + string.Join(",", seller.weaponBuffs.Select(b => b.Key + ":" + b.Price)));
-        Console.WriteLine("cells " + string.Join(",", area.ItemList.Select(i => i.priceText.text + "/" + i.icon.gameObject.activeSelf)));
-        Console.WriteLine("hl " + pack.highlightSign1P.gameObject.activeSelf);
-        UISubmit();
-        Console.WriteLine("coin " + player.Coin + " slot0 " + player.GetBuffWeaponBuffs()[0]?.Level);
-        Console.WriteLine("cells " + string.Join(",", area.ItemList.Select(i => i.priceText.text + "/" + i.icon.gameObject.activeSelf)));
+        Assert.Equal(seller.weaponBuffs.Select(b => b.Price.ToString()), area.ItemList.Select(i => i.priceText.text));
+        Assert.True(area.ItemList[0].highlightGO.activeSelf);
+
+        // Confirming buys it: the price is paid, the chip merges into the same chip in the
+        // player's slots (level 2) and its cell is left empty.
+        Tap("UISubmit");
+        Assert.Equal(100 - offer.Price, player.Coin);
+        BuffAddWeaponBuff[] slots = player.GetBuffWeaponBuffs();
+        Assert.Equal(offer.Key, slots[0].BuffKey);
+        Assert.Equal(2, slots[0].Level);
+        Assert.Null(slots[1]);
+        Assert.Null(seller.weaponBuffs[0]);
+        Assert.False(area.ItemList[0].icon.gameObject.activeSelf);
+        Assert.False(area.ItemList[0].priceText.gameObject.activeSelf);
+
+        // Cancel with nothing held closes the window and the game goes on.
+        Tap("UICancel");
+        Assert.Null(GameManager.GetManager<UIManager>().TopUI);
+        Assert.False(tab.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
     }
 
+    // ---------------------------------------------------------------------------------------------
+    // J26 Manage weapon-buff chips in the pack tab.
+
     [Fact]
-    public void ProbeJ26()
+    public void J26_InThePackTabAChipIsMovedFromTheInventoryToAWeaponSlotWithTheUIActions()
     {
         PlayerObject player = StartRun();
         ClientManager.Instance.PutInInventory(new BuffAddWeaponBuff("weaponBuff_addForce", 1, -1));
+
+        // Map opens the tab window on the pack tab, with the cursor on the player's first chip
+        // slot; 4 of the 9 slots are owned, the others are locked.
         Tap("Map");
         UIPack pack = Object.FindObjectOfType<UIPack>();
         Assert.True(pack.isActiveAndEnabled);
-        Dump(pack);
+        UIPackBuffSlot slots = pack.GetComponentInChildren<UIPackBuffSlot>();
+        UIPackInventory inventory = pack.uiPackInventory;
+        Assert.True(slots.ItemList[0].highlightGO.activeSelf);
+        Assert.Equal(new[] { false, false, false, false, true, true, true, true, true }, slots.ItemList.Select(i => i.lockGO.activeSelf));
+        Assert.Equal("0/4", slots.slotCountText.text);
+        Assert.True(inventory.ItemList[0].icon.gameObject.activeSelf);
+        Assert.Equal("Lv1", inventory.ItemList[0].levelText.text);
+        Assert.Equal("1/32", inventory.countText.text);
+
+        // Down twice: the first step stays in the slots, the second passes the locked row and
+        // enters the inventory on its first cell. Submit picks the chip up (its cell fades).
         Push("UIVertical", -1);
-        Dump(pack);
+        Assert.True(slots.ItemList[3].highlightGO.activeSelf);
         Push("UIVertical", -1);
-        Dump(pack);
+        Assert.True(inventory.ItemList[0].highlightGO.activeSelf);
+        Tap("UISubmit");
+        Assert.True(pack.selectSign1P.gameObject.activeSelf);
+        Assert.True(inventory.ItemList[0].icon.color.a < 1f);
+
+        // Up goes back to the chip slots; Submit puts the chip on the slot under the cursor.
         Push("UIVertical", 1);
-        Dump(pack);
-        UISubmit();
-        Dump(pack);
-        Push("UIVertical", 1);
-        Dump(pack);
-        UISubmit();
-        Dump(pack);
-        Console.WriteLine("slot " + string.Join(",", player.GetBuffWeaponBuffs().Select(b => b == null ? "-" : b.BuffKey + b.Level)) + " weapon chips " + player.CurrentWeapon.GetIncreaseWeaponBuffs().Length);
+        int target = slots.ItemList.FindIndex(i => i.highlightGO.activeSelf);
+        Assert.InRange(target, 0, 3);
+        Tap("UISubmit");
+        Assert.False(pack.selectSign1P.gameObject.activeSelf);
+        Assert.Equal("weaponBuff_addForce", player.GetBuffWeaponBuffs()[target].BuffKey);
+        Assert.Null(GameManager.GetManager<LogicManager>().GetInventory().buffs[0]);
+        Assert.True(slots.ItemList[target].icon.gameObject.activeSelf);
+        Assert.Equal("Lv1", slots.ItemList[target].levelText.text);
+        Assert.Equal("1/4", slots.slotCountText.text);
+        Assert.False(inventory.ItemList[0].icon.gameObject.activeSelf);
+        Assert.Equal("0/32", inventory.countText.text);
+        // A slotted chip works on the weapons the player holds.
+        Assert.Single(player.CurrentWeapon.GetIncreaseWeaponBuffs());
     }
 
-    static void Dump(UIPack pack)
+    // ---------------------------------------------------------------------------------------------
+    // J27 View run info.
+
+    [Fact]
+    public void J27_TheInfoTabShowsBothPlayersCardsAndTheRunsCoresAndStars()
     {
-        foreach (var c in pack.GetComponentsInChildren<UIPackChild>())
-            Console.WriteLine(c.GetType().Name + ": " + string.Join("", c.ItemList.Select(i => (i.highlightGO.activeSelf ? "H" : "") + (i.icon.gameObject.activeSelf ? "I" + i.levelText.text : "") + (i.lockGO.activeSelf ? "L" : "") + (i.icon.color.a < 1 ? "S" : "") + "|")) + " " + c.GetComponentsInChildren<Text>().Where(t => t.transform.parent == c.transform).Select(t => t.text).FirstOrDefault());
-        Console.WriteLine("--");
+        PlayerObject[] players = StartRun(2);
+        EventDispatcher.Instance.Raise(new CoreDropEvent(3, players[0].transform.position));
+        Assert.True(EngineHost.RunUntil(() => OnceData().core == 3, 4f, Frame));
+
+        // Map opens the pack tab; the next-tab action goes on to the info tab.
+        Tap("Map");
+        UIPack pack = Object.FindObjectOfType<UIPack>();
+        Push("UINext", 1);
+        UIInfo info = Object.FindObjectOfType<UIInfo>();
+        Assert.True(info.isActiveAndEnabled);
+        Assert.False(pack.isActiveAndEnabled);
+
+        // Two local players use the second layout: one card each, in player order.
+        UIInfoPlayer[] cards = info.GetComponentsInChildren<UIInfoPlayer>();
+        Assert.Equal(2, cards.Length);
+        Assert.Equal("player_alpha_name", cards.Single(c => c.transform.parent.name == "PlayerOne").nameText.Term);
+        Assert.Equal("player_ponpon_name", cards.Single(c => c.transform.parent.name == "PlayerTwo").nameText.Term);
+        Assert.All(cards, c => Assert.Equal("Layout2P", c.transform.parent.parent.name));
+
+        // The run's cores looted so far, no kills, no hard modes and so no stars.
+        Assert.Equal("3", info.uiInfoGame.coreText.text);
+        Assert.Equal("0", info.uiInfoGame.killText.text);
+        Assert.True(info.uiInfoHardMode.emptySign.activeSelf);
+        Assert.False(info.uiInfoStar.starGO.activeSelf);
+    }
+
+    // ---------------------------------------------------------------------------------------------
+    // Rules the chip jobs rest on.
+
+    [Fact]
+    public void ChipsBelowLevelThreeMergeAndOthersTakeTheAskedOrFirstFreeSlot()
+    {
+        PlayerObject player = StartRun();
+        Inventory inventory = GameManager.GetManager<LogicManager>().GetInventory();
+        int levelUpAt = -1;
+        inventory.OnWeaponBuffLevelUp += (buff, index) => levelUpAt = index;
+
+        // Inventory.PutInBuff: an asked slot is used when it is free.
+        inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addDamage", 1, -1), 5);
+        Assert.Equal(5, inventory.buffs[5].Index);
+
+        // The same chip below level 3 merges into the first match below level 3, whatever slot
+        // is asked; the level-up names the slot of the merged chip.
+        inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addDamage", 1, -1), 0);
+        Assert.Equal(2, inventory.buffs[5].Level);
+        Assert.Null(inventory.buffs[0]);
+        Assert.Equal(5, levelUpAt);
+
+        // A level-2 chip adds one level (3) and what is left of it (level 1) goes on: no match is
+        // below 3 any more, so it takes the first free slot.
+        inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addDamage", 2, -1));
+        Assert.Equal(3, inventory.buffs[5].Level);
+        Assert.Equal(1, inventory.buffs[0].Level);
+
+        // A level-3 chip never merges, and an asked slot that is taken gives the first free one.
+        inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addDamage", 3, -1), 5);
+        Assert.Equal(3, inventory.buffs[1].Level);
+
+        // When all 32 slots are full, a further chip is lost.
+        while (inventory.buffs.Any(b => b == null))
+        {
+            inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addForce", 3, -1));
+        }
+        inventory.PutInBuff(new BuffAddWeaponBuff("weaponBuff_addRange", 1, -1));
+        Assert.DoesNotContain(inventory.buffs, b => b.BuffKey == "weaponBuff_addRange");
+
+        // A player's chip slots follow the same rule, and a chip that finds them all taken goes
+        // to the shared inventory.
+        inventory.Reset();
+        for (int i = 0; i < 4; i++)
+        {
+            player.LootBuffWeaponBuff(new BuffAddWeaponBuff("weaponBuff_addForce", 3, -1));
+        }
+        player.LootBuffWeaponBuff(new BuffAddWeaponBuff("weaponBuff_addRange", 3, -1));
+        Assert.All(player.GetBuffWeaponBuffs(), b => Assert.Equal("weaponBuff_addForce", b.BuffKey));
+        Assert.Equal("weaponBuff_addRange", inventory.buffs[0].BuffKey);
+    }
+
+    [Fact]
+    public void TheWalletShootsGoldForTenCoinsWhenRichSilverForOneAndSlowerWhenBroke()
+    {
+        PlayerObject player = StartRun();
+        // The wallet has no config row yet, so it is made from its prefab as loot would be.
+        GameObject walletGO = Object.Instantiate(Resources.Load<GameObject>("Weapon/Wallet"));
+        NetworkServer.Spawn(walletGO);
+        walletGO.GetComponent<LootObject>().enabled = true;
+        Place(walletGO, player, 0.8f);
+        Press();
+        Wallet wallet = walletGO.GetComponent<Wallet>();
+        Assert.Same(wallet, player.CurrentWeapon);
+        BulletCoin coinPrefab = wallet.damageEntity1.GetComponent<BulletCoin>();
+
+        // Wallet.cs:43: gold comes with chance coins/500 and needs more than 10 coins; it costs 10,
+        // a silver shot costs 1. 600 coins always shoot gold.
+        player.Coin = 600;
+        Shoot();
+        Assert.Equal(590, player.Coin);
+        Assert.Same(coinPrefab.goldSprite, Object.FindObjectsOfType<BulletCoin>().Single().spriteRenderer.sprite);
+
+        // 10 coins are not more than 10: silver.
+        EngineHost.Run(0.5f, Frame);
+        player.Coin = 10;
+        Shoot();
+        Assert.Equal(9, player.Coin);
+        Assert.Same(coinPrefab.sliverSprite, Object.FindObjectsOfType<BulletCoin>().Single().spriteRenderer.sprite);
+
+        // Out of coins it shoots plain pellets, every 0.5 s, for free.
+        EngineHost.Run(0.5f, Frame);
+        player.Coin = 0;
+        Shoot();
+        Assert.Equal(0, player.Coin);
+        Assert.Same(wallet.damageEntity2, wallet.damageEntity);
+        Assert.Equal(0.5f, wallet.AttackInterval);
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -457,14 +613,11 @@ public class LootJobTests
     }
 
     /// <summary>
-    /// Presses the Interaction button of the player's Rewired player, holds it, and releases it.
+    /// Presses player 1's Interaction button, holds it, and releases it.
     /// </summary>
-    static void Press(PlayerObject player, float hold = 0.1f)
+    static void Press(float hold = 0.1f)
     {
-        EngineHost.SetButton(0, "Interaction", true);
-        EngineHost.Run(hold, Frame);
-        EngineHost.SetButton(0, "Interaction", false);
-        EngineHost.Run(0.2f, Frame);
+        Tap("Interaction", hold);
     }
 
     /// <summary>
@@ -532,20 +685,27 @@ public class LootJobTests
         return panel.GetComponentInChildren<Text>().text;
     }
 
-    static void Tap(string action)
+    /// <summary>
+    /// A short press of Attack: one shot.
+    /// </summary>
+    static void Shoot()
     {
-        EngineHost.SetButton(0, action, true);
+        EngineHost.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(8, 8, 0));
+        EngineHost.SetButton(0, "Attack", true);
         EngineHost.Run(0.1f, Frame);
-        EngineHost.SetButton(0, action, false);
+        EngineHost.SetButton(0, "Attack", false);
         EngineHost.Run(0.3f, Frame);
     }
 
-    static void Axis(string action, float value, float seconds)
+    /// <summary>
+    /// Presses a button of player 1 (Rewired player 0), holds it, and releases it.
+    /// </summary>
+    static void Tap(string action, float hold = 0.1f)
     {
-        EngineHost.SetAxis(0, action, value);
-        EngineHost.Run(seconds, Frame);
-        EngineHost.SetAxis(0, action, 0);
-        EngineHost.Run(0.1f, Frame);
+        EngineHost.SetButton(0, action, true);
+        EngineHost.Run(hold, Frame);
+        EngineHost.SetButton(0, action, false);
+        EngineHost.Run(0.3f, Frame);
     }
 
     /// <summary>
@@ -557,14 +717,6 @@ public class LootJobTests
         EngineHost.Run(0.05f, Frame);
         EngineHost.SetAxis(0, action, 0);
         EngineHost.Run(0.25f, Frame);
-    }
-
-    static void UISubmit()
-    {
-        EngineHost.SetButton(0, "UISubmit", true);
-        EngineHost.Run(0.1f, Frame);
-        EngineHost.SetButton(0, "UISubmit", false);
-        EngineHost.Run(0.3f, Frame);
     }
 
     static int ActiveCoins(string prefab)

@@ -5,7 +5,6 @@ using System.Reflection;
 using Mirror;
 using NorbeVex;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using Xunit;
@@ -17,7 +16,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             var level = GameManager.GetManager<LevelManager>();
 
@@ -32,6 +31,8 @@ public class RunJobTests
             Assert.InRange(player.transform.position.x, -RoomScenes.ExitX + 2f, -RoomScenes.ExitX + 4f);
             foreach (RoomExit exit in rooms.exits.Values)
                 Assert.Equal(start.connectDirs.Contains(RoomExit.GetContraryInDirection(exit.exitLocation)), exit.enabled);
+            // The way back to the Basement (left, the start room's lockdown side) stays shut.
+            Assert.False(rooms.exits[RoomExit.Location.Left].GetComponent<BoxCollider2D>().isTrigger);
 
             // The shortest way to the boss, room by room; each exit leads to the room the map
             // has on that side.
@@ -42,12 +43,20 @@ public class RunJobTests
                 Assert.Same(path[i], level.CurrentRoom);
                 Assert.True(path[i - 1].HadLoad);
                 Assert.True(path[i].HadExplored);
+                if (i == 1)
+                {
+                    // A room gone back to comes back as it was left (its stored state).
+                    GoToNeighbour(player, rooms, start);
+                    Assert.True(SceneStorageManager.SharedInstance.NeedDeserialize);
+                    Assert.Equal(start.sceneName, SceneManager.GetActiveScene().name);
+                    GoToNeighbour(player, rooms, path[1]);
+                }
             }
 
             // The map (Map button, then one tab back from the pack) shows the explored rooms, the
             // current one framed and the rooms passed through marked.
             Press("Map");
-            var tab = Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
+            Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
             EngineHost.SetAxis(0, "UINext", -1);
             EngineHost.Step(Frame);
             EngineHost.SetAxis(0, "UINext", 0);
@@ -85,7 +94,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             EnterForest(player);
 
@@ -118,7 +127,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             var level = GameManager.GetManager<LevelManager>();
             var data = GameManager.GetManager<DataManager>();
@@ -136,21 +145,14 @@ public class RunJobTests
             WaitForEntry();
             var grass = UnityEngine.Object.FindObjectOfType<FinalGrass>();
 
-            // Shots at the grass, each more than minHurtDuration after the last, count down its
-            // maxCount of 3; the third makes it burst, which finishes the run.
+            // The pistol fires every 0.3 s, but only hits more than minHurtDuration (0.5 s) apart
+            // count down the grass's maxCount of 3: the third counted hit, a second or more after
+            // the first, makes it burst, which finishes the run and shows the result board.
             Assert.True(WalkTo(player, grass.transform.position + Vector3.down * 3f, () => Mathf.Abs(player.transform.position.x - grass.transform.position.x) < 0.2f, 3f));
-            EngineHost.SetAxis(0, "Fire Vertical", 1f, Rewired.ControllerType.Joystick);
-            for (int shot = 0; shot < 3; shot++)
-            {
-                EngineHost.SetButton(0, "Attack", true, Rewired.ControllerType.Joystick);
-                EngineHost.Run(0.1f, Frame);
-                EngineHost.SetButton(0, "Attack", false, Rewired.ControllerType.Joystick);
-                EngineHost.Step(Frame);
-                Console.WriteLine("bullets " + UnityEngine.Object.FindObjectsOfType<Bullet>().Length + " player " + player.transform.position + " grass " + grass.transform.position + " count " + typeof(FinalGrass).GetField("currentCount", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(grass) + " weapon " + player.CurrentWeapon + " face " + player.faceDirection + " disabled " + player.GetComponent<PlayerController>().isDisableValue + " can " + player.CurrentWeapon.CanAttack() + " humanCan " + player.CanAttack() + " top " + GameManager.GetManager<UIManager>().TopUI + " alive " + player.isAlive + " stun " + player.isStun);
-                EngineHost.Run(0.6f, Frame);
-            }
-            EngineHost.SetAxis(0, "Fire Vertical", 0f, Rewired.ControllerType.Joystick);
-            var clear = Assert.IsType<UIGameClear>(GameManager.GetManager<UIManager>().TopUI);
+            float firstShot = Time.time;
+            Assert.True(FireAt(player, grass.transform.position, () => GameManager.GetManager<UIManager>().TopUI is UIGameClear, 3f));
+            Assert.True(Time.time - firstShot >= 1f);
+            Assert.IsType<UIGameClear>(GameManager.GetManager<UIManager>().TopUI);
             Assert.False(logic.IsGameStart());
             Assert.True(data.PassGame);
             Assert.Equal(1, data.GetPassGameCount(0));
@@ -179,7 +181,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             var level = GameManager.GetManager<LevelManager>();
             var data = GameManager.GetManager<DataManager>();
@@ -233,7 +235,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var level = GameManager.GetManager<LevelManager>();
             EnterForest(player);
             RoomNode first = level.CurrentRoom;
@@ -245,9 +247,6 @@ public class RunJobTests
             Press("Menu");
             Assert.IsType<UIPause>(GameManager.GetManager<UIManager>().TopUI);
             PickMenuButton(3);
-            Console.WriteLine("top " + GameManager.GetManager<UIManager>().TopUI + " started " + GameManager.GetManager<LogicManager>().IsGameStart() + " scale " + Time.timeScale);
-            EngineHost.Run(1f, Frame);
-            Console.WriteLine("scene " + SceneManager.GetActiveScene().name + " loading " + SceneStorageManager.SharedInstance.IsLoading);
             Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
             EngineHost.Run(0.2f, Frame);
             Assert.Empty(GameManager.GetManager<LogicManager>().GetPlayers());
@@ -282,7 +281,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             var data = GameManager.GetManager<DataManager>();
             data.Core = 5;
@@ -312,8 +311,9 @@ public class RunJobTests
             EngineHost.Run(9f, Frame);
             Assert.Equal("009", gameOver.coreText.text);
 
-            // Back in the Basement, the counter shows the balance while a spender (a talent, the
-            // Boss Rush entrance) charges 3: 11 at once, and on disk at once.
+            // Restarted in the Basement, the counter shows the balance while a spender (a talent,
+            // the Boss Rush entrance: ClientManager.CostCore) charges 3: 11 at once, and on disk
+            // at once.
             PickMenuButton(0);
             Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement" && logic.IsGamePrepair(), 3f, Frame));
             var ui = GameManager.GetManager<UIManager>();
@@ -372,12 +372,24 @@ public class RunJobTests
                 Assert.Equal(boss.pos + Vector3Int.up, exit.pos);
                 Assert.NotNull(map.GetCorridor(boss, exit));
 
-                // A path of more than 4 rooms has its elite room second after the start.
+                // A path of more than 4 rooms has its elite room second after the start. Its other
+                // fight rooms are common rooms of 1 or 2 enemy groups: 1 in the first, 2 each in
+                // the Final level.
                 var elites = rooms.Where(x => x.type == RoomCategory.Elite).ToList();
                 if (pair.Value.main > 4)
                     Assert.Equal(3, Assert.Single(elites).MainIndex);
                 else
                     Assert.Empty(elites);
+                foreach (RoomNode room in rooms.Where(x => x.MainIndex > 1 && x.type != RoomCategory.Boss && x.type != RoomCategory.Elite))
+                {
+                    Assert.Equal(RoomCategory.Common, room.type);
+                    if (pair.Key == LevelCategory.Final)
+                        Assert.Equal(2, room.EnemySpawnNumber);
+                    else if (room.MainIndex == 2)
+                        Assert.Equal(1, room.EnemySpawnNumber);
+                    else
+                        Assert.InRange(room.EnemySpawnNumber, 1, 2);
+                }
 
                 // Every room has a scene of its level and type from the RoomScene table, no two
                 // the same.
@@ -461,7 +473,6 @@ public class RunJobTests
         // -5 is spending too, and stores 0.
         data.Core = -5;
         Assert.Equal(0, data.Core);
-        data.Core = 0;
         TestGame.Reset(dir);
         Assert.Equal(0, GameManager.GetManager<DataManager>().Core);
     }
@@ -471,7 +482,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             var data = GameManager.GetManager<DataManager>();
             logic.StartGame();
@@ -489,7 +500,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void OnlyAStartedSoloRunIsSavedOnLeavingARoom()
+    public void TheRoundIsCapturedOnlyForAStartedSoloRun()
     {
         TestGame.Reset();
         RoomScenes.Launch();
@@ -555,7 +566,7 @@ public class RunJobTests
     {
         using (var rooms = new RoomScenes())
         {
-            PlayerObject player = StartInBasement(rooms);
+            PlayerObject player = StartInBasement();
             var logic = GameManager.GetManager<LogicManager>();
             EnterForest(player);
             Shoot(player, 100f);
@@ -579,7 +590,7 @@ public class RunJobTests
     /// A fresh game in the Basement as a solo host, with player_alpha made and the run prepared
     /// (BasementScene.OnPlayerSelectionFinish), standing in the middle of the room.
     /// </summary>
-    static PlayerObject StartInBasement(RoomScenes rooms)
+    static PlayerObject StartInBasement()
     {
         var logic = GameManager.GetManager<LogicManager>();
         NetworkManager.singleton.StartHost();
@@ -601,7 +612,7 @@ public class RunJobTests
     static void EnterForest(PlayerObject player)
     {
         var logic = GameManager.GetManager<LogicManager>();
-        Assert.True(WalkUntil(player, Vector2.down, () => SceneManager.GetActiveScene().name.StartsWith("Forest"), 5f));
+        Assert.True(WalkUntil(Vector2.down, () => SceneManager.GetActiveScene().name.StartsWith("Forest"), 5f));
         Assert.True(EngineHost.RunUntil(() => logic.IsGameStart() && !CutsceneManager.Instance.IsCutSceneRunning, 3f, Frame));
     }
 
@@ -698,15 +709,13 @@ public class RunJobTests
             EngineHost.SetAxis(0, "UIVertical", -1);
             EngineHost.Step(Frame);
             EngineHost.SetAxis(0, "UIVertical", 0);
-            var top = GameManager.GetManager<UIManager>().TopUI;
-            Console.WriteLine("menu " + top + " index " + typeof(UIMenu).GetField("index", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(top) + " rt " + Time.realtimeSinceStartup);
         }
         EngineHost.Step(Frame);
         Press("UISubmit");
     }
 
     /// <summary>Holds the move stick of player 0 until the condition holds.</summary>
-    static bool WalkUntil(PlayerObject player, Vector2 dir, Func<bool> condition, float maxSeconds)
+    static bool WalkUntil(Vector2 dir, Func<bool> condition, float maxSeconds)
     {
         EngineHost.SetAxis(0, "Horizontal", dir.x);
         EngineHost.SetAxis(0, "Vertical", dir.y);
@@ -756,13 +765,13 @@ public class RunJobTests
     /// Builds each scene's objects when the scene loads: the terrain (a Terrain-tagged grid whose
     /// tilemap covers the room, 16 x 12 around the origin) and the room exits with their
     /// locations (a Rest or Boss room keeps the exits its scene is built with; other rooms have
-    /// all four, covered by the level manager where the map has no neighbour). Tests add the
-    /// scene scripts of the rooms they use through OnScene.
+    /// all four, covered by the level manager where the map has no neighbour), and the scripts
+    /// of the scenes the jobs pass through: the Basement, the Boss Rush rooms, the ending room,
+    /// the tip scene.
     /// </summary>
     sealed class RoomScenes : IDisposable
     {
         public const float ExitX = 7f, ExitY = 5f;
-        public event Action<string> OnScene;
         public readonly Dictionary<RoomExit.Location, RoomExit> exits = new Dictionary<RoomExit.Location, RoomExit>();
         public readonly string dataDir;
 
@@ -828,7 +837,6 @@ public class RunJobTests
                 MakeStartGameTrigger(new Vector3(0, -ExitY + 1.5f), false);
                 MakeBasementScene(exits[RoomExit.Location.Left]);
             }
-            OnScene?.Invoke(name);
         }
 
         static void MakeTerrain()
@@ -923,7 +931,6 @@ public class RunJobTests
             grass.hurtDt = go.AddComponent<DG.Tweening.DOTweenAnimation>();
             grass.ending = new GameObject("Ending");
             grass.ending.SetActive(false);
-            grass.ending.AddComponent<UnityEngine.Playables.PlayableDirector>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/UIGameClear"), grass.ending.transform);
             go.SetActive(true);
             return grass;
