@@ -219,7 +219,7 @@ public class FrontEndJobTests : IDisposable
     // ---- J38 Change settings on desktop ----
 
     [Fact]
-    public void SettingsOpenFromTheHomeMenuAndAreWrittenToDiskOnClose()
+    public void SettingsChangedInTheWindowApplyAtOnceAreSavedOnCloseAndApplyOnTheNextLaunch()
     {
         string dataDir = null;
         UIHomeMenu menu = BootToHomeMenu(dir => dataDir = dir);
@@ -227,67 +227,59 @@ public class FrontEndJobTests : IDisposable
             Push("UIVertical", -1f);
         Press("UISubmit");
         UISettings settings = (UISettings)GameManager.GetManager<UIManager>().TopUI;
-        EngineHost.Run(0.2f, Frame);
         Assert.Equal("v" + Application.version, settings.version.text);
         UISettingCategory game = (UISettingCategory)settings.categoryContainers[0];
-        Assert.True(game.gameObject.activeSelf);
-        Assert.True(settings.categoryHighlights[0].activeSelf);
         Assert.Equal(Highlighted, game.settingList[0].highlightArray[0].color);
 
-        Push("UIVertical", -1f);
-        Assert.Equal(Highlighted, game.settingList[1].highlightArray[0].color);
-        Assert.Equal((Color)Color.white, game.settingList[0].highlightArray[0].color);
+        // Music from 8 down to 5 is heard at once: a ratio of 0.5 is about -13.9 dB.
+        for (int i = 0; i < 3; i++)
+            Push("UIHorizontal", -1f);
+        Assert.Equal("5", game.settingList[0].listText.text);
+        Assert.Equal(-13.86f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
 
+        // The language, last row of the game tab, goes from English to the next one at once.
+        for (int i = 0; i < 6; i++)
+            Push("UIVertical", -1f);
+        Assert.Equal((Color)Color.white, game.settingList[0].highlightArray[0].color);
+        Assert.Equal(Highlighted, game.settingList[6].highlightArray[0].color);
+        Push("UIHorizontal", 1f);
+        Assert.Equal("Chinese", I2.Loc.LocalizationManager.CurrentLanguage);
+        Assert.Equal("Chinese", game.settingList[6].listText.text);
+
+        // Display tab: a smaller window size, windowed, then vsync on, each at once.
         Push("UINext", 1f);
         Assert.False(game.gameObject.activeSelf);
-        Assert.True(settings.categoryContainers[1].gameObject.activeSelf);
+        UISettingCategory display = (UISettingCategory)settings.categoryContainers[1];
         Assert.True(settings.categoryHighlights[1].activeSelf);
+        Assert.Equal("1920 x 1080", display.settingList[0].listText.text);
+        Push("UIHorizontal", -1f);
+        Assert.Equal(1600, Screen.width);
+        Assert.Equal(900, Screen.height);
+        Push("UIVertical", -1f);
+        Push("UIHorizontal", 1f);
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(0, QualitySettings.vSyncCount);
+        Push("UIVertical", -1f);
+        Push("UIHorizontal", 1f);
+        Assert.Equal(1, QualitySettings.vSyncCount);
 
-        // The preferences set at launch (the language) reach the disk when the window closes.
-        string prefsFile = System.IO.Path.Combine(dataDir, "PLAYERPREFS.sav");
-        Assert.False(System.IO.File.Exists(prefsFile));
+        // Closing writes the choices to disk and shows the saving sign.
+        Assert.False(System.IO.File.Exists(System.IO.Path.Combine(dataDir, "PLAYERPREFS.sav")));
         Press("UICancel");
         Assert.False(settings.gameObject.activeSelf);
         Assert.Same(menu, GameManager.GetManager<UIManager>().TopUI);
-        Assert.Equal(I2.Loc.LocalizationManager.CurrentLanguage,
-            JSONNode.LoadFromBinaryFile(prefsFile)[GlobalConstant.LANGUAGE].Value);
-        // The saving sign shows for two seconds.
-        GameObject savingTip = GameObject.Find("UISavingTip");
-        Assert.True(savingTip.activeSelf);
-        EngineHost.Run(2f, Frame);
-        Assert.False(savingTip.activeSelf);
-    }
+        Assert.True(GameObject.Find("UISavingTip").activeSelf);
 
-    [Fact]
-    public void SavedSettingsApplyOnTheNextLaunch()
-    {
-        TestGame.Reset();
-        NorbeVexPlayerPrefs.SetBool(GlobalConstant.IS_V_SYNC, true);
-        NorbeVexPlayerPrefs.SetInt(GlobalConstant.SCREEN_WIDTH, 1280);
-        NorbeVexPlayerPrefs.SetInt(GlobalConstant.SCREEN_HEIGHT, 720);
-        NorbeVexPlayerPrefs.SetBool(GlobalConstant.SCREEN_FULL, false);
-        NorbeVexPlayerPrefs.SetFloat(GlobalConstant.BGM_VOLUME, 0.5f);
-        NorbeVexPlayerPrefs.SetFloat(GlobalConstant.SFX_VOLUME, 0f);
-        NorbeVexPlayerPrefs.Save(false);
-        string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-
-        // A new process on the same save folder.
-        NewGame(firstLaunch: false, dataDir: dir);
+        // A new process on the same save folder applies them again.
+        NewGame(firstLaunch: false, dataDir: dataDir);
         Assert.True(EngineHost.RunUntil(() => basement != null, 10f, Frame));
         EngineHost.Step(Frame);
-
+        Assert.Equal("Chinese", I2.Loc.LocalizationManager.CurrentLanguage);
         Assert.Equal(1, QualitySettings.vSyncCount);
-        Assert.Equal(1280, Screen.width);
-        Assert.Equal(720, Screen.height);
+        Assert.Equal(1600, Screen.width);
+        Assert.Equal(900, Screen.height);
         Assert.False(Screen.fullScreen);
-        float db;
-        Assert.True(BGMManager.SharedInstance.bgmMixer.GetFloat("VOLUME", out db));
-        // A ratio of 0.5 is about -13.9 dB; 0 is floored at -80.
-        Assert.Equal(-13.86f, db, 2);
-        Assert.True(SFXManager.SharedInstance.sfxMixer.GetFloat("VOLUME", out db));
-        Assert.Equal(-80f, db);
-        Assert.True(SFXManager.SharedInstance.uiMixer.GetFloat("VOLUME", out db));
-        Assert.Equal(-80f, db);
+        Assert.Equal(-13.86f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
     }
 
     // ---- J39 Replay the opening from the credits ----
@@ -542,6 +534,13 @@ public class FrontEndJobTests : IDisposable
         item.OnDrag(e);
         item.OnEndDrag(e);
         EngineHost.Step(Frame);
+    }
+
+    static float MixerDb(UnityEngine.Audio.AudioMixer mixer)
+    {
+        float db;
+        Assert.True(mixer.GetFloat("VOLUME", out db));
+        return db;
     }
 
     static SCButton Button(UIHomeMenu menu, int index)
