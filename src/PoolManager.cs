@@ -107,6 +107,9 @@ public class PoolManager : MonoBehaviour
     private GameObject Create(GameObject prefab, bool keep)
     {
         GameObject entity = Instantiate(prefab);
+        // Named as its prefab, so an effect taken by key is found again by that key
+        // (CreatureObject.RemoveFX).
+        entity.name = prefab.name;
         if (keep)
             DontDestroyOnLoad(entity);
         origins[entity] = prefab;

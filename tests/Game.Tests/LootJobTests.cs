@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Mirror;
 using NorbeVex;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -201,6 +204,262 @@ public class LootJobTests
         Assert.False(chest.CanInteractive(player));
     }
 
+    [Fact]
+    public void J22_APetRolledIntoAChestLiesStillUntilLootedAndThenFollowsItsPlayer()
+    {
+        PlayerObject player = StartRun();
+        MakeFloor();
+        LootManager loot = GameManager.GetManager<LootManager>();
+
+        // A Nice chest's second item is compose loot: a chip slot, a chip or, at weight 2 in 20,
+        // a pet.
+        GameObject chestGO = null;
+        PetItem pet = null;
+        for (int i = 0; i < 40 && pet == null; i++)
+        {
+            chestGO = loot.GenerateChest(ChestType.Nice);
+            pet = chestGO.GetComponentInChildren<PetItem>(true);
+        }
+        Assert.NotNull(pet);
+        loot.ShowChest(chestGO, player.transform.position + Vector3.right);
+        EngineHost.Run(0.2f, Frame);
+        Press();
+        chestGO.GetComponent<TreasureChest>().DropLoot();
+        EngineHost.Run(1.5f, Frame);
+
+        // Out of the chest the pet is loot with no master: its behaviour tree is off and it does
+        // not bob.
+        CreatureObject creature = pet.GetComponent<CreatureObject>();
+        Assert.True(pet.gameObject.activeSelf);
+        Assert.True(pet.GetComponent<LootObject>().enabled);
+        Assert.Null(pet.GetComponent<PetObjectFollowAddon>().master);
+        Assert.False(pet.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().enabled);
+        Assert.False(pet.GetComponent<DynamicY>().enabled);
+
+        // A press on it makes it the player's pet, on the player's side: its tree runs and it
+        // bobs again.
+        Stand(player, pet);
+        Press();
+        Assert.Equal(new[] { creature }, player.petList);
+        Assert.Same(player, pet.GetComponent<PetObjectFollowAddon>().master);
+        Assert.True(pet.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().enabled);
+        Assert.True(pet.GetComponent<DynamicY>().enabled);
+        Assert.False(pet.GetComponent<LootObject>().enabled);
+        Assert.Equal(LayerMask.NameToLayer("Player"), pet.gameObject.layer);
+
+        // A pet that strays off the floor is brought back 1 unit from its player
+        // (PetObjectFollowAddon.cs:146).
+        pet.transform.position = new Vector3(100, 0, 0);
+        EngineHost.Run(0.3f, Frame);
+        Assert.Equal(1f, (pet.transform.position - player.transform.position).magnitude, 3);
+    }
+
+    [Fact]
+    public void ChestPetsAreDrawnWithoutRepeatsFromTheLootablePetsOnly()
+    {
+        StartRun();
+        LootManager loot = GameManager.GetManager<LootManager>();
+
+        // LootManager.cs:477: the pool refills from the CanLoot pets once it runs dry; the
+        // hunter's hound is never looted.
+        string[] Draw(int n) => Enumerable.Range(0, n).Select(i => loot.GenerateChestPet().GetComponent<CreatureObject>().key).ToArray();
+        string[] lootable = { "pet_cleaner", "pet_hedgehog", "pet_lizard", "pet_seagull" };
+        Assert.Equal(lootable, Draw(4).OrderBy(k => k));
+        Assert.Equal(lootable, Draw(4).OrderBy(k => k));
+    }
+
+    [Fact]
+    public void J22_ARandomChestShowsThreeCardsAndItsDrawIsOneOfThem()
+    {
+        PlayerObject player = StartRun();
+        TreasureChestRandom chest = MakeRandomChest(player.transform.position + Vector3.right);
+        BoxCard[] cards = chest.boxCards;
+
+        // The first card is any outcome, the second a bad one, the third a good one, all
+        // different; the hidden result card is one of them.
+        string[] terms = cards.Select(c => c.localizeText.Term).ToArray();
+        Assert.Equal(3, terms.Distinct().Count());
+        Assert.Same(chest.badFrame, cards[1].boxFrame.sprite);
+        Assert.Same(chest.goodFrame, cards[2].boxFrame.sprite);
+        int first = Array.IndexOf(RandomChestTerms, terms[0]);
+        Assert.Same(BadRandomChestOutcomes.Contains(first) ? chest.badFrame : chest.goodFrame, cards[0].boxFrame.sprite);
+        Assert.Contains(chest.resultCard.localizeText.Term, terms);
+        int result = Array.IndexOf(RandomChestTerms, chest.resultCard.localizeText.Term);
+        Assert.Same(chest.states[result].icon, chest.resultCard.resultIcon.sprite);
+
+        // Opening plays the open clip, whose event gives the result; it counts toward the
+        // random-chest achievement and the chest cannot be opened again.
+        Press();
+        Assert.Contains(chest.GetComponent<Animator>().parameters, p => p.name == "open");
+        chest.DropLoot();
+        EngineHost.Run(0.5f, Frame);
+        Assert.Equal(1, GameManager.GetManager<AchievementManager>().GetAchievementProgress(AchievementType.loot_random_chest));
+        Assert.True(chest.IsEndInteraction);
+        Assert.False(chest.CanInteractive(player));
+    }
+
+    [Fact]
+    public void RandomChestOutcomesHealPayChangeTheWeaponAndTheRunsPrices()
+    {
+        PlayerObject player = StartRun();
+        TreasureChestRandom chest = MakeRandomChest(player.transform.position + Vector3.right);
+        LevelManager level = GameManager.GetManager<LevelManager>();
+        player.CurrentHp = 1;
+
+        // TreasureChestRandom.cs:251: each outcome by its place in the states list. 10 HP heal
+        // to the full 8; 5 shield points fill the player's 3.
+        chest.DropLootFunction(player, 0);
+        Assert.Equal(8, player.CurrentHp);
+        chest.DropLootFunction(player, 1);
+        Assert.Equal(3, player.CurrentShield);
+        // 10 cores and 100 to 149 coins (70 to 105 in a solo run) drop from the chest and fly to
+        // the player who comes near.
+        chest.DropLootFunction(player, 2);
+        chest.DropLootFunction(player, 7);
+        player.transform.position = chest.container.ShowPositionInWorld;
+        Assert.True(EngineHost.RunUntil(() => OnceData().core == 10 && ActiveCoins("Coin") == 0, 5f, Frame));
+        Assert.InRange(player.Coin, 70, 105);
+        // Shops are free and chips cheaper for the rest of the level.
+        chest.DropLootFunction(player, 8);
+        Assert.True(level.IsShopFree);
+        chest.DropLootFunction(player, 13);
+        Assert.True(level.IsWeaponIncreaseDiscount);
+
+        // A hard mode is added and named under the result.
+        chest.DropLootFunction(player, 6);
+        Assert.Equal(1, level.Serialize()["GameModes"].Count);
+        Assert.Contains("\n", chest.resultCard.localizeText.GetComponent<Text>().text);
+
+        // The weapon in hand is set to 3 stars or to none, or swapped for a new level weapon.
+        chest.DropLootFunction(player, 14);
+        Assert.Equal(3, player.CurrentWeapon.InitalStarRate);
+        chest.DropLootFunction(player, 15);
+        Assert.Equal(0, player.CurrentWeapon.InitalStarRate);
+        Weapon pistol = player.CurrentWeapon;
+        chest.DropLootFunction(player, 10);
+        Assert.NotSame(pistol, player.CurrentWeapon);
+        Assert.Single(player.weaponList);
+
+        // Two max HP are lost.
+        chest.DropLootFunction(player, 11);
+        Assert.Equal(6, player.HpMax);
+        Assert.Equal(6, player.CurrentHp);
+    }
+
+    [Fact]
+    public void RandomChestMapOutcomesRevealLoseOrResetTheFloorsMapOrLeadToItsBoss()
+    {
+        PlayerObject player = StartRun();
+        LevelManager level = GameManager.GetManager<LevelManager>();
+        // On a Forest floor, in its start room.
+        level.GenerateMap(LevelCategory.Forest);
+        TreasureChestRandom chest = MakeRandomChest(player.transform.position + Vector3.right);
+
+        // The whole floor's map is revealed, or the map is lost.
+        chest.DropLootFunction(player, 3);
+        Assert.True(LevelMap.HadExplored);
+        chest.DropLootFunction(player, 4);
+        Assert.True(level.Map.IsLock);
+
+        // A reset forgets every room explored but the current one and its neighbours.
+        RoomNode boss = level.Map.BossNode;
+        level.Map.ExplorePos(boss);
+        chest.DropLootFunction(player, 5);
+        Assert.False(boss.HadExplored);
+        Assert.True(level.CurrentRoom.HadExplored);
+
+        // A second later the floor's boss room is loaded.
+        chest.DropLootFunction(player, 12);
+        EngineHost.Run(0.9f, Frame);
+        Assert.NotSame(boss, level.CurrentRoom);
+        Assert.True(EngineHost.RunUntil(() => level.CurrentRoom == boss, 0.5f, Frame));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == boss.sceneName, 2f, Frame));
+    }
+
+    [Fact]
+    public void TheRandomChestsBoxOutcomeRingsItWithTwentyFiveBreakableBoxes()
+    {
+        PlayerObject player = StartRun();
+        TreasureChestRandom chest = null;
+        // The box outcome is built before the chest opens, on the draw that gives it.
+        for (int i = 0; i < 60; i++)
+        {
+            chest = MakeRandomChest(player.transform.position + new Vector3(0, 3 + i, 0));
+            if (chest.resultCard.localizeText.Term == RandomChestTerms[9])
+                break;
+        }
+        Assert.Equal(RandomChestTerms[9], chest.resultCard.localizeText.Term);
+        Assert.DoesNotContain(Object.FindObjectsOfType<BreakableObject>(), b => b.gameObject.activeSelf);
+
+        // They come one every 0.05 s (two frames here), 2 to 4.4 units around the chest, plus a
+        // unit either way.
+        chest.DropLootFunction(player, 9);
+        EngineHost.Run(2f, Frame);
+        BreakableObject[] boxes = Object.FindObjectsOfType<BreakableObject>().Where(b => b.gameObject.activeSelf).ToArray();
+        Assert.Equal(25, boxes.Length);
+        Assert.All(boxes, b => Assert.InRange((b.transform.position - chest.transform.position).magnitude, 0.9f, 5.5f));
+
+        // A hit breaks a box.
+        boxes[0].OnDamage(new DamageInfo { damage = 5 });
+        Assert.False(boxes[0].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J22_ATrapChestSendsTwoWavesAndThenShowsItsChest()
+    {
+        PlayerObject player = StartRun();
+        MakeFloor();
+        LogicManager logic = GameManager.GetManager<LogicManager>();
+        Vector3 pos = player.transform.position + Vector3.right;
+        TreasureTrapTask trap = SceneObject<TreasureTrapTask>("TreasureTrapTask", pos, t =>
+        {
+            t.chestPrefab = Resources.Load<GameObject>("Prefab/TrapChest");
+            t.chestParticle = Resources.Load<GameObject>("FX_SmokeM");
+            t.enemySpawnLayerList = new[] { 0, 1 }.Select(i =>
+            {
+                GameObject layer = Child(t, "Layer" + i, new Vector3(4, 3 * i, 0));
+                layer.AddComponent<EnemySpawnLayer>();
+                EnemySpawn spawn = Child(layer.GetComponent<EnemySpawnLayer>(), "EnemySpawn", Vector3.zero).AddComponent<EnemySpawn>();
+                spawn.type = EnemyType.Whatmelon;
+                spawn.addedTypes = new EnemyType[0];
+                layer.SetActive(false);
+                return layer.GetComponent<EnemySpawnLayer>();
+            }).ToArray();
+        });
+
+        // Until then the trap looks like a closed chest.
+        SpriteRenderer look = Object.FindObjectsOfType<SpriteRenderer>().Single(r => r.name.StartsWith("TrapChest"));
+        Assert.True(look.gameObject.activeSelf);
+        Assert.Equal(pos, look.transform.position);
+
+        // A press hides it, locks the room and sends the first wave; the trap takes no second
+        // press meanwhile.
+        bool locked = false;
+        EventDispatcher.Instance.AddListener<LockRoomEvent>(e => locked = true);
+        EventDispatcher.Instance.AddListener<UnlockRoomEvent>(e => locked = false);
+        Press();
+        Assert.False(look.gameObject.activeSelf);
+        Assert.True(locked);
+        Assert.False(trap.CanInteractive(player));
+        for (int wave = 0; wave < 2; wave++)
+        {
+            Assert.True(EngineHost.RunUntil(() => logic.monsterList.Count == 1 && logic.monsterList[0].isAlive, 3f, Frame));
+            Assert.Null(Object.FindObjectsOfType<TreasureChest>().FirstOrDefault(c => c.gameObject.activeInHierarchy));
+            CreatureObject foe = logic.monsterList[0];
+            foe.OnDamage(new DamageInfo { damage = 1000, faction = Faction.Player, ownerID = player.ID });
+            EngineHost.Run(0.5f, Frame);
+        }
+
+        // After the second wave the room unlocks and a Trap chest (the Nice look: a weapon or
+        // a candy or shield, and compose loot) appears where the trap stood.
+        Assert.False(locked);
+        TreasureChest chest = Object.FindObjectsOfType<TreasureChest>().Single(c => c.gameObject.activeInHierarchy);
+        Assert.Equal(ChestType.Nice, chest.chestType);
+        Assert.Equal(pos, chest.transform.position);
+        Assert.Equal(2, chest.GetComponentsInChildren<LootObject>(true).Length);
+        Assert.True(trap.IsEndInteraction);
+    }
+
     // ---------------------------------------------------------------------------------------------
     // J23 Buy at shops.
 
@@ -252,6 +511,144 @@ public class LootJobTests
         Assert.Equal(slotItem.price - 1, player.Coin);
         Assert.Equal(5, player.weaponBuffCountMax);
         Assert.False(onSale[3].enabled);
+    }
+
+    [Fact]
+    public void J23_JimsPetShopSellsPetsForCoinsAndEachSaleRaisesThePriceOfTheRest()
+    {
+        PlayerObject player = StartRun();
+        Vector3 pos = player.transform.position + new Vector3(0, 2, 0);
+        NPCJim jim = SceneObject<NPCJim>("NPCJim", pos + new Vector3(-3, 0, 0), j =>
+        {
+            j.conversationList = new[] { "npc_jim_talk" };
+            j.soldOutConversationList = new[] { "npc_jim_thanks" };
+        });
+        PetShop shop = SceneObject<PetShop>("PetShop", pos, s =>
+        {
+            s.npcJim = jim;
+            s.petPrefabs = new[] { "Hedgehog", "Lizard", "Seagull", "Cleaner" }.Select(n => Resources.Load<GameObject>("Pet/" + n)).ToArray();
+            s.petSoldBooths = Enumerable.Range(0, 3).Select(i =>
+            {
+                CenterShow booth = Child(s, "Booth" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
+                booth.showPosition = new Vector3(0, 0.5f, 0);
+                return new PetSoldBooth { petPosition = booth };
+            }).ToArray();
+        });
+        EngineHost.Run(0.3f, Frame);
+
+        // Three different pets stand on the booths, at 50 + 50 × (sold + 1) coins.
+        PetItem[] pets = shop.petSoldBooths.Select(b => b.petPosition.GetComponentInChildren<PetItem>()).ToArray();
+        Assert.Equal(3, pets.Select(p => p.GetComponent<CreatureObject>().key).Distinct().Count());
+        Assert.All(pets, p => Assert.Equal(100, p.price));
+
+        // Standing at a pet shows its price, and Jim tells what it does.
+        player.LootCoin(300, false);
+        Stand(player, pets[0]);
+        Assert.Equal("100", PanelText("PanelPrice"));
+        Assert.Equal(pets[0].GetComponent<CreatureObject>().key + "_feature", PanelText("PanelBubbleChat"));
+
+        // A press buys it: the pet becomes the player's, and the other two now cost 150.
+        Press();
+        Assert.Equal(200, player.Coin);
+        Assert.Equal(new[] { pets[0].GetComponent<CreatureObject>() }, player.petList);
+        Assert.Same(player, pets[0].GetComponent<PetObjectFollowAddon>().master);
+        Assert.Equal(new[] { 150, 150 }, pets.Skip(1).Select(p => p.price));
+        Stand(player, pets[1]);
+        Assert.Equal("150", PanelText("PanelPrice"));
+    }
+
+    [Fact]
+    public void J23_TheStarShopSellsAStarThatAddsOneToTheWeaponInHand()
+    {
+        PlayerObject player = StartRun();
+        StarShop shop = SceneObject<StarShop>("StarShop", player.transform.position + new Vector3(0, 2, 0), s =>
+        {
+            CenterShow stand = Child(s, "Slot0", Vector3.zero).AddComponent<CenterShow>();
+            stand.showPosition = new Vector3(0, 0.5f, 0);
+            s.saleSlot = new[] { stand.gameObject };
+        });
+        EngineHost.Run(0.3f, Frame);
+        SaleItem star = shop.saleSlot[0].GetComponentInChildren<SaleItem>();
+        Assert.IsType<StarItem>(star.GetComponent<Item>());
+
+        // Standing at the star shows its price (100).
+        player.LootCoin(100, false);
+        int stars = player.CurrentWeapon.InitalStarRate;
+        Stand(player, star);
+        Assert.Equal("100", PanelText("PanelPrice"));
+
+        // The press buys it: one more star on the weapon in hand, shown on the HUD.
+        UIPlayerHUD hud = Object.FindObjectOfType<UIPlayerHUD>();
+        Press();
+        Assert.Equal(0, player.Coin);
+        Assert.Equal(stars + 1, player.CurrentWeapon.InitalStarRate);
+        Assert.Equal(stars + 1, hud.weaponStars.Count(s => s.activeSelf));
+        Assert.False(star.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J23_TheMonumentShopSellsRelicsForThreeHundredCoinsAndARelicGivesItsBuff()
+    {
+        PlayerObject player = StartRun();
+        MonumentShop shop = SceneObject<MonumentShop>("MonumentShop", player.transform.position + new Vector3(0, 2, 0), s =>
+        {
+            s.saleSlot = Enumerable.Range(0, 3).Select(i =>
+            {
+                CenterShow stand = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
+                stand.showPosition = new Vector3(0, 0.5f, 0);
+                return stand.gameObject;
+            }).ToArray();
+        });
+        EngineHost.Run(0.3f, Frame);
+
+        // MonumentShop.cs:22: the money, magnet and stun relics are never on sale here, so the
+        // three stands hold the other three relics, at 300 coins each.
+        MonumentItem[] relics = shop.saleSlot.Select(s => s.GetComponentInChildren<MonumentItem>()).ToArray();
+        Assert.Equal(new[] { "item_energyUp", "item_hpUp", "item_speedUp" }, relics.Select(r => r.keyName).OrderBy(k => k));
+        Assert.All(relics, r => Assert.Equal(300, r.price));
+
+        // The heart relic raises max HP by 2 (and heals as much); the pack's info card lists it.
+        MonumentItem hpUp = relics.Single(r => r.keyName == "item_hpUp");
+        player.LootCoin(300, false);
+        player.CurrentHp = 5;
+        Stand(player, hpUp);
+        Assert.Equal("300", PanelText("PanelPrice"));
+        Press();
+        Assert.Equal(0, player.Coin);
+        Assert.Equal(10, player.HpMax);
+        Assert.Equal(7, player.CurrentHp);
+        Assert.Equal(new[] { 4101 }, player.monumentList);
+        Tap("Map");
+        Push("UINext", 1);
+        UIInfoPlayer card = Object.FindObjectOfType<UIInfo>().GetComponentInChildren<UIInfoPlayer>();
+        Assert.Equal("item_hpUp_info", card.text.text);
+    }
+
+    [Fact]
+    public void TheMonumentRoomShopSellsRelicsOtherThanTheHeartForTwoMaxHp()
+    {
+        PlayerObject player = StartRun();
+        MonumentShopRoom shop = SceneObject<MonumentShopRoom>("MonumentShopRoom", player.transform.position + new Vector3(0, 2, 0), s =>
+        {
+            s.saleSlot = Enumerable.Range(0, 5).Select(i =>
+            {
+                CenterShow stand = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
+                stand.showPosition = new Vector3(0, 0.5f, 0);
+                return stand.gameObject;
+            }).ToArray();
+        });
+        EngineHost.Run(0.3f, Frame);
+
+        // MonumentShopRoom.cs:11: the heart relic is left out; the price is 2 max HP.
+        MonumentItem[] relics = shop.saleSlot.Select(s => s.GetComponentInChildren<MonumentItem>()).ToArray();
+        Assert.Equal(5, relics.Select(r => r.keyName).Distinct().Count());
+        Assert.DoesNotContain(relics, r => r.keyName == "item_hpUp");
+        Assert.All(relics, r => Assert.Equal(PriceType.MaxHp, r.priceType));
+        Stand(player, relics[0]);
+        Assert.Equal("2", PanelText("PanelPriceHpMax"));
+        Press();
+        Assert.Equal(6, player.HpMax);
+        Assert.Equal(new[] { relics[0].id }, player.monumentList);
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -538,10 +935,9 @@ public class LootJobTests
     public void TheWalletShootsGoldForTenCoinsWhenRichSilverForOneAndSlowerWhenBroke()
     {
         PlayerObject player = StartRun();
-        // The wallet has no config row yet, so it is made from its prefab as loot would be.
-        GameObject walletGO = Object.Instantiate(Resources.Load<GameObject>("Weapon/Wallet"));
-        NetworkServer.Spawn(walletGO);
-        walletGO.GetComponent<LootObject>().enabled = true;
+        // The wallet (row 1006) comes as a chest's extra weapon, which is always the one made
+        // while the compendium has not unlocked it.
+        GameObject walletGO = GameManager.GetManager<LootManager>().GenerateWeaponLoot(0, 0, 1006);
         Place(walletGO, player, 0.8f);
         Press();
         Wallet wallet = walletGO.GetComponent<Wallet>();
@@ -665,6 +1061,74 @@ public class LootJobTests
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = localPos;
         return go;
+    }
+
+    /// <summary>
+    /// The random chest's outcomes in the order its code numbers them, as the scene names them;
+    /// losing the map, a level reset, a hard mode, a new weapon, two max HP, the boss room and a
+    /// starless weapon are the bad ones.
+    /// </summary>
+    static readonly string[] RandomChestTerms =
+    {
+        "randomChest_healHp", "randomChest_healShield", "randomChest_core", "randomChest_showMap",
+        "randomChest_lostMap", "randomChest_resetLevel", "randomChest_hardMode", "randomChest_coin",
+        "randomChest_shopFree", "randomChest_boxes", "randomChest_newWeapon", "randomChest_loseHpMax",
+        "randomChest_bossRoom", "randomChest_discount", "randomChest_threeStars", "randomChest_noStar",
+    };
+    static readonly int[] BadRandomChestOutcomes = { 4, 5, 6, 10, 11, 12, 15 };
+
+    /// <summary>
+    /// A room scene's random chest: its outcome list with even rates, its three cards and the
+    /// result card above it, the box and smoke it spreads for the box outcome.
+    /// </summary>
+    static TreasureChestRandom MakeRandomChest(Vector3 pos)
+    {
+        return SceneObject<TreasureChestRandom>("TreasureChestRandom", pos, c =>
+        {
+            c.gameObject.AddComponent<SpriteRenderer>();
+            c.gameObject.AddComponent<Animator>();
+            c.container = Child(c, "Show", new Vector3(0, 0.6f, 0)).AddComponent<CenterShow>();
+            c.states = RandomChestTerms.Select((term, i) => new RandomState
+            {
+                term = term,
+                rate = 1,
+                icon = Resources.Load<Sprite>("Textures/RandomChest/" + term),
+                isBad = BadRandomChestOutcomes.Contains(i),
+            }).ToList();
+            c.boxCards = Enumerable.Range(0, 3).Select(i => Card(c, "Card" + i, new Vector3(2 * i - 2, 2, 0))).ToArray();
+            c.resultCard = Card(c, "Result", new Vector3(0, 2, 0));
+            c.goodFrame = Resources.Load<Sprite>("Textures/RandomChest/goodFrame");
+            c.badFrame = Resources.Load<Sprite>("Textures/RandomChest/badFrame");
+            c.boxPrefab = Resources.Load<GameObject>("Prefab/Box");
+            c.boxSmoke = Resources.Load<GameObject>("FX_SmokeS");
+        });
+    }
+
+    /// <summary>
+    /// The room's floor, where enemies may spawn: a Terrain-tagged tilemap filled 60 × 60 around
+    /// the origin.
+    /// </summary>
+    static void MakeFloor()
+    {
+        GameObject map = new GameObject("Map");
+        map.tag = "Terrain";
+        Tilemap tilemap = Child(map.transform, "Floor", Vector3.zero).AddComponent<Tilemap>();
+        typeof(Tilemap).GetField("m_Origin", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(tilemap, new Vector3Int(-30, -30, 0));
+        typeof(Tilemap).GetField("m_Size", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(tilemap, new Vector3Int(60, 60, 1));
+    }
+
+    static BoxCard Card(Component chest, string name, Vector3 localPos)
+    {
+        GameObject card = Child(chest, name, localPos);
+        GameObject text = Child(card.transform, "Text", Vector3.zero);
+        text.AddComponent<Text>();
+        return new BoxCard
+        {
+            card = card,
+            localizeText = text.AddComponent<I2.Loc.Localize>(),
+            resultIcon = Child(card.transform, "Icon", Vector3.zero).AddComponent<SpriteRenderer>(),
+            boxFrame = Child(card.transform, "Frame", Vector3.zero).AddComponent<SpriteRenderer>(),
+        };
     }
 
     /// <summary>
