@@ -43,26 +43,20 @@ public class BootTests
     /// </summary>
     static string Boot(string dataDir)
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        EngineHost.Reset();
-        // Static state that a new process starts without.
-        SetStatic(typeof(GameManager), "managerPool", null);
-        GameManager.IsIniting = false;
-        SetStatic(typeof(NorbeVexPlayerPrefs), "json", null);
-        SetStatic(typeof(BGMManager), "applicationIsQuitting", false);
+        TestGame.Reset(dataDir);
 
         string nextScene = null;
         UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) =>
         {
             if (scene.name == "Splash")
-                CreateSceneScript<SplashScene>();
+                TestGame.CreateSceneScript<SplashScene>();
             else
                 nextScene = scene.name;
         };
         SceneManager.sceneLoaded += onLoaded;
         try
         {
-            CreateSceneScript<EmptyScene>();
+            TestGame.CreateSceneScript<EmptyScene>();
             Assert.True(EngineHost.RunUntil(() => nextScene != null, 30f), "no scene loaded after Splash");
             EngineHost.Step(1f / 60f);
         }
@@ -72,33 +66,5 @@ public class BootTests
         }
         Assert.Equal(nextScene, SceneManager.GetActiveScene().name);
         return nextScene;
-    }
-
-    /// <summary>
-    /// The script an absent scene holds, with a blank object for each of its UI fields, set before
-    /// Awake runs.
-    /// </summary>
-    static void CreateSceneScript<T>() where T : MonoBehaviour
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T script = go.AddComponent<T>();
-        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (!typeof(Component).IsAssignableFrom(field.FieldType))
-                continue;
-            GameObject blank = new GameObject(field.Name, typeof(RectTransform));
-            blank.transform.SetParent(go.transform, false);
-            Component blankComponent = blank.GetComponent(field.FieldType);
-            if (blankComponent == null)
-                blankComponent = blank.AddComponent(field.FieldType);
-            field.SetValue(script, blankComponent);
-        }
-        go.SetActive(true);
-    }
-
-    static void SetStatic(Type type, string name, object value)
-    {
-        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
     }
 }

@@ -382,7 +382,7 @@ public class FrontEndJobTests : IDisposable
         basement = null;
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
-        CreateSceneScript<EmptyScene>();
+        TestGame.CreateSceneScript<EmptyScene>();
         return dir;
     }
 
@@ -414,11 +414,11 @@ public class FrontEndJobTests : IDisposable
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         if (scene.name == "Splash")
-            CreateSceneScript<SplashScene>();
+            TestGame.CreateSceneScript<SplashScene>();
         else if (scene.name == "OpeningScene")
             opening = CreateOpeningScene();
         else if (scene.name == "Basement")
-            basement = CreateSceneScript<BasementScene>();
+            basement = TestGame.CreateSceneScript<BasementScene>();
     }
 
     /// <summary>
@@ -468,33 +468,6 @@ public class FrontEndJobTests : IDisposable
         GameObject go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent.transform, false);
         return go;
-    }
-
-    /// <summary>
-    /// The script an absent scene holds, with a blank object for each of its component,
-    /// GameObject and array fields, set before Awake runs.
-    /// </summary>
-    static T CreateSceneScript<T>() where T : MonoBehaviour
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T script = go.AddComponent<T>();
-        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (field.FieldType == typeof(GameObject))
-                field.SetValue(script, Child(go, field.Name));
-            else if (field.FieldType.IsArray)
-                field.SetValue(script, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-            // A room exit is a scene piece of its own that the front end does not use.
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(RoomExit))
-            {
-                GameObject blank = Child(go, field.Name);
-                Component c = blank.GetComponent(field.FieldType);
-                field.SetValue(script, c != null ? c : blank.AddComponent(field.FieldType));
-            }
-        }
-        go.SetActive(true);
-        return script;
     }
 
     /// <summary>A press and release of a UI button; windows act on the release.</summary>

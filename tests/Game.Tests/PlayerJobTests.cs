@@ -397,7 +397,7 @@ public class PlayerJobTests
             {
                 if (scene.name == "Splash")
                 {
-                    SceneScripts.Create<SplashScene>();
+                    TestGame.CreateSceneScript<SplashScene>();
                 }
                 else if (scene.name == "Basement")
                 {
@@ -409,7 +409,7 @@ public class PlayerJobTests
             SceneManager.sceneLoaded += onLoaded;
             try
             {
-                SceneScripts.Create<EmptyScene>();
+                TestGame.CreateSceneScript<EmptyScene>();
                 Assert.True(EngineHost.RunUntil(() => lobby.Scene != null, 10f, Frame), "the Basement did not load");
                 Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 2f, Frame), "no host");
             }
@@ -591,31 +591,6 @@ public class PlayerJobTests
             EngineHost.Step(Frame);
             EngineHost.SetButton(player, action, false, device);
             EngineHost.Step(Frame);
-        }
-    }
-
-    /// <summary>
-    /// The one script an absent scene holds, with a blank object for each of its component fields,
-    /// set before Awake as a scene's fields are.
-    /// </summary>
-    static class SceneScripts
-    {
-        public static T Create<T>() where T : MonoBehaviour
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T script = go.AddComponent<T>();
-            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (!typeof(Component).IsAssignableFrom(field.FieldType))
-                    continue;
-                var blank = new GameObject(field.Name, typeof(RectTransform));
-                blank.transform.SetParent(go.transform, false);
-                Component component = blank.GetComponent(field.FieldType) ?? blank.AddComponent(field.FieldType);
-                field.SetValue(script, component);
-            }
-            go.SetActive(true);
-            return script;
         }
     }
 }

@@ -33,6 +33,40 @@ public static class TestGame
         return dir;
     }
 
+    /// <summary>
+    /// The script an absent scene holds, with a blank object for each of its component,
+    /// GameObject and array fields, set before Awake runs as a scene's fields are.
+    /// </summary>
+    public static T CreateSceneScript<T>() where T : MonoBehaviour
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T script = go.AddComponent<T>();
+        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(script, BlankChild(go, field.Name));
+            else if (field.FieldType.IsArray)
+                field.SetValue(script, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+            // A room exit is a scene piece of its own, placed by the tests that use one.
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(RoomExit))
+            {
+                GameObject blank = BlankChild(go, field.Name);
+                Component c = blank.GetComponent(field.FieldType);
+                field.SetValue(script, c != null ? c : blank.AddComponent(field.FieldType));
+            }
+        }
+        go.SetActive(true);
+        return script;
+    }
+
+    static GameObject BlankChild(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
     static void SetStatic(Type type, string name, object value)
     {
         type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
