@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using NorbeVex;
 using UnityEngine;
 using UnityEngine.Events;

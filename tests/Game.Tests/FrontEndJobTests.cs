@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using NorbeVex;
 using SimpleJSON;
 using UnityEngine;
