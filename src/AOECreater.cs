@@ -8,14 +8,13 @@ using UnityEngine;
 public class AOECreater : MonoBehaviour, IEntityCreater, IFaction
 {
     /// <summary>
-    /// Which shared explosion effect CreateFX shows; Custom shows fxPrefab instead.
+    /// Which shared explosion effect CreateFX shows; any other value shows fxPrefab instead.
     /// </summary>
     public enum ExplosionFXSize
     {
         S,
         M,
         L,
-        Custom,
     }
 
     public float radius = 2f;
@@ -69,7 +68,8 @@ public class AOECreater : MonoBehaviour, IEntityCreater, IFaction
     }
 
     /// <summary>
-    /// Shows the explosion effect of explosionFX here; with Custom and no fxPrefab nothing shows.
+    /// Shows the explosion effect of explosionFX here; with another value and no fxPrefab nothing
+    /// shows.
     /// </summary>
     public void CreateFX()
     {

@@ -11,14 +11,10 @@ using UnityEngine;
 public class BatchQueueY : MonoBehaviour
 {
     /// <summary>
-    /// Sorting layers a creature's body can be put on.
+    /// Sorting layers a creature's body can be moved to; Top draws it over the scene.
     /// </summary>
     public enum SpriteRendererSortingLayerName
     {
-        Default,
-        Shadow,
-        Cover,
-        FX,
         Top,
     }
 

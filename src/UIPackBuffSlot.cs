@@ -119,7 +119,7 @@ public class UIPackBuffSlot : UIPackChild
         p.RemoveBuffWeaponBuff(buff);
     }
 
-    public override void UpdateView()
+    public void UpdateView()
     {
         PlayerObject p = UpdatePlayer();
         BuffAddWeaponBuff[] buffs = p != null ? p.GetBuffWeaponBuffs() : new BuffAddWeaponBuff[0];

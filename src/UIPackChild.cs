@@ -37,8 +37,6 @@ public abstract class UIPackChild : MonoBehaviour
     /// </summary>
     protected abstract int ColumnCount { get; }
 
-    public abstract void UpdateView();
-
     #region Items
 
     protected Transform ItemParent { get { return itemRoot != null ? itemRoot : transform; } }

@@ -96,7 +96,7 @@ public class UIPackInventory : UIPackChild
         ClientManager.Instance.TakeOutInventory(buff);
     }
 
-    public override void UpdateView()
+    public void UpdateView()
     {
         Inventory inv = UpdateInventory();
         int count = 0;

@@ -33,7 +33,7 @@ public class UIPackPlayerInfo : UIPackChild
         return false;
     }
 
-    public override void UpdateView()
+    public void UpdateView()
     {
         PlayerObject player = GetPlayer(playerIndex);
         List<Weapon> weapons = player != null ? player.weaponList : null;

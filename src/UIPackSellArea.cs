@@ -114,7 +114,7 @@ public class UIPackSellArea : UIPackChild
         }
     }
 
-    public override void UpdateView()
+    public void UpdateView()
     {
         for (int i = 0; i < itemList.Count; i++)
         {

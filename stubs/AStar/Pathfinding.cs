@@ -11,7 +11,6 @@ namespace Pathfinding
     public class Path
     {
         public List<Vector3> vectorPath = new List<Vector3>();
-        public bool error;
         internal OnPathDelegate callback;
     }
 

@@ -3,7 +3,6 @@
 // content, so it runs no tree of its own.
 using System;
 using System.Collections.Generic;
-using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime
@@ -74,12 +73,6 @@ namespace BehaviorDesigner.Runtime
         [NonSerialized] private Dictionary<string, object> resetValues;
         [NonSerialized] private bool running;
         [NonSerialized] private bool paused;
-
-        /// <summary>Running while enabled and not paused; Inactive otherwise.</summary>
-        public TaskStatus ExecutionStatus
-        {
-            get { return running && !paused ? TaskStatus.Running : TaskStatus.Inactive; }
-        }
 
         /// <summary>
         /// Resumes a paused behavior, or starts a stopped one; a start restores the values kept by
@@ -158,20 +151,6 @@ namespace BehaviorDesigner.Runtime
         {
             resetValues = new Dictionary<string, object>();
             foreach (var pair in variables) resetValues[pair.Key] = pair.Value.GetValue();
-        }
-
-        public void RegisterEvent(string name, System.Action handler)
-        {
-            events.TryGetValue(name, out var existing);
-            events[name] = existing + handler;
-        }
-
-        public void UnregisterEvent(string name, System.Action handler)
-        {
-            if (!events.TryGetValue(name, out var existing)) return;
-            existing -= handler;
-            if (existing == null) events.Remove(name);
-            else events[name] = existing;
         }
 
         /// <summary>Calls the handlers registered for that event name.</summary>

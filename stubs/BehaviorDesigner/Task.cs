@@ -100,14 +100,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 
     public abstract class ParentTask : Task
     {
-        protected List<Task> children;
-
-        public List<Task> Children
-        {
-            get { return children; }
-            set { children = value; }
-        }
-
         public virtual int MaxChildren() { return int.MaxValue; }
         public virtual bool CanExecute() { return true; }
         public virtual void OnChildExecuted(TaskStatus childStatus) { }

@@ -13,28 +13,7 @@ namespace Cinemachine
 
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public int m_Priority = 10;
-        public Transform m_Follow;
-        public Transform m_LookAt;
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 10f };
-
-        public int Priority
-        {
-            get => m_Priority;
-            set => m_Priority = value;
-        }
-
-        public Transform Follow
-        {
-            get => m_Follow;
-            set => m_Follow = value;
-        }
-
-        public Transform LookAt
-        {
-            get => m_LookAt;
-            set => m_LookAt = value;
-        }
 
         /// <summary>The pipeline component of type T on this camera's object or below it; null if none.</summary>
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
@@ -96,7 +75,4 @@ namespace Cinemachine
             return -1;
         }
     }
-
-    /// <summary>The component on the Unity camera that follows the live virtual camera; holds no state here.</summary>
-    public class CinemachineBrain : MonoBehaviour { }
 }

@@ -8,35 +8,21 @@ namespace Mirror
     [AttributeUsage(AttributeTargets.Method)]
     public class CommandAttribute : Attribute
     {
-        public int channel = 0;
         public bool ignoreAuthority = false;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute
     {
-        public int channel = 0;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class TargetRpcAttribute : Attribute
     {
-        public int channel = 0;
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SyncVarAttribute : Attribute
-    {
-        public string hook;
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerAttribute : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientAttribute : Attribute
     {
     }
 }

@@ -42,19 +42,6 @@ namespace Mirror
             }
         }
 
-        public bool isClient
-        {
-            get
-            {
-                NetworkIdentity identity = netIdentity;
-                return identity != null ? identity.isClient : NetworkClient.active;
-            }
-        }
-
-        public bool isServerOnly { get { return isServer && !isClient; } }
-
-        public bool isClientOnly { get { return isClient && !isServer; } }
-
         public bool isLocalPlayer
         {
             get
@@ -70,24 +57,6 @@ namespace Mirror
             {
                 NetworkIdentity identity = netIdentity;
                 return identity != null && identity.hasAuthority;
-            }
-        }
-
-        public uint netId
-        {
-            get
-            {
-                NetworkIdentity identity = netIdentity;
-                return identity != null ? identity.netId : 0;
-            }
-        }
-
-        public NetworkConnectionToClient connectionToClient
-        {
-            get
-            {
-                NetworkIdentity identity = netIdentity;
-                return identity != null ? identity.connectionToClient : null;
             }
         }
 

@@ -18,8 +18,6 @@ namespace Mirror
             this.connectionId = connectionId;
         }
 
-        public abstract string address { get; }
-
         public abstract void Disconnect();
 
         public override string ToString()
@@ -30,18 +28,9 @@ namespace Mirror
 
     public class NetworkConnectionToClient : NetworkConnection
     {
-        readonly string clientAddress;
-
-        public NetworkConnectionToClient(int networkConnectionId) : this(networkConnectionId, "")
+        internal NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId)
         {
         }
-
-        internal NetworkConnectionToClient(int networkConnectionId, string clientAddress) : base(networkConnectionId)
-        {
-            this.clientAddress = clientAddress;
-        }
-
-        public override string address { get { return clientAddress; } }
 
         public override void Disconnect()
         {
@@ -55,8 +44,6 @@ namespace Mirror
         {
         }
 
-        public override string address { get { return ""; } }
-
         public override void Disconnect()
         {
             isReady = false;
@@ -66,7 +53,7 @@ namespace Mirror
     /// <summary>The host's own connection (id 0), used on both the server and the client side.</summary>
     internal sealed class LocalConnectionToClient : NetworkConnectionToClient
     {
-        public LocalConnectionToClient() : base(LocalConnectionId, "localhost")
+        public LocalConnectionToClient() : base(LocalConnectionId)
         {
         }
 

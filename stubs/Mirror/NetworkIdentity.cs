@@ -48,11 +48,6 @@ namespace Mirror
             get { return IsSpawned ? serverStarted : !everSpawned && NetworkServer.active; }
         }
 
-        public bool isClient
-        {
-            get { return IsSpawned ? clientStarted : !everSpawned && NetworkClient.active; }
-        }
-
         public bool isLocalPlayer
         {
             get { return NetworkClient.active && ReferenceEquals(ClientScene.localPlayer, this); }
@@ -87,22 +82,6 @@ namespace Mirror
             owner = client;
             if (!IsSpawned || clientStarted) SetAuthority(client is LocalConnectionToClient);
             return true;
-        }
-
-        public void RemoveClientAuthority()
-        {
-            if (!isServer)
-            {
-                Debug.LogError("RemoveClientAuthority can only be called on the server for spawned objects.");
-                return;
-            }
-            if (owner != null && owner.identity == this)
-            {
-                Debug.LogError("RemoveClientAuthority cannot remove authority for a player object.");
-                return;
-            }
-            owner = null;
-            SetAuthority(false);
         }
 
         internal void SetAuthority(bool value)

@@ -3,7 +3,6 @@
 // no transport: StartClient to any address fails the way a refused connection does (the client
 // stays inactive and OnClientDisconnect is raised on the next frame).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,7 +15,6 @@ namespace Mirror
         public int maxConnections = 4;
         public GameObject playerPrefab;
         public bool autoCreatePlayer = true;
-        public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         public static NetworkManager singleton { get; private set; }
 
@@ -124,11 +122,6 @@ namespace Mirror
         }
 
         // ---- client ----
-
-        public void StartClient()
-        {
-            BeginClient(networkAddress);
-        }
 
         public void StartClient(Uri uri)
         {

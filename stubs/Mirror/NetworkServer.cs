@@ -301,12 +301,6 @@ namespace Mirror
             unspawnHandlers[assetId] = unspawnHandler;
         }
 
-        public static void UnregisterSpawnHandler(Guid assetId)
-        {
-            spawnHandlers.Remove(assetId);
-            unspawnHandlers.Remove(assetId);
-        }
-
         internal static bool InvokeUnSpawnHandler(Guid assetId, GameObject obj)
         {
             UnSpawnDelegate handler;

@@ -17,26 +17,6 @@ namespace Mirror
         int position;
         int length;
 
-        public int Length { get { return length; } }
-
-        public int Position
-        {
-            get { return position; }
-            set
-            {
-                if (value < 0) throw new ArgumentOutOfRangeException(nameof(value));
-                EnsureCapacity(value);
-                position = value;
-                if (length < position) length = position;
-            }
-        }
-
-        public void Reset()
-        {
-            position = 0;
-            length = 0;
-        }
-
         public byte[] ToArray()
         {
             byte[] data = new byte[length];

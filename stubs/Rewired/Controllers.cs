@@ -8,8 +8,7 @@ namespace Rewired
     {
         Keyboard = 0,
         Mouse = 1,
-        Joystick = 2,
-        Custom = 20
+        Joystick = 2
     }
 
     /// <summary>One input device. The stand-in has exactly one keyboard, one mouse and one joystick.</summary>
@@ -92,7 +91,6 @@ namespace Rewired
     public struct InputActionSourceData
     {
         public Controller controller { get; }
-        public ControllerType controllerType => controller.type;
 
         internal InputActionSourceData(Controller controller)
         {

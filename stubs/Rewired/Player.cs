@@ -111,15 +111,6 @@ namespace Rewired
             return new Vector2(GetAxisPrev(xAxisActionName), GetAxisPrev(yAxisActionName));
         }
 
-        public bool GetAnyButton()
-        {
-            foreach (var name in actions.Keys)
-            {
-                if (GetButton(name)) return true;
-            }
-            return false;
-        }
-
         public bool GetAnyButtonDown()
         {
             foreach (var s in actions.Values)

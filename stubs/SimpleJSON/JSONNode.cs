@@ -80,11 +80,7 @@ namespace SimpleJSON
 
         public int AsInt { get { return (int)NumberValue; } }
 
-        public long AsLong { get { return (long)NumberValue; } }
-
         public float AsFloat { get { return (float)NumberValue; } }
-
-        public double AsDouble { get { return NumberValue; } }
 
         public bool AsBool { get { return BoolValue; } }
 

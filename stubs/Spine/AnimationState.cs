@@ -13,7 +13,6 @@ namespace Spine
         }
 
         public SkeletonData SkeletonData { get; }
-        public float DefaultMix { get; set; }
     }
 
     public class TrackEntry

@@ -19,12 +19,6 @@ namespace Spine
             Items = new T[Math.Max(capacity, 0)];
         }
 
-        public void Add(T item)
-        {
-            EnsureCapacity(Count + 1);
-            Items[Count++] = item;
-        }
-
         public void Clear(bool clearArray = true)
         {
             if (clearArray) Array.Clear(Items, 0, Items.Length);
@@ -184,7 +178,6 @@ namespace Spine
         public SkeletonData Data { get; }
         public Skin Skin { get; set; }
         public float ScaleX { get; set; } = 1;
-        public float ScaleY { get; set; } = 1;
 
         public void SetToSetupPose()
         {

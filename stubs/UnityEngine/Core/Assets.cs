@@ -66,7 +66,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     // Keys are joined by straight lines (Unity eases them by their tangents); outside the keys the
@@ -77,7 +76,6 @@ namespace UnityEngine
         public Keyframe[] keys = new Keyframe[0];
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public float Evaluate(float time)
         {

@@ -24,31 +24,18 @@ namespace UnityEngine
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject != null ? m_GameObject.tag : "Untagged"; }
-            set { if (m_GameObject != null) m_GameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag) { return m_GameObject != null && m_GameObject.CompareTag(tag); }
 
         // Enabled as far as messages go: Behaviours have a flag, other components are always on.
         internal virtual bool IsEnabledFlag { get { return true; } }
 
         public T GetComponent<T>() { return m_GameObject != null ? m_GameObject.GetComponent<T>() : default(T); }
-        public Component GetComponent(Type type) { return m_GameObject != null ? m_GameObject.GetComponent(type) : null; }
         public T[] GetComponents<T>() { return m_GameObject != null ? m_GameObject.GetComponents<T>() : new T[0]; }
         public T GetComponentInChildren<T>() { return m_GameObject != null ? m_GameObject.GetComponentInChildren<T>(false) : default(T); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject != null ? m_GameObject.GetComponentInChildren<T>(includeInactive) : default(T); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject != null ? m_GameObject.GetComponentsInChildren<T>(false) : new T[0]; }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject != null ? m_GameObject.GetComponentsInChildren<T>(includeInactive) : new T[0]; }
         public T GetComponentInParent<T>() { return m_GameObject != null ? m_GameObject.GetComponentInParent<T>(false) : default(T); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject != null ? m_GameObject.GetComponentInParent<T>(includeInactive) : default(T); }
-
-        public void SendMessage(string methodName) { if (m_GameObject != null) m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { if (m_GameObject != null) m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { if (m_GameObject != null) m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { if (m_GameObject != null) m_GameObject.SendMessage(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -83,7 +70,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 

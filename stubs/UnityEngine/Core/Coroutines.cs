@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
         internal bool m_Done;
         internal object m_Wait;
@@ -86,7 +85,6 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine();
             c.m_Owner = owner;
-            c.m_Routine = routine;
             c.m_Stack.Add(routine);
             s_All.Add(c);
             Advance(c);
@@ -203,13 +201,6 @@ namespace UnityEngine
         {
             if (routine == null) return;
             Finish(routine);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            if (routine == null) return;
-            foreach (Coroutine c in s_All.ToArray())
-                if (!c.m_Done && ReferenceEquals(c.m_Owner, owner) && ReferenceEquals(c.m_Routine, routine)) Finish(c);
         }
 
         internal static void StopAll(MonoBehaviour owner)

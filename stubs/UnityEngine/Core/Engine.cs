@@ -39,18 +39,6 @@ namespace UnityEngine
             }
         }
 
-        internal static int RootIndex(Transform t)
-        {
-            int n = 0;
-            foreach (GameObject go in LiveObjects())
-            {
-                if (go.m_Transform.m_Parent != null || go.m_SceneHandle != t.m_GameObject.m_SceneHandle) continue;
-                if (ReferenceEquals(go.m_Transform, t)) return n;
-                n++;
-            }
-            return 0;
-        }
-
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
             bool wantGo = type == typeof(GameObject) || type == typeof(Object);

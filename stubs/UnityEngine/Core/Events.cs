@@ -16,12 +16,6 @@ namespace UnityEngine.Events
 
         internal void Add(Delegate d) { if (d != null) m_Listeners.Add(d); }
 
-        internal void Remove(Delegate d)
-        {
-            int i = m_Listeners.FindLastIndex(x => x.Equals(d));
-            if (i >= 0) m_Listeners.RemoveAt(i);
-        }
-
         public void RemoveAllListeners() { m_Listeners.Clear(); }
 
         internal void InvokeAll(Action<Delegate> call)
@@ -38,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { InvokeAll(d => ((UnityAction)d)()); }
     }
 
@@ -46,15 +39,5 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void Invoke(T0 arg0) { InvokeAll(d => ((UnityAction<T0>)d)(arg0)); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { InvokeAll(d => ((UnityAction<T0, T1>)d)(arg0, arg1)); }
     }
 }

@@ -64,8 +64,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
-        public Scene scene { get { return new Scene(m_SceneHandle); } }
-
         public void SetActive(bool value)
         {
             if (m_Destroyed || m_ActiveSelf == value) return;
@@ -190,7 +188,6 @@ namespace UnityEngine
 
         // ---- messages ----
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
 

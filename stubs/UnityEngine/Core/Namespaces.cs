@@ -1,14 +1,10 @@
 // Stand-in for UnityEngine namespaces that the game's files only import (UnityEngine.Serialization,
-// UnityEngine.AI, UnityEngine.Networking, UnityEngine.SocialPlatforms, UnityEngine.Rendering):
-// plain stand-in, one marker type each so that the namespaces exist.
+// UnityEngine.AI, UnityEngine.Networking, UnityEngine.SocialPlatforms): plain stand-in, one marker
+// type each so that the namespaces exist. (UnityEngine.Rendering exists through its PostProcessing
+// namespace.)
 namespace UnityEngine.Serialization
 {
-    [System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : System.Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
-    }
+    internal static class NamespaceMarker { }
 }
 
 namespace UnityEngine.AI
@@ -22,11 +18,6 @@ namespace UnityEngine.Networking
 }
 
 namespace UnityEngine.SocialPlatforms
-{
-    internal static class NamespaceMarker { }
-}
-
-namespace UnityEngine.Rendering
 {
     internal static class NamespaceMarker { }
 }

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public int GetInstanceID() { return m_InstanceID; }
 
-        internal bool IsAlive { get { return !m_Destroyed; } }
-
         static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 
         public static bool operator ==(Object x, Object y)
@@ -55,26 +53,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion));
-        }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
-        }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, default(Vector3), default(Quaternion));
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, true, position, rotation);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, true, position, rotation);
-        }
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion));
@@ -82,10 +60,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
-        }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, false, default(Vector3), default(Quaternion));
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -127,34 +101,5 @@ namespace UnityEngine
             foreach (Object o in Engine.FindObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            List<T> list = new List<T>();
-            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
-            return list.ToArray();
-        }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in Engine.FindObjects(type, false)) return o;
-            return null;
-        }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindObjects(type, false)).ToArray();
-        }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -28,8 +28,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene : IEquatable<Scene>
@@ -38,13 +37,8 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(int handle) { m_Handle = handle; }
 
-        public int handle { get { return m_Handle; } }
         public string name { get { return SceneManager.NameOf(m_Handle); } }
-        public bool isLoaded { get { return SceneManager.IsLoaded(m_Handle); } }
-        public bool IsValid() { return m_Handle != 0; }
 
-        public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
-        public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
         public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
         public override bool Equals(object other) { return other is Scene s && Equals(s); }
         public override int GetHashCode() { return m_Handle; }
@@ -88,8 +82,6 @@ namespace UnityEngine.SceneManagement
             string n;
             return s_Names.TryGetValue(handle, out n) ? n : "";
         }
-
-        internal static bool IsLoaded(int handle) { return handle == DontDestroyHandle || s_Loaded.Contains(handle); }
 
         public static Scene GetActiveScene() { return new Scene(s_ActiveHandle); }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType
     {
-        Float = 1,
         Int = 3,
         Bool = 4,
         Trigger = 9
@@ -17,10 +16,6 @@ namespace UnityEngine
     {
         public string name { get; set; }
         public AnimatorControllerParameterType type { get; set; }
-        public int nameHash
-        {
-            get { return Animator.StringToHash(name); }
-        }
     }
 
     public class AnimationClip : Object
@@ -58,22 +53,6 @@ namespace UnityEngine
         {
             get { return m_Name == null ? 0 : Animator.StringToHash(m_Name); }
         }
-
-        public int fullPathHash
-        {
-            get { return m_Name == null ? 0 : Animator.StringToHash("Base Layer." + m_Name); }
-        }
-
-        // Clips last zero seconds, so a played state has already reached its end.
-        public float normalizedTime
-        {
-            get { return m_NormalizedTime; }
-        }
-
-        public float length
-        {
-            get { return 0f; }
-        }
     }
 
     public struct AnimatorClipInfo
@@ -86,11 +65,6 @@ namespace UnityEngine
         {
             get { return m_Clip; }
         }
-
-        public float weight
-        {
-            get { return 1f; }
-        }
     }
 
     public class Animator : Behaviour
@@ -98,7 +72,6 @@ namespace UnityEngine
         [SerializeField] private float m_Speed = 1f;
         [System.NonSerialized] private string m_State;
         [System.NonSerialized] private float m_StateNormalizedTime;
-        [System.NonSerialized] private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         [System.NonSerialized] private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         [System.NonSerialized] private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         [System.NonSerialized] private readonly HashSet<string> m_Triggers = new HashSet<string>();
@@ -120,11 +93,6 @@ namespace UnityEngine
         public AnimatorControllerParameter[] parameters
         {
             get { return m_Parameters.ToArray(); }
-        }
-
-        public int parameterCount
-        {
-            get { return m_Parameters.Count; }
         }
 
         public void SetBool(string name, bool value)
@@ -149,18 +117,6 @@ namespace UnityEngine
         {
             int v;
             return m_Ints.TryGetValue(name, out v) ? v : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            Declare(name, AnimatorControllerParameterType.Float);
-            m_Floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float v;
-            return m_Floats.TryGetValue(name, out v) ? v : 0f;
         }
 
         // A trigger stays set until reset: no transition ever consumes it.

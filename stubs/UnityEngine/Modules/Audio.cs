@@ -28,12 +28,8 @@ namespace UnityEngine
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_Mute;
         [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private float m_MinDistance = 1f;
-        [SerializeField] private float m_MaxDistance = 500f;
-        [SerializeField] private float m_SpatialBlend;
-        [SerializeField] private Audio.AudioMixerGroup m_OutputAudioMixerGroup;
 
         [System.NonSerialized] private bool m_Playing;
         [System.NonSerialized] private bool m_Paused;
@@ -63,40 +59,10 @@ namespace UnityEngine
             set { m_Loop = value; }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
-        }
-
         public float minDistance
         {
             get { return m_MinDistance; }
             set { m_MinDistance = value; }
-        }
-
-        public float maxDistance
-        {
-            get { return m_MaxDistance; }
-            set { m_MaxDistance = value; }
-        }
-
-        public float spatialBlend
-        {
-            get { return m_SpatialBlend; }
-            set { m_SpatialBlend = Mathf.Clamp01(value); }
-        }
-
-        public Audio.AudioMixerGroup outputAudioMixerGroup
-        {
-            get { return m_OutputAudioMixerGroup; }
-            set { m_OutputAudioMixerGroup = value; }
         }
 
         // Playing a clip that has not reached its end (or loops), and not paused.
@@ -109,12 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get { return m_Playing ? m_Time : 0f; }
-            set { m_Time = Mathf.Max(0f, value); }
-        }
-
         public void Play()
         {
             if (!enabled || gameObject == null || !gameObject.activeInHierarchy) return;
@@ -122,9 +82,6 @@ namespace UnityEngine
             m_Paused = false;
             m_Time = 0f;
         }
-
-        // A one-shot overlaps the source's own clip and does not change its state.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
         public void Stop()
         {
@@ -136,11 +93,6 @@ namespace UnityEngine
         public void Pause()
         {
             if (m_Playing) m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            m_Paused = false;
         }
 
         private void OnEnable()
@@ -183,13 +135,5 @@ namespace UnityEngine.Audio
         {
             return m_Values.TryGetValue(name, out value);
         }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        // Blank placeholder (Resources).
-        internal AudioMixerGroup() { }
-
-        public AudioMixer audioMixer { get; internal set; }
     }
 }

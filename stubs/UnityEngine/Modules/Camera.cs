@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
         SolidColor = 2,
-        Depth = 3,
         Nothing = 4
     }
 
@@ -24,9 +22,6 @@ namespace UnityEngine
         [SerializeField] private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] private int m_CullingMask = -1;
-        [SerializeField] private float m_Depth;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
         [SerializeField] private RenderTexture m_TargetTexture;
 
         static Camera()
@@ -72,20 +67,12 @@ namespace UnityEngine
             set { m_OrthographicSize = value; }
         }
 
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         // Width over height of the target, unless set.
         public float aspect
         {
             get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / Mathf.Max(1, pixelHeight); }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Color backgroundColor
         {
@@ -103,24 +90,6 @@ namespace UnityEngine
         {
             get { return m_CullingMask; }
             set { m_CullingMask = value; }
-        }
-
-        public float depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_FarClipPlane; }
-            set { m_FarClipPlane = value; }
         }
 
         public RenderTexture targetTexture

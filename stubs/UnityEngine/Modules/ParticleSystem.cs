@@ -11,14 +11,9 @@ namespace UnityEngine
         [SerializeField] internal bool m_PlayOnAwake = true;
         [SerializeField] internal MinMaxCurve m_StartDelay = 0f;
         [SerializeField] internal MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] internal MinMaxCurve m_StartSpeed = 5f;
-        [SerializeField] internal MinMaxCurve m_StartSize = 1f;
         [SerializeField] internal MinMaxGradient m_StartColor = Color.white;
         [SerializeField] internal bool m_EmissionEnabled = true;
-        [SerializeField] internal bool m_VelocityEnabled;
-        [SerializeField] internal MinMaxCurve m_VelocityX = 0f;
         [SerializeField] internal MinMaxCurve m_VelocityY = 0f;
-        [SerializeField] internal MinMaxCurve m_VelocityZ = 0f;
 
         private enum PlayState { Stopped, Playing, Paused }
 
@@ -50,23 +45,6 @@ namespace UnityEngine
             get { return m_State == PlayState.Stopped; }
         }
 
-        public bool isPaused
-        {
-            get { return m_State == PlayState.Paused; }
-        }
-
-        public bool isEmitting
-        {
-            get { return m_State == PlayState.Playing && m_EmissionEnabled && (m_Looping || m_Time < m_StartDelay.constant + m_Duration); }
-        }
-
-        // Seconds since the system started playing.
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = Mathf.Max(0f, value); }
-        }
-
         public void Play(bool withChildren = true)
         {
             foreach (var ps in Targets(withChildren))
@@ -87,12 +65,6 @@ namespace UnityEngine
                 ps.m_State = PlayState.Stopped;
                 ps.m_Time = 0f;
             }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var ps in Targets(withChildren))
-                if (ps.m_State == PlayState.Playing) ps.m_State = PlayState.Paused;
         }
 
         // There are no live particles to remove.
@@ -140,18 +112,6 @@ namespace UnityEngine
                 set { m_PS.m_Looping = value; }
             }
 
-            public bool playOnAwake
-            {
-                get { return m_PS.m_PlayOnAwake; }
-                set { m_PS.m_PlayOnAwake = value; }
-            }
-
-            public MinMaxCurve startDelay
-            {
-                get { return m_PS.m_StartDelay; }
-                set { m_PS.m_StartDelay = value; }
-            }
-
             public float startDelayMultiplier
             {
                 get { return m_PS.m_StartDelay.multiplier; }
@@ -168,18 +128,6 @@ namespace UnityEngine
             {
                 get { return m_PS.m_StartLifetime.multiplier; }
                 set { m_PS.m_StartLifetime.multiplier = value; }
-            }
-
-            public MinMaxCurve startSpeed
-            {
-                get { return m_PS.m_StartSpeed; }
-                set { m_PS.m_StartSpeed = value; }
-            }
-
-            public MinMaxCurve startSize
-            {
-                get { return m_PS.m_StartSize; }
-                set { m_PS.m_StartSize = value; }
             }
 
             public MinMaxGradient startColor
@@ -208,28 +156,10 @@ namespace UnityEngine
 
             internal VelocityOverLifetimeModule(ParticleSystem ps) { m_PS = ps; }
 
-            public bool enabled
-            {
-                get { return m_PS.m_VelocityEnabled; }
-                set { m_PS.m_VelocityEnabled = value; }
-            }
-
-            public MinMaxCurve x
-            {
-                get { return m_PS.m_VelocityX; }
-                set { m_PS.m_VelocityX = value; }
-            }
-
             public MinMaxCurve y
             {
                 get { return m_PS.m_VelocityY; }
                 set { m_PS.m_VelocityY = value; }
-            }
-
-            public MinMaxCurve z
-            {
-                get { return m_PS.m_VelocityZ; }
-                set { m_PS.m_VelocityZ = value; }
             }
         }
 
@@ -244,12 +174,6 @@ namespace UnityEngine
             {
                 m_ConstantMin = constant;
                 m_ConstantMax = constant;
-            }
-
-            public MinMaxCurve(float min, float max)
-            {
-                m_ConstantMin = min;
-                m_ConstantMax = max;
             }
 
             public float constant
@@ -299,12 +223,6 @@ namespace UnityEngine
             {
                 m_ColorMin = color;
                 m_ColorMax = color;
-            }
-
-            public MinMaxGradient(Color min, Color max)
-            {
-                m_ColorMin = min;
-                m_ColorMax = max;
             }
 
             public Color color

@@ -32,9 +32,6 @@ namespace UnityEngine.Playables
 
     public struct FrameData
     {
-        public float deltaTime { get; internal set; }
-        public float weight { get; internal set; }
-        public float effectiveWeight { get; internal set; }
     }
 
     // No graph is built: it only hands its playables the director's resolver (none here).
@@ -71,16 +68,6 @@ namespace UnityEngine.Playables
     public struct PlayableHandle
     {
         internal PlayableNode m_Node;
-
-        public static PlayableHandle Null
-        {
-            get { return new PlayableHandle(); }
-        }
-
-        public bool IsValid()
-        {
-            return m_Node != null;
-        }
     }
 
     public interface IPlayable
@@ -90,18 +77,6 @@ namespace UnityEngine.Playables
 
     public interface IPlayableBehaviour
     {
-        void OnGraphStart(Playable playable);
-        void OnGraphStop(Playable playable);
-        void OnBehaviourPlay(Playable playable, FrameData info);
-        void OnBehaviourPause(Playable playable, FrameData info);
-        void PrepareFrame(Playable playable, FrameData info);
-        void ProcessFrame(Playable playable, FrameData info, object playerData);
-    }
-
-    public interface IPlayableAsset
-    {
-        double duration { get; }
-        Playable CreatePlayable(PlayableGraph graph, GameObject owner);
     }
 
     public struct Playable : IPlayable, IEquatable<Playable>
@@ -125,11 +100,6 @@ namespace UnityEngine.Playables
             return new PlayableHandle { m_Node = m_Node };
         }
 
-        public bool IsNull()
-        {
-            return m_Node == null;
-        }
-
         public bool Equals(Playable other)
         {
             return m_Node == other.m_Node;
@@ -151,11 +121,6 @@ namespace UnityEngine.Playables
         private PlayableNode m_Node;
 
         private ScriptPlayable(PlayableNode node) { m_Node = node; }
-
-        public static ScriptPlayable<T> Null
-        {
-            get { return new ScriptPlayable<T>(); }
-        }
 
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
         {
@@ -199,11 +164,6 @@ namespace UnityEngine.Playables
             return playable.GetHandle().m_Node;
         }
 
-        public static bool IsValid<U>(this U playable) where U : struct, IPlayable
-        {
-            return Node(playable) != null;
-        }
-
         public static int GetInputCount<U>(this U playable) where U : struct, IPlayable
         {
             var n = Node(playable);
@@ -240,7 +200,6 @@ namespace UnityEngine.Playables
         public virtual void OnGraphStart(Playable playable) { }
         public virtual void OnGraphStop(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
-        public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
         public virtual void PrepareFrame(Playable playable, FrameData info) { }
         public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
 
@@ -250,7 +209,7 @@ namespace UnityEngine.Playables
         }
     }
 
-    public abstract class PlayableAsset : ScriptableObject, IPlayableAsset
+    public abstract class PlayableAsset : ScriptableObject
     {
         public abstract Playable CreatePlayable(PlayableGraph graph, GameObject owner);
 
@@ -273,23 +232,6 @@ namespace UnityEngine.Playables
         {
             get { return m_PlayableAsset; }
             set { m_PlayableAsset = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
-        }
-
-        public PlayState state
-        {
-            get { return m_State; }
-        }
-
-        public double time
-        {
-            get { return m_Time; }
-            set { m_Time = value; }
         }
 
         public double duration

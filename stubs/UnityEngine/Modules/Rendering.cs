@@ -70,12 +70,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
 
-        public float GetFloat(string name)
-        {
-            float v;
-            return m_Floats.TryGetValue(name, out v) ? v : 0f;
-        }
-
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
 
         public Color GetColor(string name)
@@ -126,18 +120,6 @@ namespace UnityEngine
         {
             get { return m_SortingLayerName; }
             set { m_SortingLayerName = value ?? "Default"; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { SetFirst(value); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
         public Material material
@@ -204,18 +186,6 @@ namespace UnityEngine
             set { m_Color = value; }
         }
 
-        public bool flipX
-        {
-            get { return m_FlipX; }
-            set { m_FlipX = value; }
-        }
-
-        public bool flipY
-        {
-            get { return m_FlipY; }
-            set { m_FlipY = value; }
-        }
-
         // The sprite's rect in world units around its pivot, scaled by the transform.
         internal override Bounds ComputeBounds()
         {
@@ -245,8 +215,6 @@ namespace UnityEngine
     {
         [SerializeField] private List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
         [SerializeField] private float m_WidthMultiplier = 1f;
-        [SerializeField] private float m_StartWidth = 1f;
-        [SerializeField] private float m_EndWidth = 1f;
 
         public int positionCount
         {
@@ -265,27 +233,10 @@ namespace UnityEngine
             set { m_WidthMultiplier = value; }
         }
 
-        public float startWidth
-        {
-            get { return m_StartWidth; }
-            set { m_StartWidth = value; }
-        }
-
-        public float endWidth
-        {
-            get { return m_EndWidth; }
-            set { m_EndWidth = value; }
-        }
-
         // Indices outside positionCount are ignored, as Unity does after logging.
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= 0 && index < m_Positions.Count) m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return index >= 0 && index < m_Positions.Count ? m_Positions[index] : Vector3.zero;
         }
     }
 }

@@ -7,10 +7,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public class Texture : Object
@@ -54,11 +52,6 @@ namespace UnityEngine
             SetSize(Mathf.Max(0, width), Mathf.Max(0, height));
             m_Format = textureFormat;
             m_Pixels = new Color[this.width * this.height];
-        }
-
-        public TextureFormat format
-        {
-            get { return m_Format; }
         }
 
         private Color[] Pixels
@@ -176,12 +169,6 @@ namespace UnityEngine
             m_Depth = depth;
         }
 
-        public int depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
         public static RenderTexture active { get; set; }
     }
 
@@ -190,7 +177,6 @@ namespace UnityEngine
         [SerializeField] private Rect m_Rect;
         [SerializeField] private Vector2 m_Pivot;
         [SerializeField] private float m_PixelsPerUnit = 100f;
-        [SerializeField] private Texture2D m_Texture;
 
         // Blank placeholder (Resources, SpriteAtlas): an empty rect, 100 pixels per unit.
         internal Sprite() { }
@@ -215,23 +201,6 @@ namespace UnityEngine
         public float pixelsPerUnit
         {
             get { return m_PixelsPerUnit; }
-        }
-
-        public Texture2D texture
-        {
-            get { return m_Texture; }
-        }
-
-        // Local bounds in world units, centred as the pivot places the rect.
-        public Bounds bounds
-        {
-            get
-            {
-                float ppu = m_PixelsPerUnit > 0 ? m_PixelsPerUnit : 100f;
-                Vector2 size = m_Rect.size / ppu;
-                Vector2 center = (m_Rect.size * 0.5f - m_Pivot) / ppu;
-                return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0f));
-            }
         }
     }
 

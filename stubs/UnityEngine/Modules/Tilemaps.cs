@@ -26,24 +26,11 @@ namespace UnityEngine
                 Mathf.FloorToInt(size.y != 0f ? local.y / size.y : 0f),
                 Mathf.FloorToInt(size.z != 0f ? local.z / size.z : 0f));
         }
-
-        // The world position of a cell's lower-left corner.
-        public Vector3 CellToWorld(Vector3Int cellPosition)
-        {
-            Vector3 size = cellSize;
-            return transform.TransformPoint(new Vector3(cellPosition.x * size.x, cellPosition.y * size.y, cellPosition.z * size.z));
-        }
     }
 
     public class Grid : GridLayout
     {
         [SerializeField] private Vector3 m_CellSize = Vector3.one;
-
-        public new Vector3 cellSize
-        {
-            get { return m_CellSize; }
-            set { m_CellSize = value; }
-        }
 
         internal override Vector3 CellSize()
         {

@@ -11,12 +11,8 @@ namespace UnityEngine.Timeline
     public enum ClipCaps
     {
         None = 0,
-        Looping = 1 << 0,
         Extrapolation = 1 << 1,
-        ClipIn = 1 << 2,
-        SpeedMultiplier = 1 << 3,
-        Blending = 1 << 4,
-        All = ~None
+        Blending = 1 << 4
     }
 
     public interface ITimelineClipAsset
@@ -33,8 +29,6 @@ namespace UnityEngine.Timeline
     {
         [SerializeField] private Object m_Asset;
         [SerializeField] private string m_DisplayName;
-        [SerializeField] private double m_Start;
-        [SerializeField] private double m_Duration;
 
         public Object asset
         {
@@ -46,23 +40,6 @@ namespace UnityEngine.Timeline
         {
             get { return m_DisplayName; }
             set { m_DisplayName = value; }
-        }
-
-        public double start
-        {
-            get { return m_Start; }
-            set { m_Start = value; }
-        }
-
-        public double duration
-        {
-            get { return m_Duration; }
-            set { m_Duration = value; }
-        }
-
-        public double end
-        {
-            get { return m_Start + m_Duration; }
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI (uGUI) and the UI types of UnityEngine (Canvas, CanvasGroup,
-// RectOffset, Font, TextAnchor, RenderMode, RectTransformUtility): plain stand-in that runs the game
+// RectOffset, TextAnchor, RectTransformUtility): plain stand-in that runs the game
 // headless. UI components keep the state the code reads and writes; Button.onClick really invokes
 // its listeners. Nothing is laid out or drawn.
 using System.Text;
@@ -10,28 +10,7 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
-    public class Font : Object
-    {
-        // Blank placeholder (Resources).
-        internal Font() { }
+        UpperLeft = 0
     }
 
     [System.Serializable]
@@ -44,44 +23,21 @@ namespace UnityEngine
 
         public RectOffset() { }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            m_Left = left;
-            m_Right = right;
-            m_Top = top;
-            m_Bottom = bottom;
-        }
-
         public int left { get { return m_Left; } set { m_Left = value; } }
         public int right { get { return m_Right; } set { m_Right = value; } }
         public int top { get { return m_Top; } set { m_Top = value; } }
         public int bottom { get { return m_Bottom; } set { m_Bottom = value; } }
         public int horizontal { get { return m_Left + m_Right; } }
-        public int vertical { get { return m_Top + m_Bottom; } }
     }
 
     public class Canvas : Behaviour
     {
-        [SerializeField] private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] private Camera m_WorldCamera;
-        [SerializeField] private int m_SortingOrder;
-
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; }
-        }
 
         public Camera worldCamera
         {
             get { return m_WorldCamera; }
             set { m_WorldCamera = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
         }
     }
 
@@ -89,7 +45,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
         [SerializeField] private bool m_IgnoreParentGroups;
 
         public float alpha
@@ -102,12 +57,6 @@ namespace UnityEngine
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
         }
 
         public bool ignoreParentGroups
@@ -158,7 +107,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Material m_Material;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public virtual Color color
         {
@@ -172,20 +120,9 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         // Sizes the rect to the content's own size (the sprite or texture), when there is one.
@@ -202,13 +139,6 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 
     public class Image : MaskableGraphic
@@ -216,8 +146,6 @@ namespace UnityEngine.UI
         public enum Type
         {
             Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
             Filled = 3
         }
 
@@ -261,12 +189,6 @@ namespace UnityEngine.UI
         [SerializeField] private Texture m_Texture;
         [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
-        public Texture texture
-        {
-            get { return m_Texture; }
-            set { m_Texture = value; }
-        }
-
         public Rect uvRect
         {
             get { return m_UVRect; }
@@ -283,7 +205,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] private string m_Text = "";
-        [SerializeField] private Font m_Font;
         [SerializeField] private int m_FontSize = 14;
         [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] private bool m_BestFit;
@@ -297,12 +218,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
-        }
-
-        public Font font
-        {
-            get { return m_Font; }
-            set { m_Font = value; }
         }
 
         public int fontSize
@@ -321,29 +236,6 @@ namespace UnityEngine.UI
         {
             get { return m_BestFit; }
             set { m_BestFit = value; }
-        }
-
-        public bool supportRichText
-        {
-            get { return m_RichText; }
-            set { m_RichText = value; }
-        }
-
-        public float lineSpacing
-        {
-            get { return m_LineSpacing; }
-            set { m_LineSpacing = value; }
-        }
-
-        // The widest line, unwrapped.
-        public virtual float preferredWidth
-        {
-            get
-            {
-                float widest = 0f;
-                foreach (var line in Lines()) widest = Mathf.Max(widest, line.Length * m_FontSize * GlyphWidth);
-                return widest;
-            }
         }
 
         // Lines (wrapped to the rect's width when it has one) times the line height.
@@ -410,12 +302,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        public virtual void Select()
-        {
-            var es = EventSystem.current;
-            if (es != null) es.SetSelectedGameObject(gameObject);
-        }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -478,25 +364,6 @@ namespace UnityEngine.UI
             get { return m_Padding; }
             set { m_Padding = value; }
         }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        [SerializeField] private float m_Spacing;
-
-        public float spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 
     public class GridLayoutGroup : LayoutGroup

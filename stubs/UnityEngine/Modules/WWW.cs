@@ -13,16 +13,6 @@ namespace UnityEngine
             m_Url = url;
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
-        public bool isDone
-        {
-            get { return true; }
-        }
-
         public string error
         {
             get { return "network unavailable"; }
@@ -31,11 +21,6 @@ namespace UnityEngine
         public string text
         {
             get { return ""; }
-        }
-
-        public byte[] bytes
-        {
-            get { return new byte[0]; }
         }
 
         public override bool keepWaiting

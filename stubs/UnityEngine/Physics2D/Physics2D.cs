@@ -136,7 +136,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.mask = intVal; return m; }
 
         public static int NameToLayer(string layerName) { return PhysicsWorld.NameToLayer(layerName); }
-        public static string LayerToName(int layer) { return PhysicsWorld.LayerToName(layer); }
 
         public static int GetMask(params string[] layerNames)
         {
@@ -180,7 +179,6 @@ namespace UnityEngine
         public Vector2 point { get { return m_Point; } }
         public Vector2 normal { get { return m_Normal; } }
         public float distance { get { return m_Distance; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
     }

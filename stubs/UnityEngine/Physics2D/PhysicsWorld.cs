@@ -90,11 +90,6 @@ namespace UnityEngine
             return Array.IndexOf(s_LayerNames, name);
         }
 
-        internal static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_LayerNames[layer] ?? "" : "";
-        }
-
         internal static int LayerCollisionMask(int layer)
         {
             return layer >= 0 && layer < 32 ? s_LayerMasks[layer] : 0;

@@ -18,12 +18,6 @@ namespace UnityEngine
         [NonSerialized] internal bool hasMove;
         [NonSerialized] internal Vector2 moveTarget;
 
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
-
         public Vector2 position
         {
             get { return transform.position; }
@@ -36,11 +30,6 @@ namespace UnityEngine
             moveTarget = position;
             hasMove = true;
             PhysicsWorld.Register(this);
-        }
-
-        public void AddForce(Vector2 force)
-        {
-            AddForce(force, ForceMode2D.Force);
         }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
@@ -79,10 +68,6 @@ namespace UnityEngine
         }
 
         public Vector2 point { get { return m_Point; } }
-        public Vector2 normal { get { return m_Normal; } }
-        public float separation { get { return m_Separation; } }
-        public Collider2D collider { get { return m_Collider; } }
-        public Collider2D otherCollider { get { return m_OtherCollider; } }
     }
 
     // What a collider receives in OnCollision*2D: "collider" is the other one, "otherCollider" its own.
@@ -100,13 +85,7 @@ namespace UnityEngine
             m_RelativeVelocity = relativeVelocity;
         }
 
-        public Collider2D collider { get { return m_Collider; } }
-        public Collider2D otherCollider { get { return m_OtherCollider; } }
-        public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
         public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-        public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
-        public ContactPoint2D[] contacts { get { return (ContactPoint2D[])m_Contacts.Clone(); } }
 
         public int GetContacts(ContactPoint2D[] contacts)
         {
