@@ -36,4 +36,24 @@ public abstract class UIManualPanel : MonoBehaviour {
         panelTip.transform.localPosition = Vector3.zero;
         panelTip.transform.localScale = Vector3.one;
     }
+
+    protected void UpdateDetailTip() {
+        bool canShow = CanShowDetail;
+        if (detailPanelTip != null) detailPanelTip.SetActive(canShow);
+        if (panelTip != null) panelTip.gameObject.SetActive(canShow);
+    }
+
+    protected static void SetTerm(Localize localize, string term) {
+        if (localize != null) localize.Term = term;
+    }
+
+    /// <summary>
+    /// Locked entries show "???" in place of their text.
+    /// </summary>
+    protected static void SetHidden(Localize localize) {
+        if (localize == null) return;
+        localize.Term = "";
+        Text text = localize.GetComponent<Text>();
+        if (text != null) text.text = "???";
+    }
 }

@@ -64,24 +64,4 @@ public class UIManualPanelEnemy : UIManualPanel {
         }
         infoDetail.Setup(enemy.Key);
     }
-
-    void UpdateDetailTip() {
-        bool canShow = CanShowDetail;
-        if (detailPanelTip != null) detailPanelTip.SetActive(canShow);
-        if (panelTip != null) panelTip.gameObject.SetActive(canShow);
-    }
-
-    static void SetTerm(Localize localize, string term) {
-        if (localize != null) localize.Term = term;
-    }
-
-    /// <summary>
-    /// Locked entries show "???" in place of their text.
-    /// </summary>
-    static void SetHidden(Localize localize) {
-        if (localize == null) return;
-        localize.Term = "";
-        Text text = localize.GetComponent<Text>();
-        if (text != null) text.text = "???";
-    }
 }
