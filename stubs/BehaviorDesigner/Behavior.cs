@@ -1,5 +1,5 @@
 // Stand-in for Behavior Designer (runtime components and shared variables): plain stand-in. A
-// BehaviorTree keeps its variables, its events and its enabled/paused state; tree assets are
+// BehaviorTree keeps its variables and its enabled/paused state; tree assets are
 // content, so it runs no tree of its own.
 using System;
 using System.Collections.Generic;
@@ -69,7 +69,6 @@ namespace BehaviorDesigner.Runtime
     public abstract class Behavior : MonoBehaviour
     {
         [NonSerialized] private readonly Dictionary<string, SharedVariable> variables = new Dictionary<string, SharedVariable>();
-        [NonSerialized] private readonly Dictionary<string, System.Action> events = new Dictionary<string, System.Action>();
         [NonSerialized] private Dictionary<string, object> resetValues;
         [NonSerialized] private bool running;
         [NonSerialized] private bool paused;
@@ -153,10 +152,9 @@ namespace BehaviorDesigner.Runtime
             foreach (var pair in variables) resetValues[pair.Key] = pair.Value.GetValue();
         }
 
-        /// <summary>Calls the handlers registered for that event name.</summary>
+        /// <summary>An event goes to the tree's tasks; no tree runs, so nothing receives it.</summary>
         public void SendEvent(string name)
         {
-            if (name != null && events.TryGetValue(name, out var handler)) handler();
         }
 
         void OnEnable()
