@@ -5,13 +5,14 @@ using System;
 
 namespace UnityEngine
 {
-    public class Collider2D : Behaviour
+    public class Collider2D : Behaviour, IRegistryEntry
     {
         public bool isTrigger;
         public Vector2 offset;
 
         [NonSerialized] internal int physicsId;
         [NonSerialized] internal int registryIndex = -1;
+        int IRegistryEntry.RegistryIndex { get { return registryIndex; } set { registryIndex = value; } }
 
         // The nearest Rigidbody2D on this GameObject or above it.
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }

@@ -6,9 +6,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Effector2D : Behaviour
+    public class Effector2D : Behaviour, IRegistryEntry
     {
         [NonSerialized] internal int registryIndex = -1;
+        int IRegistryEntry.RegistryIndex { get { return registryIndex; } set { registryIndex = value; } }
 
         // Called once per physics step, before the bodies move.
         internal virtual void ApplyForces() { }

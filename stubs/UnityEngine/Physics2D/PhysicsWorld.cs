@@ -6,6 +6,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // Keeps its slot in the physics lists, so it leaves them without a search.
+    internal interface IRegistryEntry
+    {
+        int RegistryIndex { get; set; }
+    }
+
     internal static class PhysicsWorld
     {
         // Gap under which two solid colliders still count as touching (as Box2D's contact skin).
@@ -114,67 +120,41 @@ namespace UnityEngine
 
         internal static void Register(Collider2D c)
         {
-            Hook();
-            if (c.registryIndex >= 0) return;
-            if (c.physicsId == 0) c.physicsId = s_NextId++;
-            c.registryIndex = s_Colliders.Count;
-            s_Colliders.Add(c);
+            if (c.registryIndex < 0 && c.physicsId == 0) c.physicsId = s_NextId++;
+            Add(s_Colliders, c);
         }
 
         internal static void Unregister(Collider2D c)
         {
-            if (c.registryIndex < 0) return;
-            int i = c.registryIndex, last = s_Colliders.Count - 1;
-            if (i <= last && ReferenceEquals(s_Colliders[i], c))
-            {
-                s_Colliders[i] = s_Colliders[last];
-                s_Colliders[i].registryIndex = i;
-                s_Colliders.RemoveAt(last);
-            }
-            c.registryIndex = -1;
-            EndContactsOf(c);
+            if (Remove(s_Colliders, c)) EndContactsOf(c);
         }
 
-        internal static void Register(Rigidbody2D rb)
+        internal static void Register(Rigidbody2D rb) { Add(s_Bodies, rb); }
+        internal static void Unregister(Rigidbody2D rb) { Remove(s_Bodies, rb); }
+        internal static void Register(Effector2D e) { Add(s_Effectors, e); }
+        internal static void Unregister(Effector2D e) { Remove(s_Effectors, e); }
+
+        static void Add<T>(List<T> list, T item) where T : class, IRegistryEntry
         {
             Hook();
-            if (rb.registryIndex >= 0) return;
-            rb.registryIndex = s_Bodies.Count;
-            s_Bodies.Add(rb);
+            if (item.RegistryIndex >= 0) return;
+            item.RegistryIndex = list.Count;
+            list.Add(item);
         }
 
-        internal static void Unregister(Rigidbody2D rb)
+        // Swaps the last entry into the freed slot; false when the item was not registered.
+        static bool Remove<T>(List<T> list, T item) where T : class, IRegistryEntry
         {
-            if (rb.registryIndex < 0) return;
-            int i = rb.registryIndex, last = s_Bodies.Count - 1;
-            if (i <= last && ReferenceEquals(s_Bodies[i], rb))
+            if (item.RegistryIndex < 0) return false;
+            int i = item.RegistryIndex, last = list.Count - 1;
+            if (i <= last && ReferenceEquals(list[i], item))
             {
-                s_Bodies[i] = s_Bodies[last];
-                s_Bodies[i].registryIndex = i;
-                s_Bodies.RemoveAt(last);
+                list[i] = list[last];
+                list[i].RegistryIndex = i;
+                list.RemoveAt(last);
             }
-            rb.registryIndex = -1;
-        }
-
-        internal static void Register(Effector2D e)
-        {
-            Hook();
-            if (e.registryIndex >= 0) return;
-            e.registryIndex = s_Effectors.Count;
-            s_Effectors.Add(e);
-        }
-
-        internal static void Unregister(Effector2D e)
-        {
-            if (e.registryIndex < 0) return;
-            int i = e.registryIndex, last = s_Effectors.Count - 1;
-            if (i <= last && ReferenceEquals(s_Effectors[i], e))
-            {
-                s_Effectors[i] = s_Effectors[last];
-                s_Effectors[i].registryIndex = i;
-                s_Effectors.RemoveAt(last);
-            }
-            e.registryIndex = -1;
+            item.RegistryIndex = -1;
+            return true;
         }
 
         // A collider takes part in physics: enabled, on an active GameObject, its body simulated.

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class Rigidbody2D : Component
+    public class Rigidbody2D : Component, IRegistryEntry
     {
         public Vector2 velocity;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
@@ -14,6 +14,7 @@ namespace UnityEngine
         public bool simulated = true;
 
         [NonSerialized] internal int registryIndex = -1;
+        int IRegistryEntry.RegistryIndex { get { return registryIndex; } set { registryIndex = value; } }
         [NonSerialized] internal Vector2 pendingForce;
         [NonSerialized] internal bool hasMove;
         [NonSerialized] internal Vector2 moveTarget;
