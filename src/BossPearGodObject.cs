@@ -53,11 +53,11 @@ public class BossPearGodObject : BossObject
 
         if (lasers[0] == null)
         {
-            StartCoroutine(StartBossCoroutine());
+            StartCoroutine(StartCoroutine());
         }
     }
 
-    private IEnumerator StartBossCoroutine()
+    private IEnumerator StartCoroutine()
     {
         //等客户端场景加载完再生成
         yield return new WaitUntil(() =>

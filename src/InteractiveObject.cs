@@ -71,11 +71,11 @@ public class InteractiveObject : NetworkBehaviour, IInteraction
         // them.
         if (!isInit && NetworkServer.active)
         {
-            StartCoroutine(StartInteractionCoroutine());
+            StartCoroutine(StartCoroutine());
         }
     }
 
-    IEnumerator StartInteractionCoroutine()
+    IEnumerator StartCoroutine()
     {
         yield return new WaitUntil(() => JRNetworkManager.Instance.IsClientsReady);
         // Checked again because repeated enables can start several waits before any finishes.

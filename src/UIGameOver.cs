@@ -132,14 +132,13 @@ public class UIGameOver : UIMenu
 
         yield return new WaitForSecondsRealtime(5.5f);
 
-        // Number of cores this animation adds; leftover gold below the rate still takes one more
-        // step.
+        // Number of cores this animation adds; leftover gold below the rate adds none.
         int maxCore = gold / goldToCoreRate; // 此次动画需添加的核心数量
 
         Tween tween1 = null, tween2 = null;
         // 中场金币转核心动画
         var scale = coinText.rectTransform.localScale;
-        while (gold > 0)
+        while (gold >= goldToCoreRate)
         {
             // 旧数小和大时有不同的渐变时间
             var time = Mathf.Max(0.05f, 50f / gold);

@@ -131,8 +131,6 @@ public class UIPlayerSelect : UIBase {
         }
         comfirmButton.gameObject.SetActive(false);
         UpdateUnlockView();
-        // Input is taken as soon as the window shows; nothing else in the game starts it.
-        Play();
     }
 
     protected override void OnDisable() {

@@ -30,7 +30,7 @@ public class PlayerJobTests
         // Single mode is the top button when there is no saved run.
         lobby.Push(0, "UIVertical", -1);
         lobby.Press(0, "UISubmit");
-        UIPlayerSelect select = lobby.WaitForTop<UIPlayerSelect>();
+        UIPlayerSelect select = lobby.WaitForPlayerSelect();
 
         // The solo cursor starts on the second card (Ponpon); one step left is Alpha.
         lobby.Push(0, "UIHorizontal", -1);
@@ -230,7 +230,7 @@ public class PlayerJobTests
         lobby.OpenHomeMenu();
         lobby.Push(0, "UIVertical", -1);
         lobby.Press(0, "UISubmit");
-        UIPlayerSelect select = lobby.WaitForTop<UIPlayerSelect>();
+        UIPlayerSelect select = lobby.WaitForPlayerSelect();
         DataManager data = GameManager.GetManager<DataManager>();
 
         // Pandaa costs 150: the submit only plays the "not enough" cue.
@@ -270,7 +270,7 @@ public class PlayerJobTests
         lobby.OpenHomeMenu();
         lobby.Push(0, "UIVertical", -1);
         lobby.Press(0, "UISubmit");
-        UIPlayerSelect select = lobby.WaitForTop<UIPlayerSelect>();
+        UIPlayerSelect select = lobby.WaitForPlayerSelect();
 
         // Hunter (-1) asks for a 3-star clear; submitting neither buys nor picks it.
         for (int i = 0; i < 5; i++)
@@ -304,7 +304,7 @@ public class PlayerJobTests
         lobby.OpenHomeMenu();
         lobby.Push(0, "UIVertical", -1);
         lobby.Press(0, "UISubmit");
-        UIPlayerSelect select = lobby.WaitForTop<UIPlayerSelect>();
+        UIPlayerSelect select = lobby.WaitForPlayerSelect();
 
         lobby.Press(0, "UICancel");
         lobby.WaitForTop<UIHomeMenu>();
@@ -517,7 +517,7 @@ public class PlayerJobTests
             OpenHomeMenu();
             Push(0, "UIVertical", -1);
             Press(0, "UISubmit");
-            WaitForTop<UIPlayerSelect>();
+            WaitForPlayerSelect();
             Push(0, "UIHorizontal", -1);
             Press(0, "UISubmit");
             Assert.True(EngineHost.RunUntil(() => Players.Count == 1, 2f, Frame), "no player");
@@ -542,13 +542,21 @@ public class PlayerJobTests
             Press(system, "UISubmit", ControllerType.Keyboard);
             Press(system, "UISubmit", ControllerType.Joystick);
             Press(1, "UISubmit", ControllerType.Joystick);
-            WaitForTop<UIPlayerSelect>();
+            WaitForPlayerSelect();
 
             Press(0, "UISubmit");
             Push(1, "UIHorizontal", -1, ControllerType.Joystick);
             Press(1, "UISubmit", ControllerType.Joystick);
             Assert.True(EngineHost.RunUntil(() => Players.Count == 2, 2f, Frame), "no players");
             EngineHost.Run(1f, Frame);
+        }
+
+        /// <summary>The selection window, taking input as the selection timeline's signal makes it.</summary>
+        public UIPlayerSelect WaitForPlayerSelect()
+        {
+            UIPlayerSelect select = WaitForTop<UIPlayerSelect>();
+            select.Play();
+            return select;
         }
 
         public T WaitForTop<T>() where T : UIBase

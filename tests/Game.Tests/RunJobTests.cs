@@ -287,28 +287,28 @@ public class RunJobTests
             data.Core = 5;
             EnterForest(player);
 
-            // A chest's drop beside the player (TreasureChest.DropLoot raises these): 500 coins,
-            // of which a solo run gets 70% (350), and 2 fruit cores. Coins fly to the player; the
+            // A chest's drop beside the player (TreasureChest.DropLoot raises these): 520 coins,
+            // of which a solo run gets 70% (364), and 2 fruit cores. Coins fly to the player; the
             // player walks to the cores.
             var statistic = GameManager.GetManager<StatisticManager>();
-            EventDispatcher.Instance.Raise(new CoinDropEvent(500, player.transform.position + Vector3.right));
+            EventDispatcher.Instance.Raise(new CoinDropEvent(520, player.transform.position + Vector3.right));
             EventDispatcher.Instance.Raise(new CoreDropEvent(2, player.transform.position + Vector3.right));
-            Assert.True(EngineHost.RunUntil(() => player.Coin == 350, 3f, Frame));
+            Assert.True(EngineHost.RunUntil(() => player.Coin == 364, 3f, Frame), "coins: " + player.Coin);
             foreach (BossCore core in UnityEngine.Object.FindObjectsOfType<BossCore>())
                 WalkTo(player, core.transform.position, () => !core.gameObject.activeSelf, 3f);
             Assert.Equal(2, statistic.onceCore);
-            Assert.Equal(350, statistic.onceGold);
+            Assert.Equal(364, statistic.onceGold);
 
-            // The run ends: its coins convert at 50 a core (350 / 50 = 7) and its 2 cores are
-            // added, 5 + 9 = 14. The game-over board counts the cores up from the 2 picked up, one
-            // for each 50 coins, after 5.5 s.
+            // The run ends: its coins convert at 50 a core (364 / 50 = 7, the 14 left over make
+            // none) and its 2 cores are added, 5 + 9 = 14. The game-over board counts the cores up
+            // from the 2 picked up, one for each whole 50 coins, after 5.5 s.
             Shoot(player, 100f);
             Assert.True(EngineHost.RunUntil(() => GameManager.GetManager<UIManager>().TopUI is UIGameOver, 2f, Frame));
             Assert.Equal(14, data.Core);
             var gameOver = (UIGameOver)GameManager.GetManager<UIManager>().TopUI;
-            Assert.Equal("350", gameOver.coinText.text);
+            Assert.Equal("364", gameOver.coinText.text);
             Assert.Equal("002", gameOver.coreText.text);
-            EngineHost.Run(9f, Frame);
+            EngineHost.Run(15f, Frame);
             Assert.Equal("009", gameOver.coreText.text);
 
             // Restarted in the Basement, the counter shows the balance while a spender (a talent,
