@@ -84,8 +84,7 @@ public class PlayerGhost : InteractiveObject
     protected override void Init()
     {
         base.Init();
-        // Null while the interaction starts inside Instantiate, before Setup names the player.
-        if (!NetworkServer.active || player == null)
+        if (!NetworkServer.active)
             return;
         // The skin key is sent so clients can dress the ghost like its player.
         RpcInit(player.key);

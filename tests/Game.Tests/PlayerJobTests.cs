@@ -191,6 +191,8 @@ public class PlayerJobTests
         lobby.Hold(1, "Vertical", 1, 0.2f, ControllerType.Joystick);
         Assert.True(ghost.transform.position.y > fallen.transform.position.y);
         EngineHost.Run(0.3f, Frame);
+        // Once the clients are ready, the ghost is dressed in its player's skin.
+        Assert.Equal(fallen.key, ghost.ghost.Skeleton.Skin?.Name);
 
         // Each press fills 0.8 of the 5 needed and it drains 1 a second: six quick presses are not
         // enough, the seventh is.

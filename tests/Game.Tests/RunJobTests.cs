@@ -73,6 +73,10 @@ public class RunJobTests
             }
             Press("Map");
             Assert.Null(GameManager.GetManager<UIManager>().TopUI);
+            // It opens again on the next press.
+            Press("Map");
+            Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
+            Press("Map");
 
             // Out of the boss room's top exit: the Forest's bridge, a rest room; out of its right
             // exit: the Desert's first room.
@@ -596,7 +600,9 @@ public class RunJobTests
         NetworkManager.singleton.StartHost();
         Assert.True(EngineHost.RunUntil(() => ClientManager.Instance != null, 1f));
         SceneManager.LoadScene("Basement");
-        EngineHost.Step(Frame);
+        // The room is set up once the clients are ready, a frame after the load, before anyone
+        // has chosen a character.
+        EngineHost.Run(0.1f, Frame);
         PlayerObject player = logic.CreatePlayer(0, Character.player_alpha).GetComponent<PlayerObject>();
         logic.PrepairGame();
         EngineHost.Run(0.5f, Frame);

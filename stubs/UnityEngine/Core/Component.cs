@@ -14,6 +14,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_EnableCalled;
         [NonSerialized] internal bool m_Started;
         [NonSerialized] internal bool m_StartQueued;
+        // The frame in which OnEnable ran after that frame's Update pass had begun.
+        [NonSerialized] internal int m_EnabledLateInFrame;
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }

@@ -70,7 +70,7 @@ namespace UnityEngine
 
     internal static class Coroutines
     {
-        const int KindFrame = 0, KindSeconds = 1, KindEndOfFrame = 2, KindCoroutine = 3, KindAsync = 4;
+        const int KindFrame = 0, KindSeconds = 1, KindEndOfFrame = 2, KindCoroutine = 3, KindAsync = 4, KindUntil = 5;
 
         static readonly List<Coroutine> s_All = new List<Coroutine>();
 
@@ -115,7 +115,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested)
+                if (y is IEnumerator nested && !(y is WaitUntil))
                 {
                     c.m_Stack.Add(nested);
                     continue;
@@ -142,6 +142,7 @@ namespace UnityEngine
                 other.m_Waiters.Add(c);
             }
             else if (y is AsyncOperation) c.m_WaitKind = KindAsync;
+            else if (y is WaitUntil) c.m_WaitKind = KindUntil;
             else c.m_WaitKind = KindFrame;
         }
 
@@ -186,6 +187,8 @@ namespace UnityEngine
                     case KindFrame: ready = phase == 0 && Time.frameCount > c.m_WaitFrame; break;
                     case KindSeconds: ready = phase == 0 && Time.frameCount > c.m_WaitFrame && Time.time >= c.m_WaitTime; break;
                     case KindAsync: ready = phase == 0 && Time.frameCount > c.m_WaitFrame && ((AsyncOperation)c.m_Wait).isDone; break;
+                    // The predicate is first asked on the frame after the yield, after Update.
+                    case KindUntil: ready = phase == 0 && Time.frameCount > c.m_WaitFrame && !((WaitUntil)c.m_Wait).keepWaiting; break;
                     default: ready = false; break;
                 }
                 if (ready)

@@ -16,6 +16,8 @@ namespace UnityEngine
         static readonly List<Component> s_FixedUpdate = new List<Component>();
         static readonly List<Component> s_PendingStart = new List<Component>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
+        // The frame whose Update pass has begun: what is enabled from then on is updated from the next frame.
+        static int s_UpdateFrame = -1;
 
         internal static void Register(GameObject go)
         {
@@ -174,6 +176,7 @@ namespace UnityEngine
             if (c.IsEnabledFlag && !c.m_EnableCalled)
             {
                 c.m_EnableCalled = true;
+                if (s_UpdateFrame == Time.frameCount) c.m_EnabledLateInFrame = s_UpdateFrame;
                 Messages.Call(c, Messages.For(c.GetType()).OnEnable);
                 QueueStart(c);
             }
@@ -244,11 +247,13 @@ namespace UnityEngine
         internal static void RunUpdate(int which)
         {
             List<Component> list = which == 0 ? s_FixedUpdate : which == 1 ? s_Update : s_LateUpdate;
+            if (which == 1) s_UpdateFrame = Time.frameCount;
             int n = list.Count;
             for (int i = 0; i < n && i < list.Count; i++)
             {
                 Component c = list[i];
                 if (c.m_Destroyed || !c.m_Started || !c.m_EnableCalled || !c.IsEnabledFlag) continue;
+                if (which != 0 && c.m_EnabledLateInFrame == Time.frameCount) continue;
                 GameObject go = c.m_GameObject;
                 if (!go.IsLive || !go.activeInHierarchy) continue;
                 MessageSet m = Messages.For(c.GetType());

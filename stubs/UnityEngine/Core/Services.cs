@@ -89,7 +89,8 @@ namespace UnityEngine
         // Xorshift128, seeded like Unity's InitState.
         static uint s0, s1, s2, s3;
 
-        static Random() { InitState(0x5EED); }
+        // Seeded anew at each launch; EngineHost.Reset seeds it with a fixed value.
+        static Random() { InitState(Environment.TickCount); }
 
         public static void InitState(int seed)
         {
