@@ -63,24 +63,8 @@ namespace Mirror
 
         public bool AssignClientAuthority(NetworkConnection conn)
         {
-            if (!isServer)
-            {
-                Debug.LogError("AssignClientAuthority can only be called on the server for spawned objects.");
-                return false;
-            }
-            NetworkConnectionToClient client = conn as NetworkConnectionToClient;
-            if (client == null)
-            {
-                Debug.LogError("AssignClientAuthority for " + gameObject.name + " owner cannot be null. Use RemoveClientAuthority() instead.");
-                return false;
-            }
-            if (owner != null && owner != client)
-            {
-                Debug.LogError("AssignClientAuthority for " + gameObject.name + " already has an owner. Use RemoveClientAuthority() first.");
-                return false;
-            }
-            owner = client;
-            if (!IsSpawned || clientStarted) SetAuthority(client is LocalConnectionToClient);
+            owner = (NetworkConnectionToClient)conn;
+            if (!IsSpawned || clientStarted) SetAuthority(conn is LocalConnectionToClient);
             return true;
         }
 

@@ -53,36 +53,16 @@ namespace Mirror
             UpdateRefusedClient();
         }
 
-        bool InitializeSingleton()
+        void InitializeSingleton()
         {
-            if (singleton != null && singleton == this) return true;
-            if (dontDestroyOnLoad)
-            {
-                if (singleton != null)
-                {
-                    Debug.LogWarning("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will be destroyed.");
-                    Destroy(gameObject);
-                    return false;
-                }
-                singleton = this;
-                DontDestroyOnLoad(gameObject);
-            }
-            else
-            {
-                singleton = this;
-            }
-            return true;
+            singleton = this;
+            if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
         }
 
         // ---- host ----
 
         public virtual void StartHost()
         {
-            if (NetworkServer.active || NetworkClient.active)
-            {
-                Debug.LogWarning("Server or client already started.");
-                return;
-            }
             InitializeSingleton();
             refusedConnection = null;
             clientLoadedScene = false;
@@ -131,11 +111,6 @@ namespace Mirror
 
         void BeginClient(string target)
         {
-            if (NetworkClient.active || clientStarted)
-            {
-                Debug.LogWarning("Client already started.");
-                return;
-            }
             InitializeSingleton();
             clientLoadedScene = false;
             clientStarted = true;
@@ -177,11 +152,6 @@ namespace Mirror
 
         public virtual void ServerChangeScene(string newSceneName)
         {
-            if (string.IsNullOrEmpty(newSceneName))
-            {
-                Debug.LogError("ServerChangeScene empty scene name");
-                return;
-            }
             NetworkServer.SetAllClientsNotReady();
             networkSceneName = newSceneName;
             OnServerChangeScene(newSceneName);
@@ -240,21 +210,6 @@ namespace Mirror
         public virtual void OnServerReady(NetworkConnection conn)
         {
             NetworkServer.SetClientReady(conn);
-        }
-
-        internal void OnServerAddPlayerInternal(NetworkConnection conn)
-        {
-            if (playerPrefab == null)
-            {
-                Debug.LogError("The PlayerPrefab is empty on the NetworkManager. Please setup a PlayerPrefab object.");
-                return;
-            }
-            if (conn.identity != null)
-            {
-                Debug.LogError("There is already a player for this connection.");
-                return;
-            }
-            OnServerAddPlayer(conn);
         }
 
         public virtual void OnServerAddPlayer(NetworkConnection conn)

@@ -95,16 +95,6 @@ namespace Mirror
 
         public static void Spawn(GameObject obj, NetworkConnection ownerConnection = null)
         {
-            if (!active)
-            {
-                Debug.LogError("SpawnObject for " + obj + ", NetworkServer is not active. Cannot spawn objects without an active server.");
-                return;
-            }
-            if (obj == null)
-            {
-                Debug.LogError("NetworkServer.Spawn: object is null");
-                return;
-            }
             NetworkIdentity identity = obj.GetComponent<NetworkIdentity>();
             if (identity == null) identity = obj.AddComponent<NetworkIdentity>();
             if (identity.IsSpawned) return;
@@ -143,19 +133,9 @@ namespace Mirror
 
         public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player)
         {
-            NetworkConnectionToClient client = conn as NetworkConnectionToClient;
-            if (client == null || player == null)
-            {
-                Debug.LogError("AddPlayerForConnection: connection and player are required");
-                return false;
-            }
+            NetworkConnectionToClient client = (NetworkConnectionToClient)conn;
             NetworkIdentity identity = player.GetComponent<NetworkIdentity>();
             if (identity == null) identity = player.AddComponent<NetworkIdentity>();
-            if (client.identity != null)
-            {
-                Debug.Log("AddPlayer: player object already exists");
-                return false;
-            }
             client.identity = identity;
             identity.connectionToClient = client;
             if (client is LocalConnectionToClient) ClientScene.localPlayer = identity;
@@ -287,16 +267,6 @@ namespace Mirror
         /// them to spawn (server and client share the object), only to put objects back on shutdown.</summary>
         public static void RegisterSpawnHandler(Guid assetId, SpawnDelegate spawnHandler, UnSpawnDelegate unspawnHandler)
         {
-            if (assetId == Guid.Empty)
-            {
-                Debug.LogError("Can not Register Spawn Handler with empty Guid");
-                return;
-            }
-            if (spawnHandler == null || unspawnHandler == null)
-            {
-                Debug.LogError("RegisterSpawnHandler custom spawn function null for " + assetId);
-                return;
-            }
             spawnHandlers[assetId] = spawnHandler;
             unspawnHandlers[assetId] = unspawnHandler;
         }
@@ -305,29 +275,12 @@ namespace Mirror
         {
             UnSpawnDelegate handler;
             if (!unspawnHandlers.TryGetValue(assetId, out handler) || handler == null) return false;
-            try
-            {
-                handler(obj);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("Exception in unspawn handler for " + obj + ": " + e);
-            }
+            handler(obj);
             return true;
         }
 
         public static bool Ready(NetworkConnection conn)
         {
-            if (ready)
-            {
-                Debug.LogError("A connection has already been set as ready. There can only be one.");
-                return false;
-            }
-            if (conn == null)
-            {
-                Debug.LogError("Ready() called with invalid connection object: conn=null");
-                return false;
-            }
             ready = true;
             readyConnection = conn;
             conn.isReady = true;
@@ -342,24 +295,8 @@ namespace Mirror
 
         public static bool AddPlayer()
         {
-            return AddPlayer(readyConnection);
-        }
-
-        public static bool AddPlayer(NetworkConnection readyConn)
-        {
-            if (!ready)
-            {
-                Debug.LogError("Must call AddPlayer() with a connection the first time to become ready.");
-                return false;
-            }
-            if (readyConn == null) readyConn = readyConnection;
-            if (readyConn != null && readyConn.identity != null)
-            {
-                Debug.LogError("ClientScene.AddPlayer: a PlayerController was already added. Did you call AddPlayer twice?");
-                return false;
-            }
-            if (NetworkServer.active && readyConn is LocalConnectionToClient && NetworkManager.singleton != null)
-                NetworkManager.singleton.OnServerAddPlayerInternal(readyConn);
+            if (NetworkServer.active && readyConnection is LocalConnectionToClient && NetworkManager.singleton != null)
+                NetworkManager.singleton.OnServerAddPlayer(readyConnection);
             return true;
         }
 

@@ -148,7 +148,6 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool hasPose, Vector3 pos, Quaternion rot)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if ((object)parent != null && parent.m_Destroyed) parent = null;
 
             GameObject srcGo = original as GameObject;

@@ -77,12 +77,6 @@ namespace UnityEngine
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            GameObject go = owner.m_GameObject;
-            if (owner.m_Destroyed || go == null || !go.IsLive || !go.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
-                return null;
-            }
             Coroutine c = new Coroutine();
             c.m_Owner = owner;
             c.m_Stack.Add(routine);

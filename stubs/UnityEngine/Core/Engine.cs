@@ -64,23 +64,12 @@ namespace UnityEngine
             GameObject go = target as GameObject;
             if ((object)go == null && target is Component c) go = c.m_GameObject;
             if ((object)go == null || go.m_Destroyed || go.m_IsAsset) return;
-            if (go.m_Transform.m_Parent != null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
             SetSceneHandle(go, SceneManager.DontDestroyHandle);
         }
 
         // ---- components and activation ----
         internal static Component AddComponent(GameObject go, Type type)
         {
-            if ((object)go == null || go.m_Destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
-            {
-                Debug.LogError("AddComponent asking for invalid type " + (type == null ? "null" : type.FullName));
-                return null;
-            }
             if (type == typeof(Transform)) return go.m_Transform;
             if (type == typeof(RectTransform))
             {
@@ -260,10 +249,6 @@ namespace UnityEngine
         internal static void Destroy(Object obj, bool immediate)
         {
             if ((object)obj == null || obj.m_Destroyed) return;
-            if (obj is GameObject ag && ag.m_IsAsset || obj is Component ac && ac.m_GameObject != null && ac.m_GameObject.m_IsAsset)
-            {
-                if (!immediate) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
-            }
             if (!immediate)
             {
                 if (obj.m_DestroyPending) return;
@@ -303,11 +288,6 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is Transform)
-                {
-                    Debug.LogError("Destroying the transform component is not allowed.");
-                    return;
-                }
                 DisableComponent(c, true);
                 if (c.m_Awoken && c.m_GameObject != null && c.m_GameObject.IsLive) Messages.Call(c, Messages.For(c.GetType()).OnDestroy);
                 c.m_Destroyed = true;
@@ -354,20 +334,16 @@ namespace UnityEngine
             Compact();
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, bool hasValue, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string methodName, object value, bool hasValue)
         {
             if ((object)go == null || go.m_Destroyed) return;
-            bool found = false;
             if (go.activeInHierarchy)
             {
                 foreach (Component c in go.m_Components.ToArray())
                 {
-                    if (c.m_Destroyed) continue;
-                    if (Messages.Send(c, methodName, value, hasValue)) found = true;
+                    if (!c.m_Destroyed) Messages.Send(c, methodName, value, hasValue);
                 }
             }
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         internal static void Reset()

@@ -107,10 +107,9 @@ namespace UnityEngine
         }
 
         // SendMessage-style call: the one-parameter form gets the value, else the no-parameter form runs.
-        internal static bool Send(Component c, string name, object value, bool hasValue)
+        internal static void Send(Component c, string name, object value, bool hasValue)
         {
             MethodInfo[] ms = Find(c.GetType(), name);
-            if (ms.Length == 0) return false;
             MethodInfo noArg = null, oneArg = null;
             foreach (MethodInfo m in ms)
             {
@@ -118,10 +117,9 @@ namespace UnityEngine
                 if (ps.Length == 0) noArg = m;
                 else if (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)) oneArg = m;
             }
-            if (hasValue && oneArg != null) { Invoke(c, oneArg, new[] { value }); return true; }
-            if (noArg != null) { Invoke(c, noArg, null); return true; }
-            if (oneArg != null) { Invoke(c, oneArg, new[] { value }); return true; }
-            return false;
+            if (hasValue && oneArg != null) Invoke(c, oneArg, new[] { value });
+            else if (noArg != null) Invoke(c, noArg, null);
+            else if (oneArg != null) Invoke(c, oneArg, new[] { value });
         }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float s_TimeScale = 1f;
-
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
@@ -18,21 +16,13 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
 
-        public static float timeScale
-        {
-            get { return s_TimeScale; }
-            set
-            {
-                if (value < 0f || float.IsNaN(value)) { Debug.LogError("Time.timeScale is out of range. The value must be between 0.0 and 100.0."); return; }
-                s_TimeScale = value;
-            }
-        }
+        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            deltaTime = dt * s_TimeScale;
+            deltaTime = dt * timeScale;
             time += deltaTime;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
@@ -43,7 +33,7 @@ namespace UnityEngine
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             fixedDeltaTime = 0.02f;
-            s_TimeScale = 1f;
+            timeScale = 1f;
             frameCount = 0;
         }
     }
