@@ -67,8 +67,7 @@ namespace UnityEngine
         {
             public Phase phase;
             public Contact contact;
-            public Vector2 normal, point;
-            public float separation;
+            public Vector2 point;
         }
 
         // ---- layers ----
@@ -371,12 +370,7 @@ namespace UnityEngine
                 }
                 ct.lastStep = s_StepIndex;
                 var m = new Message { phase = phase, contact = ct };
-                if (!p.trigger)
-                {
-                    float depth;
-                    Geometry2D.Penetration(sa, sb, out m.normal, out depth, out m.point);
-                    m.separation = -depth;
-                }
+                if (!p.trigger) Geometry2D.Penetration(sa, sb, out _, out _, out m.point);
                 messages.Add(m);
             }
             var gone = new List<long>();
@@ -410,23 +404,10 @@ namespace UnityEngine
             else
             {
                 string name = m.phase == Phase.Enter ? "OnCollisionEnter2D" : m.phase == Phase.Stay ? "OnCollisionStay2D" : "OnCollisionExit2D";
-                Vector2 va = VelocityOf(ct.a), vb = VelocityOf(ct.b);
-                ContactPoint2D[] forA = new ContactPoint2D[0], forB = new ContactPoint2D[0];
-                if (m.phase != Phase.Exit)
-                {
-                    forA = new[] { new ContactPoint2D(m.point, m.normal, m.separation, ct.b, ct.a) };
-                    forB = new[] { new ContactPoint2D(m.point, -m.normal, m.separation, ct.a, ct.b) };
-                }
-                Send(ct.a, name, new Collision2D(ct.b, ct.a, forA, vb - va));
-                Send(ct.b, name, new Collision2D(ct.a, ct.b, forB, va - vb));
+                ContactPoint2D[] contacts = m.phase != Phase.Exit ? new[] { new ContactPoint2D(m.point) } : new ContactPoint2D[0];
+                Send(ct.a, name, new Collision2D(ct.b, contacts));
+                Send(ct.b, name, new Collision2D(ct.a, contacts));
             }
-        }
-
-        static Vector2 VelocityOf(Collider2D c)
-        {
-            if (c == null) return Vector2.zero;
-            Rigidbody2D rb = c.attachedRigidbody;
-            return rb != null ? rb.velocity : Vector2.zero;
         }
 
         // To the collider's GameObject, and to its body's GameObject when that is another one.

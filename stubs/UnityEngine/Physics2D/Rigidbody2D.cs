@@ -57,33 +57,22 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         Vector2 m_Point;
-        Vector2 m_Normal;
-        float m_Separation;
-        Collider2D m_Collider;
-        Collider2D m_OtherCollider;
 
-        internal ContactPoint2D(Vector2 point, Vector2 normal, float separation, Collider2D collider, Collider2D otherCollider)
-        {
-            m_Point = point; m_Normal = normal; m_Separation = separation;
-            m_Collider = collider; m_OtherCollider = otherCollider;
-        }
+        internal ContactPoint2D(Vector2 point) { m_Point = point; }
 
         public Vector2 point { get { return m_Point; } }
     }
 
-    // What a collider receives in OnCollision*2D: "collider" is the other one, "otherCollider" its own.
+    // What a collider receives in OnCollision*2D: the other collider and the contact points.
     public class Collision2D
     {
         Collider2D m_Collider;
-        Collider2D m_OtherCollider;
         ContactPoint2D[] m_Contacts;
-        Vector2 m_RelativeVelocity;
 
-        internal Collision2D(Collider2D collider, Collider2D otherCollider, ContactPoint2D[] contacts, Vector2 relativeVelocity)
+        internal Collision2D(Collider2D collider, ContactPoint2D[] contacts)
         {
-            m_Collider = collider; m_OtherCollider = otherCollider;
-            m_Contacts = contacts ?? new ContactPoint2D[0];
-            m_RelativeVelocity = relativeVelocity;
+            m_Collider = collider;
+            m_Contacts = contacts;
         }
 
         public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
