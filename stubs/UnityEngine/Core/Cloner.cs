@@ -146,7 +146,7 @@ namespace UnityEngine
 
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool hasPose, Vector3 pos, Quaternion rot)
+        internal static Object Instantiate(Object original, Transform parent, bool hasPose, Vector3 pos, Quaternion rot)
         {
             if ((object)parent != null && parent.m_Destroyed) parent = null;
 
@@ -165,9 +165,6 @@ namespace UnityEngine
 
             Transform st = srcGo.m_Transform, rt = root.m_Transform;
             root.m_Name = srcGo.name + "(Clone)";
-            Vector3 worldPos = st.position;
-            Quaternion worldRot = st.rotation;
-            Vector3 worldScale = st.lossyScale;
             if ((object)parent != null)
             {
                 rt.m_Parent = parent;
@@ -179,18 +176,11 @@ namespace UnityEngine
                     rt.position = pos;
                     rt.rotation = rot;
                 }
-                else if (worldStays)
-                {
-                    rt.position = worldPos;
-                    rt.rotation = worldRot;
-                    Vector3 ps = parent.lossyScale;
-                    rt.m_LocalScale = new Vector3(ps.x == 0f ? 0f : worldScale.x / ps.x, ps.y == 0f ? 0f : worldScale.y / ps.y, ps.z == 0f ? 0f : worldScale.z / ps.z);
-                }
             }
             else
             {
-                rt.m_LocalPosition = hasPose ? pos : worldPos;
-                rt.m_LocalRotation = hasPose ? rot : worldRot;
+                rt.m_LocalPosition = hasPose ? pos : st.position;
+                rt.m_LocalRotation = hasPose ? rot : st.rotation;
             }
 
             foreach (KeyValuePair<object, object> kv in map)
@@ -291,14 +281,11 @@ namespace UnityEngine
             if (t.IsGenericType)
             {
                 Type g = t.GetGenericTypeDefinition();
-                if (g == typeof(List<>) || g == typeof(HashSet<>) || g == typeof(Queue<>) || g == typeof(Stack<>) || g == typeof(LinkedList<>))
+                if (g == typeof(List<>))
                 {
-                    object nl = Activator.CreateInstance(t);
+                    IList nl = (IList)Activator.CreateInstance(t);
                     map[v] = nl;
-                    MethodInfo add = t.GetMethod(g == typeof(Queue<>) ? "Enqueue" : g == typeof(Stack<>) ? "Push" : g == typeof(LinkedList<>) ? "AddLast" : "Add", new[] { t.GetGenericArguments()[0] });
-                    IEnumerable src = (IEnumerable)v;
-                    if (g == typeof(Stack<>)) { List<object> items = new List<object>(); foreach (object o in src) items.Insert(0, o); src = items; }
-                    foreach (object o in src) add.Invoke(nl, new[] { Copy(o, map, stub) });
+                    foreach (object o in (IList)v) nl.Add(Copy(o, map, stub));
                     return nl;
                 }
                 if (g == typeof(Dictionary<,>))

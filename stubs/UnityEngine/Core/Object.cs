@@ -55,19 +55,19 @@ namespace UnityEngine
         // ---- Instantiate ----
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion));
+            return (T)Cloner.Instantiate(original, null, false, default(Vector3), default(Quaternion));
         }
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
+            return (T)Cloner.Instantiate(original, parent, false, default(Vector3), default(Quaternion));
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, true, true, position, rotation);
+            return (T)Cloner.Instantiate(original, null, true, position, rotation);
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, true, true, position, rotation);
+            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
         }
 
         // ---- Destroy ----
