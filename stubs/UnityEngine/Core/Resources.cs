@@ -135,20 +135,6 @@ namespace UnityEngine
                     if (t != null) break;
                 }
             }
-            if (t == null)
-            {
-                // Try loading the assemblies next to the game that are not loaded yet.
-                foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-                {
-                    try
-                    {
-                        Assembly a = Assembly.Load(AssemblyName.GetAssemblyName(dll));
-                        t = a.GetType(fullName);
-                        if (t != null) break;
-                    }
-                    catch (Exception) { }
-                }
-            }
             s_Types[fullName] = t;
             return t;
         }
@@ -211,10 +197,6 @@ namespace UnityEngine
             if (e.TryGetProperty("tag", out v) && v.ValueKind == JsonValueKind.String) go.m_Tag = v.GetString();
             if (e.TryGetProperty("layer", out v)) go.m_Layer = ParseLayer(v);
             if (e.TryGetProperty("position", out v)) tr.m_LocalPosition = (Vector3)Convert(v, typeof(Vector3), null);
-            if (e.TryGetProperty("rotation", out v))
-                tr.m_LocalRotation = v.ValueKind == JsonValueKind.Number ? Quaternion.Euler(0f, 0f, v.GetSingle()) : (Quaternion)Convert(v, typeof(Quaternion), null);
-            if (e.TryGetProperty("scale", out v))
-                tr.m_LocalScale = v.ValueKind == JsonValueKind.Number ? Vector3.one * v.GetSingle() : (Vector3)Convert(v, typeof(Vector3), null);
 
             if (hasComps)
             {
@@ -264,11 +246,7 @@ namespace UnityEngine
         {
             if (v.ValueKind == JsonValueKind.Number) return v.GetInt32();
             if (v.ValueKind != JsonValueKind.String) return 0;
-            // Layer names are known to the physics part of the stand-in (LayerMask.NameToLayer).
-            Type lm = FindType("UnityEngine.LayerMask");
-            MethodInfo m = lm != null ? lm.GetMethod("NameToLayer", BindingFlags.Public | BindingFlags.Static) : null;
-            if (m == null) return 0;
-            int layer = (int)m.Invoke(null, new object[] { v.GetString() });
+            int layer = LayerMask.NameToLayer(v.GetString());
             return layer < 0 ? 0 : layer;
         }
 
