@@ -54,8 +54,8 @@ namespace Spine
     /// <summary>
     /// Tracks of entries. SetAnimation replaces a track's entry (End for the old one, Start for the
     /// new one); AddAnimation queues after the last entry. Update advances the current entries:
-    /// a non-looping entry completes once its time reaches its end, a looping one fires Complete
-    /// at most once per Update, and a queued entry takes over once its delay has passed (at most
+    /// animations last zero seconds, so an entry completes on its first Update and a looping one
+    /// on every Update, and a queued entry takes over once its delay has passed (at most
     /// one change per track per Update). Callbacks run after the state has changed, entry
     /// listeners before the state's listeners, in the order the changes happened.
     /// </summary>
@@ -119,7 +119,7 @@ namespace Spine
 
         /// <summary>
         /// Queues after the last entry of the track. A delay of zero or less counts from the end of
-        /// that entry (with zero-second animations: from the moment it was queued).
+        /// that entry, which with zero-second animations is the moment it was queued.
         /// </summary>
         public TrackEntry AddAnimation(int trackIndex, Animation animation, bool loop, float delay)
         {
@@ -129,21 +129,7 @@ namespace Spine
             while (last.next != null) last = last.next;
 
             var entry = new TrackEntry(trackIndex, animation, loop);
-            if (delay <= 0)
-            {
-                float duration = last.AnimationEnd;
-                if (duration > 0)
-                {
-                    delay += last.Loop
-                        ? duration * (1 + (int)(last.TrackTime / duration))
-                        : Math.Max(duration, last.TrackTime);
-                }
-                else
-                {
-                    delay = last.TrackTime;
-                }
-            }
-            entry.Delay = Math.Max(delay, 0);
+            entry.Delay = delay <= 0 ? last.TrackTime : delay;
             last.next = entry;
             return entry;
         }
@@ -158,7 +144,6 @@ namespace Spine
 
         public TrackEntry AddEmptyAnimation(int trackIndex, float mixDuration, float delay)
         {
-            if (delay <= 0) delay -= mixDuration;
             var entry = AddAnimation(trackIndex, EmptyAnimation, false, delay);
             entry.trackEnd = mixDuration;
             return entry;
@@ -187,17 +172,9 @@ namespace Spine
                 float step = delta * current.TimeScale;
                 if (step <= 0) continue; // A stopped entry keeps its time and does not finish.
 
-                bool first = !current.ticked;
+                bool complete = current.Loop || !current.ticked;
                 current.ticked = true;
-                float before = current.TrackTime;
                 current.TrackTime += step;
-
-                float duration = current.AnimationEnd;
-                bool complete;
-                if (current.Loop)
-                    complete = duration <= 0 || (int)(before / duration) < (int)(current.TrackTime / duration);
-                else
-                    complete = (first || before < duration) && current.TrackTime >= duration;
                 if (complete) queue.Add(new KeyValuePair<Kind, TrackEntry>(Kind.Complete, current));
 
                 var next = current.next;

@@ -5,17 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorControllerParameterType
-    {
-        Int = 3,
-        Bool = 4,
-        Trigger = 9
-    }
-
     public class AnimatorControllerParameter
     {
         public string name { get; set; }
-        public AnimatorControllerParameterType type { get; set; }
     }
 
     public class AnimationClip : Object
@@ -34,13 +26,8 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         private readonly string m_Name;
-        private readonly float m_NormalizedTime;
 
-        internal AnimatorStateInfo(string stateName, float normalizedTime)
-        {
-            m_Name = stateName;
-            m_NormalizedTime = normalizedTime;
-        }
+        internal AnimatorStateInfo(string stateName) { m_Name = stateName; }
 
         // True for the short name of the state last played, or "Base Layer.<name>".
         public bool IsName(string name)
@@ -71,10 +58,8 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Speed = 1f;
         [System.NonSerialized] private string m_State;
-        [System.NonSerialized] private float m_StateNormalizedTime;
         [System.NonSerialized] private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         [System.NonSerialized] private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-        [System.NonSerialized] private readonly HashSet<string> m_Triggers = new HashSet<string>();
         [System.NonSerialized] private readonly List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
 
         // Unity's hash of a name: CRC-32 of its UTF-8 bytes.
@@ -97,7 +82,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            Declare(name, AnimatorControllerParameterType.Bool);
+            Declare(name);
             m_Bools[name] = value;
         }
 
@@ -109,7 +94,7 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value)
         {
-            Declare(name, AnimatorControllerParameterType.Int);
+            Declare(name);
             m_Ints[name] = value;
         }
 
@@ -119,32 +104,30 @@ namespace UnityEngine
             return m_Ints.TryGetValue(name, out v) ? v : 0;
         }
 
-        // A trigger stays set until reset: no transition ever consumes it.
+        // No transition ever consumes a trigger: it only names a parameter.
         public void SetTrigger(string name)
         {
-            Declare(name, AnimatorControllerParameterType.Trigger);
-            m_Triggers.Add(name);
+            Declare(name);
         }
 
         public void ResetTrigger(string name)
         {
-            m_Triggers.Remove(name);
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            Enter(stateName);
+            m_State = stateName;
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1,
             float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
         {
-            Enter(stateName);
+            m_State = stateName;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(m_State, m_StateNormalizedTime);
+            return new AnimatorStateInfo(m_State);
         }
 
         // One zero-length clip named after the current state.
@@ -153,17 +136,11 @@ namespace UnityEngine
             return new[] { new AnimatorClipInfo(new AnimationClip(m_State ?? "")) };
         }
 
-        private void Enter(string stateName)
-        {
-            m_State = stateName;
-            m_StateNormalizedTime = 1f;
-        }
-
-        private void Declare(string name, AnimatorControllerParameterType type)
+        private void Declare(string name)
         {
             foreach (var p in m_Parameters)
                 if (p.name == name) return;
-            m_Parameters.Add(new AnimatorControllerParameter { name = name, type = type });
+            m_Parameters.Add(new AnimatorControllerParameter { name = name });
         }
     }
 }

@@ -1,18 +1,11 @@
 // Stand-in for UnityEngine.Playables: plain stand-in that runs the game headless.
 // Playables are plain nodes holding a behaviour and input slots; no graph is ever evaluated, as
-// there are no timeline assets. A PlayableDirector keeps its play state and time: without an asset
-// it lasts zero seconds, so Play stops it at once.
+// there are no timeline assets. A PlayableDirector plays nothing: without an asset it lasts zero seconds.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState
-    {
-        Paused = 0,
-        Playing = 1
-    }
-
     public interface IExposedPropertyTable
     {
     }
@@ -34,7 +27,6 @@ namespace UnityEngine.Playables
     {
     }
 
-    // No graph is built: it only hands its playables the director's resolver (none here).
     // No graph is built: it only hands out a resolver, and there are no scene bindings.
     public struct PlayableGraph
     {
@@ -48,13 +40,13 @@ namespace UnityEngine.Playables
 
     internal sealed class PlayableNode
     {
-        internal readonly IPlayableBehaviour behaviour;
+        internal readonly PlayableBehaviour behaviour;
         internal readonly List<Playable> inputs = new List<Playable>();
         internal readonly List<float> weights = new List<float>();
         internal double time;
         internal double duration = double.MaxValue;
 
-        internal PlayableNode(IPlayableBehaviour behaviour, int inputCount)
+        internal PlayableNode(PlayableBehaviour behaviour, int inputCount)
         {
             this.behaviour = behaviour;
             for (int i = 0; i < inputCount; i++)
@@ -73,10 +65,6 @@ namespace UnityEngine.Playables
     public interface IPlayable
     {
         PlayableHandle GetHandle();
-    }
-
-    public interface IPlayableBehaviour
-    {
     }
 
     public struct Playable : IPlayable, IEquatable<Playable>
@@ -116,7 +104,7 @@ namespace UnityEngine.Playables
         }
     }
 
-    public struct ScriptPlayable<T> : IPlayable where T : class, IPlayableBehaviour, new()
+    public struct ScriptPlayable<T> : IPlayable where T : PlayableBehaviour, new()
     {
         private PlayableNode m_Node;
 
@@ -195,7 +183,7 @@ namespace UnityEngine.Playables
         }
     }
 
-    public abstract class PlayableBehaviour : IPlayableBehaviour, ICloneable
+    public abstract class PlayableBehaviour : ICloneable
     {
         public virtual void OnGraphStart(Playable playable) { }
         public virtual void OnGraphStop(Playable playable) { }
@@ -220,13 +208,9 @@ namespace UnityEngine.Playables
         }
     }
 
-    public class PlayableDirector : Behaviour, IExposedPropertyTable
+    public class PlayableDirector : Behaviour
     {
         [SerializeField] private PlayableAsset m_PlayableAsset;
-        [SerializeField] private bool m_PlayOnAwake = true;
-
-        [System.NonSerialized] private PlayState m_State = PlayState.Paused;
-        [System.NonSerialized] private double m_Time;
 
         public PlayableAsset playableAsset
         {
@@ -241,32 +225,10 @@ namespace UnityEngine.Playables
 
         public void Play()
         {
-            m_State = PlayState.Playing;
-            if (m_Time >= duration) Stop();
         }
 
         public void Stop()
         {
-            m_State = PlayState.Paused;
-            m_Time = 0.0;
-        }
-
-        private void OnEnable()
-        {
-            if (m_PlayOnAwake) Play();
-        }
-
-        private void OnDisable()
-        {
-            Stop();
-        }
-
-        // Time runs in scaled game time until the end of the asset.
-        private void Update()
-        {
-            if (m_State != PlayState.Playing) return;
-            m_Time += Time.deltaTime;
-            if (m_Time >= duration) Stop();
         }
     }
 }
