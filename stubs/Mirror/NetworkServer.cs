@@ -240,7 +240,6 @@ namespace Mirror
 
     public static class ClientScene
     {
-        static readonly Dictionary<Guid, SpawnDelegate> spawnHandlers = new Dictionary<Guid, SpawnDelegate>();
         static readonly Dictionary<Guid, UnSpawnDelegate> unspawnHandlers = new Dictionary<Guid, UnSpawnDelegate>();
 
         public static NetworkIdentity localPlayer { get; internal set; }
@@ -256,7 +255,6 @@ namespace Mirror
 
         internal static void ResetStatics()
         {
-            spawnHandlers.Clear();
             unspawnHandlers.Clear();
             localPlayer = null;
             ready = false;
@@ -267,7 +265,6 @@ namespace Mirror
         /// them to spawn (server and client share the object), only to put objects back on shutdown.</summary>
         public static void RegisterSpawnHandler(Guid assetId, SpawnDelegate spawnHandler, UnSpawnDelegate unspawnHandler)
         {
-            spawnHandlers[assetId] = spawnHandler;
             unspawnHandlers[assetId] = unspawnHandler;
         }
 
@@ -303,7 +300,6 @@ namespace Mirror
         internal static void Shutdown()
         {
             NetworkServer.DestroyAllClientObjects();
-            spawnHandlers.Clear();
             unspawnHandlers.Clear();
             localPlayer = null;
             readyConnection = null;

@@ -119,10 +119,7 @@ namespace UnityEngine
             if (s_Required.TryGetValue(type, out r)) return r;
             List<Type> list = new List<Type>();
             foreach (RequireComponent a in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { a.m_Type0, a.m_Type1, a.m_Type2 })
-                    if (t != null && !t.IsAbstract && !t.IsInterface && typeof(Component).IsAssignableFrom(t) && t != type) list.Add(t);
-            }
+                if (!a.m_Type.IsAbstract) list.Add(a.m_Type);
             r = list.ToArray();
             s_Required[type] = r;
             return r;

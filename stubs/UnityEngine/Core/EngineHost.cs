@@ -8,7 +8,6 @@ namespace UnityEngine
     public static partial class EngineHost
     {
         static bool s_InStep;
-        static string s_FirstSceneName = "EmptyScene";
 
         // Physics runs here.
         internal static event Action AfterFixedUpdate;
@@ -18,15 +17,7 @@ namespace UnityEngine
         internal static event Action AfterReset;
 
         // The name of the scene that is active before any load (also after Reset).
-        public static string FirstSceneName
-        {
-            get { return s_FirstSceneName; }
-            set
-            {
-                s_FirstSceneName = value ?? "EmptyScene";
-                SceneManager.RenameFirst(s_FirstSceneName);
-            }
-        }
+        internal const string FirstSceneName = "EmptyScene";
 
         // True once the game has called Application.Quit (the process is not ended).
         public static bool QuitRequested { get; internal set; }
@@ -37,7 +28,7 @@ namespace UnityEngine
             set { Input.mousePosition = value; }
         }
 
-        // Presses or releases a key; GetKeyDown/GetKeyUp see the change during the next frame.
+        // Presses or releases a key; GetKeyDown sees a press during the next frame.
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
 
         // One frame of the player loop.

@@ -50,7 +50,6 @@ namespace UnityEngine.SceneManagement
         internal static int s_ActiveHandle = 1;
         static int s_NextHandle = 2;
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-        static readonly List<int> s_Loaded = new List<int>();
 
         sealed class Request
         {
@@ -68,13 +67,11 @@ namespace UnityEngine.SceneManagement
         internal static void Init()
         {
             s_Names.Clear();
-            s_Loaded.Clear();
             s_Requests.Clear();
             s_ActiveHandle = 1;
             s_NextHandle = 2;
             s_Names[DontDestroyHandle] = "DontDestroyOnLoad";
             s_Names[1] = EngineHost.FirstSceneName;
-            s_Loaded.Add(1);
         }
 
         internal static string NameOf(int handle)
@@ -124,14 +121,8 @@ namespace UnityEngine.SceneManagement
         {
             int handle = s_NextHandle++;
             s_Names[handle] = name;
-            if (mode == LoadSceneMode.Single)
-            {
-                Engine.DestroySceneObjects(false);
-                s_Loaded.Clear();
-                s_Loaded.Add(handle);
-                s_ActiveHandle = handle;
-            }
-            else s_Loaded.Add(handle);
+            Engine.DestroySceneObjects(false);
+            s_ActiveHandle = handle;
             Raise(sceneLoaded, new Scene(handle), mode);
         }
 
@@ -145,7 +136,5 @@ namespace UnityEngine.SceneManagement
                 catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
         }
-
-        internal static void RenameFirst(string name) { s_Names[1] = name; }
     }
 }

@@ -183,7 +183,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Prev = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -196,13 +195,11 @@ namespace UnityEngine
             else s_Held.Remove(key);
         }
 
-        // Called at the start of each frame: presses and releases since the last frame become edges.
+        // Called at the start of each frame: presses since the last frame become edges.
         internal static void NewFrame()
         {
             s_Down.Clear();
-            s_Up.Clear();
             foreach (KeyCode k in s_Held) if (!s_Prev.Contains(k)) s_Down.Add(k);
-            foreach (KeyCode k in s_Prev) if (!s_Held.Contains(k)) s_Up.Add(k);
             s_Prev.Clear();
             s_Prev.UnionWith(s_Held);
         }
@@ -212,7 +209,6 @@ namespace UnityEngine
             s_Held.Clear();
             s_Prev.Clear();
             s_Down.Clear();
-            s_Up.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine (engine core, Transform/RectTransform): working replacement for the
 // hierarchy and the local/world position, rotation and scale math.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +11,7 @@ namespace UnityEngine
         Self = 1
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
@@ -109,18 +108,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public IEnumerator GetEnumerator() { return new ChildEnumerator(this); }
-
-        sealed class ChildEnumerator : IEnumerator
-        {
-            readonly Transform m_Outer;
-            int m_Index = -1;
-            public ChildEnumerator(Transform outer) { m_Outer = outer; }
-            public object Current { get { return m_Outer.GetChild(m_Index); } }
-            public bool MoveNext() { return ++m_Index < m_Outer.childCount; }
-            public void Reset() { m_Index = -1; }
-        }
 
         // All transforms of this hierarchy, parents before children.
         internal List<Transform> Snapshot(bool includeSelf) { return DepthFirst(this, includeSelf); }

@@ -171,8 +171,6 @@ namespace UnityEngine
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_FlipX;
-        [SerializeField] private bool m_FlipY;
 
         public Sprite sprite
         {
@@ -195,8 +193,6 @@ namespace UnityEngine
             Vector3 scale = transform.lossyScale;
             Vector2 size = m_Sprite.rect.size / ppu;
             Vector2 offset = (m_Sprite.rect.size * 0.5f - m_Sprite.pivot) / ppu;
-            if (m_FlipX) offset.x = -offset.x;
-            if (m_FlipY) offset.y = -offset.y;
             var center = new Vector3(pos.x + offset.x * scale.x, pos.y + offset.y * scale.y, pos.z);
             var extent = new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f);
             return new Bounds(center, extent);

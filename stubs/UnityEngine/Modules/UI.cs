@@ -125,7 +125,7 @@ namespace UnityEngine.UI
             get { return transform as RectTransform; }
         }
 
-        // Sizes the rect to the content's own size (the sprite or texture), when there is one.
+        // Sizes the rect to the content's own size (the sprite), when there is one.
         public virtual void SetNativeSize() { }
 
         internal void SetSize(Vector2 size)
@@ -186,19 +186,12 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        [SerializeField] private Texture m_Texture;
         [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Rect uvRect
         {
             get { return m_UVRect; }
             set { m_UVRect = value; }
-        }
-
-        public override void SetNativeSize()
-        {
-            if (m_Texture != null)
-                SetSize(new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height));
         }
     }
 
