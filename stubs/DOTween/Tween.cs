@@ -95,7 +95,7 @@ namespace DG.Tweening
         internal float duration;
         internal bool startupDone;
 
-        internal Tweener(object target, float duration) : base(Ease.OutQuad)
+        internal Tweener(object target, float duration) : base(Ease.Unset)
         {
             this.target = target;
             this.duration = duration < 0 ? 0 : duration;
