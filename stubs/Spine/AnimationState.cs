@@ -42,7 +42,8 @@ namespace Spine
         public event AnimationState.TrackEntryDelegate Start;
         public event AnimationState.TrackEntryDelegate End;
         public event AnimationState.TrackEntryDelegate Complete;
-        public event AnimationState.TrackEntryEventDelegate Event;
+        // Animations have no events (missing art): listeners are never called.
+        public event AnimationState.TrackEntryEventDelegate Event { add { } remove { } }
 
         internal void RaiseStart() { Start?.Invoke(this); }
         internal void RaiseEnd() { End?.Invoke(this); }
@@ -83,7 +84,7 @@ namespace Spine
         public event TrackEntryDelegate Start;
         public event TrackEntryDelegate End;
         public event TrackEntryDelegate Complete;
-        public event TrackEntryEventDelegate Event;
+        public event TrackEntryEventDelegate Event { add { } remove { } }
 
         public TrackEntry GetCurrent(int trackIndex)
         {

@@ -7,14 +7,12 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        [SerializeField] private float m_Length;
-
         // Blank placeholder (Resources): a silent clip of zero length.
         internal AudioClip() { }
 
         public float length
         {
-            get { return m_Length; }
+            get { return 0f; }
         }
     }
 

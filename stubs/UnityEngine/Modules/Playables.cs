@@ -27,14 +27,12 @@ namespace UnityEngine.Playables
     {
     }
 
-    // No graph is built: it only hands out a resolver, and there are no scene bindings.
+    // No graph is built, and there are no scene bindings: it hands out no resolver.
     public struct PlayableGraph
     {
-        private IExposedPropertyTable m_Resolver;
-
         public IExposedPropertyTable GetResolver()
         {
-            return m_Resolver;
+            return null;
         }
     }
 
@@ -43,7 +41,6 @@ namespace UnityEngine.Playables
         internal readonly PlayableBehaviour behaviour;
         internal readonly List<Playable> inputs = new List<Playable>();
         internal readonly List<float> weights = new List<float>();
-        internal double time;
         internal double duration = double.MaxValue;
 
         internal PlayableNode(PlayableBehaviour behaviour, int inputCount)
@@ -170,10 +167,10 @@ namespace UnityEngine.Playables
             return n != null && inputIndex >= 0 && inputIndex < n.weights.Count ? n.weights[inputIndex] : 0f;
         }
 
+        // No graph is evaluated: time never moves.
         public static double GetTime<U>(this U playable) where U : struct, IPlayable
         {
-            var n = Node(playable);
-            return n != null ? n.time : 0.0;
+            return 0.0;
         }
 
         public static double GetDuration<U>(this U playable) where U : struct, IPlayable

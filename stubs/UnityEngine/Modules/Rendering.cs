@@ -148,15 +148,10 @@ namespace UnityEngine
             set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = true; }
         }
 
-        // World bounds: a point at the object's position unless a subclass knows its size.
+        // World bounds: a point at the object's position (sprites are blank placeholders with no size).
         public Bounds bounds
         {
-            get { return ComputeBounds(); }
-        }
-
-        internal virtual Bounds ComputeBounds()
-        {
-            return new Bounds(transform.position, Vector3.zero);
+            get { return new Bounds(transform.position, Vector3.zero); }
         }
 
         private void SetFirst(Material value)
@@ -182,20 +177,6 @@ namespace UnityEngine
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        // The sprite's rect in world units around its pivot, scaled by the transform.
-        internal override Bounds ComputeBounds()
-        {
-            Vector3 pos = transform.position;
-            if (m_Sprite == null) return new Bounds(pos, Vector3.zero);
-            float ppu = m_Sprite.pixelsPerUnit > 0 ? m_Sprite.pixelsPerUnit : 100f;
-            Vector3 scale = transform.lossyScale;
-            Vector2 size = m_Sprite.rect.size / ppu;
-            Vector2 offset = (m_Sprite.rect.size * 0.5f - m_Sprite.pivot) / ppu;
-            var center = new Vector3(pos.x + offset.x * scale.x, pos.y + offset.y * scale.y, pos.z);
-            var extent = new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f);
-            return new Bounds(center, extent);
         }
     }
 

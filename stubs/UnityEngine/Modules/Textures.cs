@@ -174,8 +174,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        [SerializeField] private Rect m_Rect;
-        [SerializeField] private Vector2 m_Pivot;
         [SerializeField] private float m_PixelsPerUnit = 100f;
 
         // Blank placeholder (Resources, SpriteAtlas): an empty rect, 100 pixels per unit.
@@ -185,17 +183,17 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return m_Rect; }
+            get { return default(Rect); }
         }
 
         public Rect textureRect
         {
-            get { return m_Rect; }
+            get { return default(Rect); }
         }
 
         public Vector2 pivot
         {
-            get { return m_Pivot; }
+            get { return Vector2.zero; }
         }
 
         public float pixelsPerUnit

@@ -50,8 +50,11 @@ namespace UnityEngine.Tilemaps
             return grid != null ? grid.CellSize() : Vector3.one;
         }
 
+        // The scene's data: scenes are not written, so whoever plays the scene's part sets them.
+#pragma warning disable CS0649
         [SerializeField] private Vector3Int m_Origin;
         [SerializeField] private Vector3Int m_Size;
+#pragma warning restore CS0649
 
         public bool HasTile(Vector3Int position)
         {
