@@ -261,8 +261,8 @@ namespace Mirror
             readyConnection = null;
         }
 
-        /// <summary>Kept for a client that would have to create the object; the host never needs
-        /// them to spawn (server and client share the object), only to put objects back on shutdown.</summary>
+        /// <summary>The host never needs the spawn handler (server and client share the object);
+        /// the unspawn handler puts objects back on shutdown.</summary>
         public static void RegisterSpawnHandler(Guid assetId, SpawnDelegate spawnHandler, UnSpawnDelegate unspawnHandler)
         {
             unspawnHandlers[assetId] = unspawnHandler;
