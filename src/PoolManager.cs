@@ -5,14 +5,11 @@ using UnityEngine;
 /// Reuses entities made from the same prefab. An entity got from the pool goes back to it by
 /// itself when it is deactivated; one taken out belongs to the caller until PutBackEntity.
 /// Entities are kept across scene loads unless asked for as temporary (or with keep false), in
-/// which case they go with the scene. String keys name the prefabs listed in poolDatas, else a
-/// Resources path.
+/// which case they go with the scene. String keys are Resources paths.
 /// </summary>
 public class PoolManager : MonoBehaviour
 {
     public static PoolManager SharedInstance;
-
-    public List<PoolData> poolDatas = new List<PoolData>();
 
     private readonly Dictionary<GameObject, List<GameObject>> pools = new Dictionary<GameObject, List<GameObject>>();
     private readonly Dictionary<GameObject, GameObject> origins = new Dictionary<GameObject, GameObject>();
@@ -120,13 +117,7 @@ public class PoolManager : MonoBehaviour
     {
         if (keyPrefabs.TryGetValue(key, out GameObject prefab) && prefab != null)
             return prefab;
-        foreach (PoolData data in poolDatas)
-        {
-            if (data.prefabName == key && data.prefab != null)
-                prefab = data.prefab;
-        }
-        if (prefab == null)
-            prefab = Resources.Load<GameObject>(key);
+        prefab = Resources.Load<GameObject>(key);
         if (prefab == null)
         {
             // An effect whose prefab is missing is an empty object, so callers can still place it.

@@ -11,23 +11,19 @@ public class SCButton : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
 {
     /// <summary>Shown while the button is highlighted.</summary>
     public GameObject highlightObject;
-    /// <summary>Shown while the button is disabled.</summary>
-    public GameObject disableObject;
-    public AudioClip highlightClip;
-    public AudioClip pressClip;
 
     /// <summary>
     /// The button's slot in its window, set by the window; windows find buttons by it.
     /// </summary>
     public int Index { get; set; }
 
-    public bool IsHighlighted { get; private set; }
-    public bool IsDisabled { get; private set; }
+    private bool IsHighlighted { get; set; }
+    private bool IsDisabled { get; set; }
     /// <summary>
     /// Set by Pressed and cleared by Reset, for buttons that stay down while their action runs
     /// (such as a join button waiting for the connection).
     /// </summary>
-    public bool IsPressed { get; private set; }
+    private bool IsPressed { get; set; }
 
     public event Action OnClick;
     public event Action OnEnter;
@@ -56,19 +52,11 @@ public class SCButton : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
         {
             animator.SetTrigger("Pressed");
         }
-        PlaySound(pressClip);
         UpdateView();
     }
 
-    /// <summary>
-    /// The sound plays only when the highlight turns on, not on repeated calls while it is on.
-    /// </summary>
     public virtual void SetHighlighted(bool value)
     {
-        if (value && !IsHighlighted)
-        {
-            PlaySound(highlightClip);
-        }
         IsHighlighted = value;
         UpdateView();
     }
@@ -119,23 +107,11 @@ public class SCButton : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
         {
             highlightObject.SetActive(IsHighlighted && !IsDisabled);
         }
-        if (disableObject != null)
-        {
-            disableObject.SetActive(IsDisabled);
-        }
         if (animator != null)
         {
             animator.SetBool("Highlighted", IsHighlighted);
             animator.SetBool("Disabled", IsDisabled);
             animator.SetBool("IsPressed", IsPressed);
-        }
-    }
-
-    private void PlaySound(AudioClip clip)
-    {
-        if (clip != null)
-        {
-            SFXManager.SharedInstance.PlayUISound(clip);
         }
     }
 }

@@ -29,7 +29,6 @@ public class UIManualList : MonoBehaviour {
     /// Frame put on the selected entry.
     /// </summary>
     public RectTransform highlight;
-    public AudioClip moveSound;
 
     [HideInInspector]
     public int index;
@@ -103,34 +102,13 @@ public class UIManualList : MonoBehaviour {
     /// row: (width - horizontal padding + spacing) / (cell width + spacing), at least 1.
     /// </summary>
     public float GetScrollviewWidth() {
-        RectTransform view = viewport != null ? viewport : GetComponent<RectTransform>();
-        float width = view != null ? view.rect.width : 0f;
-
-        Vector2 cell = GetCellSize();
-        Vector2 spacing = Vector2.zero;
-        float padding = 0f;
-        GridLayoutGroup grid = content != null ? content.GetComponent<GridLayoutGroup>() : null;
-        if (grid != null) {
-            spacing = grid.spacing;
-            padding = grid.padding.horizontal;
-        }
-        float step = cell.x + spacing.x;
-        lineCount = step > 0f ? Mathf.Max(1, Mathf.FloorToInt((width - padding + spacing.x) / step)) : 1;
+        float width = viewport.rect.width;
+        GridLayoutGroup grid = content.GetComponent<GridLayoutGroup>();
+        float step = grid.cellSize.x + grid.spacing.x;
+        lineCount = Mathf.Max(1, Mathf.FloorToInt((width - grid.padding.horizontal + grid.spacing.x) / step));
 
         UpdateSelection();
         return width;
-    }
-
-    Vector2 GetCellSize() {
-        GridLayoutGroup grid = content != null ? content.GetComponent<GridLayoutGroup>() : null;
-        if (grid != null) {
-            return grid.cellSize;
-        }
-        if (itemList.Count > 0) {
-            RectTransform rt = itemList[0].GetComponent<RectTransform>();
-            if (rt != null) return rt.rect.size;
-        }
-        return Vector2.zero;
     }
 
     /// <summary>
@@ -178,9 +156,6 @@ public class UIManualList : MonoBehaviour {
     void Select(int newIndex) {
         index = newIndex;
         UpdateSelection();
-        if (moveSound != null) {
-            SFXManager.SharedInstance.PlayUISound(moveSound);
-        }
 
         if (manual == null || index < 0 || index >= itemList.Count) {
             return;
@@ -198,42 +173,29 @@ public class UIManualList : MonoBehaviour {
     /// </summary>
     void UpdateSelection() {
         if (index < 0 || index >= itemList.Count) {
-            if (highlight != null) highlight.gameObject.SetActive(false);
+            highlight.gameObject.SetActive(false);
             return;
         }
 
-        if (highlight != null) {
-            highlight.gameObject.SetActive(true);
-            highlight.SetParent(itemList[index].transform, false);
-            highlight.anchoredPosition = Vector2.zero;
-            highlight.SetAsLastSibling();
-        }
+        highlight.gameObject.SetActive(true);
+        highlight.SetParent(itemList[index].transform, false);
+        highlight.anchoredPosition = Vector2.zero;
+        highlight.SetAsLastSibling();
 
-        ScrollToRow(index / Mathf.Max(1, lineCount));
+        ScrollToRow(index / lineCount);
     }
 
     void ScrollToRow(int row) {
-        if (content == null || viewport == null) {
-            return;
-        }
-        Vector2 cell = GetCellSize();
-        float spacingY = 0f;
-        float paddingTop = 0f;
-        float paddingBottom = 0f;
         GridLayoutGroup grid = content.GetComponent<GridLayoutGroup>();
-        if (grid != null) {
-            spacingY = grid.spacing.y;
-            paddingTop = grid.padding.top;
-            paddingBottom = grid.padding.bottom;
-        }
+        float cellHeight = grid.cellSize.y;
 
         // Content offsets grow downwards from the top of the content; anchoredPosition.y is how far
         // the content has been pushed up.
         // The first row also shows the top padding and the last row the bottom padding.
-        int lastRow = (itemList.Count - 1) / Mathf.Max(1, lineCount);
-        float rowStart = paddingTop + row * (cell.y + spacingY);
+        int lastRow = (itemList.Count - 1) / lineCount;
+        float rowStart = grid.padding.top + row * (cellHeight + grid.spacing.y);
         float rowTop = row == 0 ? 0f : rowStart;
-        float rowBottom = rowStart + cell.y + (row == lastRow ? paddingBottom : 0f);
+        float rowBottom = rowStart + cellHeight + (row == lastRow ? grid.padding.bottom : 0f);
         float viewHeight = viewport.rect.height;
         float scroll = content.anchoredPosition.y;
 

@@ -11,9 +11,6 @@ using NorbeVex;
 /// </summary>
 public class UIPackSellArea : UIPackChild
 {
-    public AudioClip buyAudio;
-    public AudioClip failAudio;
-
     private WeaponIncreaseSeller seller;
     /// <summary>
     /// Chip objects built from the offered defines, only for the tooltip; never given to a player.
@@ -89,29 +86,16 @@ public class UIPackSellArea : UIPackChild
         PlayerObject player = GetPlayer(playerIndex);
         if (define == null || player == null) return;
 
-        if (!player.UseCoin(GetPrice(define)))
-        {
-            if (failAudio != null) SFXManager.SharedInstance.PlayUISound(failAudio);
-            return;
-        }
+        if (!player.UseCoin(GetPrice(define))) return;
 
         seller.weaponBuffs[index] = null;
         previewBuffs.Remove(define);
         player.LootBuffWeaponBuff(new BuffAddWeaponBuff(define, 1, -1), -1);
 
-        if (buyAudio != null) SFXManager.SharedInstance.PlayUISound(buyAudio);
-
         // On the host the player's buff events are not raised for its own changes, so the screen
         // is refreshed here; the tooltip of the now empty cell goes away.
-        if (pack != null)
-        {
-            pack.UpdateView();
-            pack.ShowBuffInfo(playerIndex);
-        }
-        else
-        {
-            UpdateView();
-        }
+        pack.UpdateView();
+        pack.ShowBuffInfo(playerIndex);
     }
 
     public void UpdateView()

@@ -47,8 +47,6 @@ public class UIPlayerHUD : MonoBehaviour
     public GameObject ammoGroup;
     public Text ammoText;
     public Image ammoBar;
-    /// <summary>Details of the weapon in hand, shown while the player looks at another weapon.</summary>
-    public UIWeaponInfo weaponInfo;
 
     [Header("Gadget")]
     public GameObject gadgetGroup;
@@ -84,10 +82,6 @@ public class UIPlayerHUD : MonoBehaviour
         if (robotGroup != null)
         {
             robotGroup.SetActive(false);
-        }
-        if (weaponInfo != null)
-        {
-            weaponInfo.gameObject.SetActive(false);
         }
 
         EventDispatcher.Instance.AddListener<PanelWeaponOpenEvent>(OnPanelWeaponOpen);
@@ -306,10 +300,6 @@ public class UIPlayerHUD : MonoBehaviour
         if (weaponList != null && weaponList.Count > 0 && weaponList[0] != null)
         {
             UpdateWeaponRate(weaponList[0]);
-            if (weaponInfo != null && weaponInfo.gameObject.activeSelf)
-            {
-                weaponInfo.UpdateWeaponInfo(weaponList[0]);
-            }
         }
     }
 
@@ -329,21 +319,10 @@ public class UIPlayerHUD : MonoBehaviour
 
     protected virtual void OnPanelWeaponOpen(PanelWeaponOpenEvent e)
     {
-        if (e.player != player || player == null || weaponInfo == null)
-        {
-            return;
-        }
-        weaponInfo.gameObject.SetActive(true);
-        weaponInfo.UpdateWeaponInfo(player.CurrentWeapon);
     }
 
     protected virtual void OnPanelWeaponClose(PanelWeaponCloseEvent e)
     {
-        if (e.player != player || weaponInfo == null)
-        {
-            return;
-        }
-        weaponInfo.gameObject.SetActive(false);
     }
     #endregion
 

@@ -74,7 +74,7 @@ public class FrontEndJobTests : IDisposable
         Assert.True(Button(menu, 1).gameObject.activeSelf);
 
         Push("UIVertical", -1f);
-        Assert.True(Button(menu, 1).IsHighlighted);
+        Assert.True(Button(menu, 1).highlightObject.activeSelf);
         Press("UISubmit");
 
         EngineHost.Run(1f, Frame);
@@ -89,7 +89,7 @@ public class FrontEndJobTests : IDisposable
         Assert.True(Button(menu, 0).gameObject.activeSelf);
 
         Push("UIVertical", -1f);
-        Assert.True(Button(menu, 0).IsHighlighted);
+        Assert.True(Button(menu, 0).highlightObject.activeSelf);
         Press("UISubmit");
 
         // The save holds no run: it is deleted, the entry goes and the menu stays.
@@ -105,7 +105,7 @@ public class FrontEndJobTests : IDisposable
         DataManager data = GameManager.GetManager<DataManager>();
         Push("UIVertical", -1f);
         Push("UIVertical", -1f);
-        Assert.True(Button(menu, 1).IsHighlighted);
+        Assert.True(Button(menu, 1).highlightObject.activeSelf);
 
         Press("UISubmit");
         UIPopupWindow popup = Popup();
@@ -117,7 +117,7 @@ public class FrontEndJobTests : IDisposable
 
         Press("UISubmit");
         // Yes is the button selected first.
-        Assert.True(popup.buttons[1].IsHighlighted);
+        Assert.True(popup.buttons[1].highlightObject.activeSelf);
         Press("UISubmit");
         Assert.False(data.IsRoundExist);
         EngineHost.Run(1f, Frame);
@@ -146,7 +146,7 @@ public class FrontEndJobTests : IDisposable
         Press("UICancel");
         UIPopupWindow popup = Popup();
         Push("UIHorizontal", -1f);
-        Assert.True(popup.buttons[0].IsHighlighted);
+        Assert.True(popup.buttons[0].highlightObject.activeSelf);
         Press("UISubmit");
         Assert.False(popup.gameObject.activeSelf);
         Assert.False(EngineHost.QuitRequested);
@@ -154,7 +154,7 @@ public class FrontEndJobTests : IDisposable
         // Exit is the last of the four entries.
         for (int i = 0; i < 4; i++)
             Push("UIVertical", -1f);
-        Assert.True(Button(menu, 4).IsHighlighted);
+        Assert.True(Button(menu, 4).highlightObject.activeSelf);
         Press("UISubmit");
         Assert.True(EngineHost.QuitRequested);
         Assert.False(popup.gameObject.activeSelf);
