@@ -44,14 +44,6 @@ public class RobotObject : InteractiveObject
         get { return currentHp <= 0; }
     }
 
-    /// <summary>
-    /// Free robots can be boarded by a player who is not driving already.
-    /// </summary>
-    public override bool CanInteractive(PlayerObject target)
-    {
-        return base.CanInteractive(target) && CanBoard(target);
-    }
-
     private bool CanBoard(PlayerObject target)
     {
         return target != null && driver == null && !IsBroken && !target.IsRobotDriver;
@@ -182,23 +174,8 @@ public class RobotObject : InteractiveObject
     /// </summary>
     public static RobotObject Deserialize(JSONNode json)
     {
-        string path = json["Prefab"];
-        GameObject prefab = Resources.Load<GameObject>(path);
-        GameObject obj;
-        RobotObject robot;
-        if (prefab != null)
-        {
-            obj = Instantiate(prefab);
-            robot = obj.GetComponent<RobotObject>();
-        }
-        else
-        {
-            Debug.LogError("Robot prefab missing: " + path);
-            obj = new GameObject("Robot");
-            robot = obj.AddComponent<RobotObject>();
-            robot.resourcePath = path;
-            robot.bodyFormData = new BodyFormData();
-        }
+        GameObject obj = Instantiate(Resources.Load<GameObject>(json["Prefab"]));
+        RobotObject robot = obj.GetComponent<RobotObject>();
 
         robot.maxHp = json["MaxHp"];
         robot.currentHp = json["CurrentHp"];

@@ -127,7 +127,7 @@ public class UIMapBig : UITabBase
     /// Throws away the drawn items and draws every non-virtual room of the map, and every corridor
     /// between two of them. Corridors come first so rooms are drawn over them.
     /// </summary>
-    public void Repaint(LevelMap newMap, MonumentTimeTask newTask)
+    private void Repaint(LevelMap newMap, MonumentTimeTask newTask)
     {
         Clear();
         map = newMap;
@@ -159,7 +159,7 @@ public class UIMapBig : UITabBase
     /// Updates every drawn room and corridor, marks the current room, and centres the visible part
     /// of the map. A lost map hides the rooms and shows lostMapGO.
     /// </summary>
-    public void Refresh(LevelMap newMap, RoomNode newCurrentRoom)
+    private void Refresh(LevelMap newMap, RoomNode newCurrentRoom)
     {
         currentRoom = newCurrentRoom;
         // A map that was never painted (an update without a repaint) is drawn first.
@@ -169,8 +169,8 @@ public class UIMapBig : UITabBase
         }
 
         bool isLost = map != null && map.IsLock;
-        if (lostMapGO != null) lostMapGO.SetActive(isLost);
-        if (mapContent != null) mapContent.gameObject.SetActive(map != null && !isLost);
+        lostMapGO.SetActive(isLost);
+        mapContent.gameObject.SetActive(map != null && !isLost);
         if (map == null) return;
 
         foreach (UIMapCorridorItem item in corridorItems)
@@ -227,8 +227,6 @@ public class UIMapBig : UITabBase
     /// </summary>
     private void CenterMap()
     {
-        if (mapContent == null) return;
-
         bool any = false;
         Vector2 min = Vector2.zero, max = Vector2.zero;
         foreach (UIMapRoomItem item in roomItems.Values)
@@ -259,8 +257,6 @@ public class UIMapBig : UITabBase
     /// </summary>
     private void UpdateMonumentTime()
     {
-        if (monumentTimeGO == null) return;
-
         UIMapRoomItem roomItem = null;
         if (task != null && !task.IsOver && map != null && !map.IsLock)
         {
@@ -278,10 +274,7 @@ public class UIMapBig : UITabBase
         if (roomItem == null) return;
 
         monumentTimeGO.transform.position = roomItem.transform.TransformPoint(monumentTimeOffset);
-        if (monumentTimeText != null)
-        {
-            monumentTimeText.text = GlobalFunction.TimeToStringShort(Mathf.Max(0f, task.RemainTime));
-        }
+        monumentTimeText.text = GlobalFunction.TimeToStringShort(Mathf.Max(0f, task.RemainTime));
     }
 
     #endregion
