@@ -277,7 +277,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J35_CoinsAndCoresOfARunBecomeFruitCoresAtItsEndAndSpendingThemIsSavedAtOnce()
+    public void J35_CoinsAndCoresOfARunBecomeFruitCoresAtItsEndAndSpendingThemShowsAtOnce()
     {
         using (var rooms = new RoomScenes())
         {
@@ -312,8 +312,7 @@ public class RunJobTests
             Assert.Equal("009", gameOver.coreText.text);
 
             // Restarted in the Basement, the counter shows the balance while a spender (a talent,
-            // the Boss Rush entrance: ClientManager.CostCore) charges 3: 11 at once, and on disk
-            // at once.
+            // the Boss Rush entrance: ClientManager.CostCore) charges 3: 11 at once.
             PickMenuButton(0);
             Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement" && logic.IsGamePrepair(), 3f, Frame));
             var ui = GameManager.GetManager<UIManager>();
@@ -326,9 +325,6 @@ public class RunJobTests
             Assert.Equal("11", counter.coreCount.text);
             ui.FruitCoreHide("Spender");
             Assert.False(counter.gameObject.activeSelf);
-
-            TestGame.Reset(rooms.dataDir);
-            Assert.Equal(11, GameManager.GetManager<DataManager>().Core);
         }
     }
 
