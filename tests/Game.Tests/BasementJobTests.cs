@@ -102,7 +102,8 @@ public class BasementJobTests
 
         // The weapon page lists every weapon row; the pistol is unlocked and shows its damage.
         UIManualList weapons = manual.scrollLists[0];
-        Assert.Equal(new[] { "weapon_pistol", "weapon_smg", "weapon_sword", "weapon_railgun", "weapon_melonHammer", "weapon_wallet" },
+        Assert.Equal(new[] { "weapon_pistol", "weapon_smg", "weapon_sword", "weapon_railgun", "weapon_melonHammer", "weapon_wallet",
+            "weapon_shotgun", "weapon_huntingSnipeGun", "weapon_greatSword", "weapon_rifle", "weapon_blunderbuss" },
             weapons.itemList.ConvertAll(x => x.weapon.Key));
         Assert.True(weapons.itemList[0].IsUnlocked);
         Assert.Equal("weapon_pistol", manual.weaponPanel.nameText.Term);
@@ -416,23 +417,25 @@ public class BasementJobTests
         Interact(player, MakeInteractive<ManualBook>("ManualBook", new Vector3(2, 0)));
         UIManual manual = Object.FindObjectOfType<UIManual>();
         UIManualList weapons = manual.scrollLists[0];
-        // 4 weapons fit in a row of the 760-wide view (180 cells, 10 apart): rows 0-3 and 4-5.
-        // Left and up from the first entry stay there.
+        // 4 weapons fit in a row of the 760-wide view (180 cells, 10 apart): rows 0-3, 4-7 and
+        // 8-10. Left and up from the first entry stay there.
         PressAxis("UIHorizontal", -1f);
         PressAxis("UIVertical", 1f);
         Assert.Equal(0, weapons.index);
         // Down from the row above the shorter last row lands on the last entry.
-        PressAxis("UIHorizontal", 1f);
-        PressAxis("UIHorizontal", 1f);
+        for (int i = 0; i < 3; i++)
+            PressAxis("UIHorizontal", 1f);
         PressAxis("UIVertical", -1f);
-        Assert.Equal(5, weapons.index);
-        Assert.Equal("weapon_wallet", weapons.itemList[5].weapon.Key);
-        Assert.Same(weapons.itemList[5].transform, weapons.highlight.parent);
+        Assert.Equal(7, weapons.index);
+        PressAxis("UIVertical", -1f);
+        Assert.Equal(10, weapons.index);
+        Assert.Equal("weapon_blunderbuss", weapons.itemList[10].weapon.Key);
+        Assert.Same(weapons.itemList[10].transform, weapons.highlight.parent);
         // Right from the last entry stays there; up goes a whole row back.
         PressAxis("UIHorizontal", 1f);
-        Assert.Equal(5, weapons.index);
+        Assert.Equal(10, weapons.index);
         PressAxis("UIVertical", 1f);
-        Assert.Equal(1, weapons.index);
+        Assert.Equal(6, weapons.index);
         // The previous page from the first stays on the first.
         PressAxis("UINext", -1f);
         Assert.True(weapons.gameObject.activeSelf);

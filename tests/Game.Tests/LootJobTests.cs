@@ -467,7 +467,7 @@ public class LootJobTests
     public void J23_AWeaponShopSellsAWeaponForItsCoinPriceAndShowsSoldOut()
     {
         PlayerObject player = StartRun();
-        SaleItem[] onSale = MakeWeaponShop(player.transform.position + new Vector3(0, 2, 0));
+        SaleItem[] onSale = MakeWeaponShop<WeaponShop>(player.transform.position + new Vector3(0, 2, 0));
 
         // Slots 0 to 2 hold weapons, slot 3 the chip-slot item and slot 4 a candy or a shield.
         Assert.All(onSale.Take(3), s => Assert.NotNull(s.GetComponent<Weapon>()));
@@ -489,10 +489,50 @@ public class LootJobTests
     }
 
     [Fact]
+    public void J23_TheBossRushWeaponShopFillsEveryStandWithWeaponsOfRisingLevelAndABossWeaponForCores()
+    {
+        PlayerObject player = StartRun();
+        // An earlier Boss Rush clear made the melon hammer, a boss weapon, available.
+        GameManager.GetManager<DataManager>().SetItemAvailable("weapon_melonHammer");
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        SaleItem[] onSale;
+        try
+        {
+            onSale = MakeWeaponShop<BrWeaponShop>(player.transform.position + new Vector3(0, 2, 0), 6);
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.DoesNotContain("[Error]", log.ToString());
+        Assert.DoesNotContain("[Exception]", log.ToString());
+
+        // Stands 0-3 hold weapons 0, 2, 4 and 6 levels up: at loot level 1, rarities 2-3, 3-5,
+        // 5-7 and 7-9, priced in coins by rarity (8 costs 2000).
+        List<WeaponDefine> defines = GameManager.GetManager<DataManager>().config.Weapon;
+        WeaponDefine[] rows = onSale.Take(4).Select(s => defines.Find(d => d.Key == s.GetComponent<Weapon>().keyName)).ToArray();
+        Assert.InRange(rows[0].Rare, 2, 3);
+        Assert.InRange(rows[1].Rare, 3, 5);
+        Assert.InRange(rows[2].Rare, 5, 7);
+        Assert.Equal(8, rows[3].Rare);
+        Assert.Equal(2000, onSale[3].GetComponent<Weapon>().price);
+        Assert.Equal(PriceType.Coin, onSale[3].GetComponent<Weapon>().priceType);
+
+        // Stand 4 holds the boss weapon for 20 + 10 × its rarity in cores, stand 5 a chip slot.
+        Weapon boss = onSale[4].GetComponent<Weapon>();
+        Assert.Equal("weapon_melonHammer", boss.keyName);
+        Assert.Equal(60, boss.price);
+        Assert.Equal(PriceType.Core, boss.priceType);
+        Assert.IsType<AddBuffCountItem>(onSale[5].GetComponent<Item>());
+    }
+
+    [Fact]
     public void WithoutEnoughCoinsNothingIsBoughtAndAFreeShopSellsForNothing()
     {
         PlayerObject player = StartRun();
-        SaleItem[] onSale = MakeWeaponShop(player.transform.position + new Vector3(0, 2, 0));
+        SaleItem[] onSale = MakeWeaponShop<WeaponShop>(player.transform.position + new Vector3(0, 2, 0));
         Item slotItem = onSale[3].GetComponent<Item>();
 
         player.LootCoin(slotItem.price - 1, false);
@@ -1017,16 +1057,16 @@ public class LootJobTests
     }
 
     /// <summary>
-    /// A room scene's WeaponShop with its five stands in a row, as the scene holds it, and the
-    /// items it put on sale once the clients were ready.
+    /// A room scene's weapon shop with its stands (five unless given) in a row, as the scene holds
+    /// it, and the items it put on sale once the clients were ready.
     /// </summary>
-    static SaleItem[] MakeWeaponShop(Vector3 pos)
+    static SaleItem[] MakeWeaponShop<T>(Vector3 pos, int slots = 5) where T : ShopBase
     {
-        WeaponShop shop = SceneObject<WeaponShop>("WeaponShop", pos, s =>
+        T shop = SceneObject<T>(typeof(T).Name, pos, s =>
         {
             s.isShowSoldOutSign = true;
-            s.saleSlot = new GameObject[5];
-            for (int i = 0; i < 5; i++)
+            s.saleSlot = new GameObject[slots];
+            for (int i = 0; i < slots; i++)
             {
                 GameObject slot = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0));
                 slot.AddComponent<CenterShow>().showPosition = new Vector3(0, 0.5f, 0);
