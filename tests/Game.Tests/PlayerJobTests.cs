@@ -175,6 +175,24 @@ public class PlayerJobTests
     }
 
     [Fact]
+    public void J12_PonponsSecondTalentWidensHisStun()
+    {
+        var lobby = Lobby.Boot(passGuide: true, cores: 100, bodyIncreaserAt: new Vector3(1.2f, 0, 0));
+        // Ponpon's first level was trained in an earlier session; he is the first player's pick.
+        NorbeVexPlayerPrefs.SetInt("PLAYER_TALENTplayer_ponpon", 1);
+        lobby.StartLocalCoop();
+        PlayerObject ponpon = lobby.Players[0].creature;
+        var stun = (AreaStunItem)ponpon.currentSkill;
+        Assert.Equal(1, ponpon.talentLevel);
+        Assert.Equal(5f, stun.range);
+
+        // Level 2 of Ponpon's talent: his stun reaches 7 instead of 5.
+        lobby.Press(0, "Interaction");
+        Assert.True(EngineHost.RunUntil(() => ponpon.talentLevel == 2, 15f, Frame), "the training never ended");
+        Assert.Equal(7f, stun.range);
+    }
+
+    [Fact]
     public void J29_RepeatedInteractionPressesReviveAFallenPartner()
     {
         var lobby = Lobby.Boot(passGuide: true);
