@@ -163,11 +163,19 @@ public class FrontEndJobTests : IDisposable
     // ---- J5 Account, age rating and real-name check ----
 
     [Fact]
-    public void WithoutThePublisherSdkTheAgeTipAndAccountButtonsAreHidden()
+    public void WithoutThePublisherSdkTheAgeTipAndAccountButtonsAreHiddenAndTheAgeTipOpensItsWindow()
     {
         UIHomeMenu menu = BootToHomeMenu();
         Assert.False(menu.ageTipButton.gameObject.activeSelf);
         Assert.False(menu.accountCenterButton.gameObject.activeSelf);
+
+        // The age-tip button, shown with the SDK, opens the tip window; submit closes it.
+        UIManager ui = GameManager.GetManager<UIManager>();
+        menu.ageTipButton.onClick.Invoke();
+        UITipWindow tip = Assert.IsType<UITipWindow>(ui.TopUI);
+        Press("UISubmit");
+        Assert.False(tip.gameObject.activeSelf);
+        Assert.Same(menu, ui.TopUI);
     }
 
     [Fact]
