@@ -2,8 +2,8 @@ using NorbeVex;
 
 /// <summary>
 /// Pause menu opened by the Menu button during a run: continue, restart the run, go back to the
-/// Basement, or save and quit to the Basement. A single-player game stays paused while the menu is
-/// open; in a networked game play goes on under it.
+/// Basement, save and quit to the Basement, or open the settings. A single-player game stays paused
+/// while the menu is open; in a networked game play goes on under it.
 /// </summary>
 public class UIPause : UIMenu
 {
@@ -26,7 +26,7 @@ public class UIPause : UIMenu
 
     /// <summary>
     /// Indices match the button order: 0 continue, 1 restart, 2 back to the Basement, 3 save and
-    /// quit.
+    /// quit, 4 settings.
     /// </summary>
     public override void OnButtonClick(int index)
     {
@@ -43,6 +43,9 @@ public class UIPause : UIMenu
                 break;
             case 3:
                 SaveAndQuit();
+                break;
+            case 4:
+                GameManager.GetManager<UIManager>().OpenUIWindow(GlobalConstant.KeyUISetting);
                 break;
         }
     }

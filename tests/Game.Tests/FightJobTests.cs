@@ -258,7 +258,7 @@ public class FightJobTests
     // ---------------------------------------------------------------- J30 pause
 
     [Fact]
-    public void J30_TheMenuButtonPausesTheGameAndThePauseMenuResumesOrSavesAndQuits()
+    public void J30_TheMenuButtonPausesTheGameAndThePauseMenuResumesOpensTheSettingsOrSavesAndQuits()
     {
         string dir = StartHost();
         var logic = GameManager.GetManager<LogicManager>();
@@ -278,17 +278,35 @@ public class FightJobTests
         Assert.Equal(1f, Time.timeScale);
         Assert.False(player.GetComponent<PlayerController>().isDisableValue);
 
+        // Opens the menu and picks its button at this place, pushing down from none selected.
+        void PickPauseButton(int place)
+        {
+            Press(0, "Menu");
+            EngineHost.Run(0.3f, Frame);
+            for (int i = 0; i < place; i++)
+            {
+                Push(0, "UIVertical", -1);
+                EngineHost.Run(0.2f, Frame);
+            }
+            Press(0, "UISubmit");
+        }
+
+        // Settings (the fifth) opens the settings over the menu, without the staff tab during a
+        // run; closing them goes back to the menu.
+        PickPauseButton(5);
+        var settings = Assert.IsType<UISettings>(ui.TopUI);
+        Assert.False(settings.categoryHighlights[3].transform.parent.gameObject.activeSelf);
+        EngineHost.Run(0.3f, Frame);
+        Press(0, "UICancel");
+        Assert.IsType<UIPause>(ui.TopUI);
+        EngineHost.Run(0.3f, Frame);
+        Press(0, "UICancel");
+        Assert.True(EngineHost.RunUntil(() => ui.TopUI == null, 1f, Frame));
+
         // Save and quit (the fourth) ends the run without a game over: the round the last room
         // exit saved is written, and the game goes back to the Basement.
         GameManager.GetManager<DataManager>().SaveRound();
-        Press(0, "Menu");
-        EngineHost.Run(0.3f, Frame);
-        for (int i = 0; i < 4; i++)
-        {
-            Push(0, "UIVertical", -1);
-            EngineHost.Run(0.2f, Frame);
-        }
-        Press(0, "UISubmit");
+        PickPauseButton(4);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Basement", 3f, Frame));
         Assert.True(logic.IsGameOver());
         Assert.Equal(1f, Time.timeScale);
