@@ -53,6 +53,9 @@ namespace NorbeVex
         public void Init()
         {
             SceneManager.sceneLoaded += OnSceneLoaded;
+            // The tab window is made now, hidden, so that its listeners hear the run's
+            // preparation and room locks before it is first opened.
+            GetUIObject(GlobalConstant.KeyUITab, true);
         }
 
         /// <summary>

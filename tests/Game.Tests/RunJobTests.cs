@@ -90,6 +90,35 @@ public class RunJobTests
     }
 
     [Fact]
+    public void J18_TheFirstMapPressInALockedRoomKeepsTheMapTabShut()
+    {
+        using (var rooms = new RoomScenes())
+        {
+            PlayerObject player = StartInBasement();
+            var level = GameManager.GetManager<LevelManager>();
+            EnterForest(player);
+            foreach (RoomNode node in level.Map.GetShortestPath(level.CurrentRoom, level.Map.BossNode, null).Skip(1))
+                GoToNeighbour(player, rooms, node);
+
+            // The boss wakes and locks its room. The Map button opens the tab window with the map
+            // tab locked, and one tab back from the pack stays on the pack.
+            GameObject bossGO = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Enemy/Towser"), new Vector3(0, 3, 0), Quaternion.identity);
+            NetworkServer.Spawn(bossGO);
+            bossGO.GetComponent<BossObject>().Active();
+            EngineHost.Step(Frame);
+            Press("Map");
+            var tab = Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
+            Assert.True(tab.items[0].lockGO.activeSelf);
+            EngineHost.SetAxis(0, "UINext", -1);
+            EngineHost.Step(Frame);
+            EngineHost.SetAxis(0, "UINext", 0);
+            EngineHost.Step(Frame);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIMapBig>());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIPack>());
+        }
+    }
+
+    [Fact]
     public void J31_ATeamWipeShowsTheGameOverScreenAndRestartBeginsAgainInTheBasement()
     {
         using (var rooms = new RoomScenes())
