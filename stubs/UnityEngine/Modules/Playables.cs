@@ -41,7 +41,6 @@ namespace UnityEngine.Playables
         internal readonly PlayableBehaviour behaviour;
         internal readonly List<Playable> inputs = new List<Playable>();
         internal readonly List<float> weights = new List<float>();
-        internal double duration = double.MaxValue;
 
         internal PlayableNode(PlayableBehaviour behaviour, int inputCount)
         {
@@ -166,18 +165,6 @@ namespace UnityEngine.Playables
             var n = Node(playable);
             return n != null && inputIndex >= 0 && inputIndex < n.weights.Count ? n.weights[inputIndex] : 0f;
         }
-
-        // No graph is evaluated: time never moves.
-        public static double GetTime<U>(this U playable) where U : struct, IPlayable
-        {
-            return 0.0;
-        }
-
-        public static double GetDuration<U>(this U playable) where U : struct, IPlayable
-        {
-            var n = Node(playable);
-            return n != null ? n.duration : 0.0;
-        }
     }
 
     public abstract class PlayableBehaviour : ICloneable
@@ -185,7 +172,6 @@ namespace UnityEngine.Playables
         public virtual void OnGraphStart(Playable playable) { }
         public virtual void OnGraphStop(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
-        public virtual void PrepareFrame(Playable playable, FrameData info) { }
         public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
 
         public virtual object Clone()
