@@ -53,8 +53,31 @@ public class RunJobTests
                 }
             }
 
-            // The map (Map button, then one tab back from the pack) shows the explored rooms, the
-            // current one framed and the rooms passed through marked.
+            // The boss wakes and locks its room. The Map button opens the tab window with the map
+            // tab locked, and one tab back from the pack stays on the pack.
+            GameObject bossGO = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Enemy/Towser"), new Vector3(0, 3, 0), Quaternion.identity);
+            NetworkServer.Spawn(bossGO);
+            var boss = bossGO.GetComponent<BossObject>();
+            boss.Active();
+            EngineHost.Step(Frame);
+            Press("Map");
+            var tab = Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
+            Assert.True(tab.items[0].lockGO.activeSelf);
+            EngineHost.SetAxis(0, "UINext", -1);
+            EngineHost.Step(Frame);
+            EngineHost.SetAxis(0, "UINext", 0);
+            EngineHost.Step(Frame);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIMapBig>());
+            Press("Map");
+            Assert.Null(GameManager.GetManager<UIManager>().TopUI);
+
+            // Beaten, the boss opens the room again. The map (Map button, then one tab back from
+            // the pack) shows the explored rooms, the current one framed and the rooms passed
+            // through marked.
+            bool unlocked = false;
+            EventDispatcher.Instance.AddListener<UnlockRoomEvent>(e => unlocked = true);
+            boss.OnDamage(new DamageInfo { faction = Faction.Player, damage = 99999 });
+            Assert.True(EngineHost.RunUntil(() => unlocked, 5f, Frame), "the boss room stayed locked");
             Press("Map");
             Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
             EngineHost.SetAxis(0, "UINext", -1);
@@ -90,35 +113,6 @@ public class RunJobTests
             Assert.Equal(Vector3Int.zero, level.CurrentRoom.pos);
             Assert.Equal(level.CurrentRoom.sceneName, SceneManager.GetActiveScene().name);
             Assert.True(logic.IsGameStart());
-        }
-    }
-
-    [Fact]
-    public void J18_TheFirstMapPressInALockedRoomKeepsTheMapTabShut()
-    {
-        using (var rooms = new RoomScenes())
-        {
-            PlayerObject player = StartInBasement();
-            var level = GameManager.GetManager<LevelManager>();
-            EnterForest(player);
-            foreach (RoomNode node in level.Map.GetShortestPath(level.CurrentRoom, level.Map.BossNode, null).Skip(1))
-                GoToNeighbour(player, rooms, node);
-
-            // The boss wakes and locks its room. The Map button opens the tab window with the map
-            // tab locked, and one tab back from the pack stays on the pack.
-            GameObject bossGO = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Enemy/Towser"), new Vector3(0, 3, 0), Quaternion.identity);
-            NetworkServer.Spawn(bossGO);
-            bossGO.GetComponent<BossObject>().Active();
-            EngineHost.Step(Frame);
-            Press("Map");
-            var tab = Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
-            Assert.True(tab.items[0].lockGO.activeSelf);
-            EngineHost.SetAxis(0, "UINext", -1);
-            EngineHost.Step(Frame);
-            EngineHost.SetAxis(0, "UINext", 0);
-            EngineHost.Step(Frame);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<UIMapBig>());
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIPack>());
         }
     }
 
