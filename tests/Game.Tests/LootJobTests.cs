@@ -632,12 +632,7 @@ public class LootJobTests
         PlayerObject player = StartRun();
         MonumentShop shop = SceneObject<MonumentShop>("MonumentShop", player.transform.position + new Vector3(0, 2, 0), s =>
         {
-            s.saleSlot = Enumerable.Range(0, 3).Select(i =>
-            {
-                CenterShow stand = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
-                stand.showPosition = new Vector3(0, 0.5f, 0);
-                return stand.gameObject;
-            }).ToArray();
+            s.saleSlot = Stands(s, 3);
         });
         EngineHost.Run(0.3f, Frame);
 
@@ -670,12 +665,7 @@ public class LootJobTests
         PlayerObject player = StartRun();
         MonumentShopRoom shop = SceneObject<MonumentShopRoom>("MonumentShopRoom", player.transform.position + new Vector3(0, 2, 0), s =>
         {
-            s.saleSlot = Enumerable.Range(0, 5).Select(i =>
-            {
-                CenterShow stand = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
-                stand.showPosition = new Vector3(0, 0.5f, 0);
-                return stand.gameObject;
-            }).ToArray();
+            s.saleSlot = Stands(s, 5);
         });
         EngineHost.Run(0.3f, Frame);
 
@@ -1065,16 +1055,21 @@ public class LootJobTests
         T shop = SceneObject<T>(typeof(T).Name, pos, s =>
         {
             s.isShowSoldOutSign = true;
-            s.saleSlot = new GameObject[slots];
-            for (int i = 0; i < slots; i++)
-            {
-                GameObject slot = Child(s, "Slot" + i, new Vector3(2.5f * i, 0, 0));
-                slot.AddComponent<CenterShow>().showPosition = new Vector3(0, 0.5f, 0);
-                s.saleSlot[i] = slot;
-            }
+            s.saleSlot = Stands(s, slots);
         });
         EngineHost.Run(0.3f, Frame);
         return shop.saleSlot.Select(s => s.GetComponentInChildren<SaleItem>()).ToArray();
+    }
+
+    /// <summary>A shop's stands in a row under it, 2.5 apart, each showing its item above it.</summary>
+    static GameObject[] Stands(Component shop, int count)
+    {
+        return Enumerable.Range(0, count).Select(i =>
+        {
+            CenterShow stand = Child(shop, "Slot" + i, new Vector3(2.5f * i, 0, 0)).AddComponent<CenterShow>();
+            stand.showPosition = new Vector3(0, 0.5f, 0);
+            return stand.gameObject;
+        }).ToArray();
     }
 
     /// <summary>
