@@ -1013,7 +1013,7 @@ public class FightJobTests
         return Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).ToArray();
     }
 
-    static bool FindActive(string namePrefix)
+    internal static bool FindActive(string namePrefix)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith(namePrefix) && t.gameObject.activeInHierarchy);
     }
@@ -1024,7 +1024,7 @@ public class FightJobTests
     }
 
     /// <summary>Presses and releases an action, one frame each.</summary>
-    static void Press(int player, string action)
+    internal static void Press(int player, string action)
     {
         EngineHost.SetButton(player, action, true);
         EngineHost.Step(Frame);
@@ -1033,7 +1033,7 @@ public class FightJobTests
     }
 
     /// <summary>A click lasts a few frames: the frame it goes down does not yet fire.</summary>
-    static void Click(int player, string action)
+    internal static void Click(int player, string action)
     {
         EngineHost.SetButton(player, action, true);
         EngineHost.Run(0.1f, Frame);
@@ -1042,7 +1042,7 @@ public class FightJobTests
     }
 
     /// <summary>Tilts an axis fully for a while, then lets it go.</summary>
-    static void Hold(int player, string axis, float seconds, float value = 1)
+    internal static void Hold(int player, string axis, float seconds, float value = 1)
     {
         EngineHost.SetAxis(player, axis, value);
         EngineHost.Run(seconds, Frame);
@@ -1086,7 +1086,7 @@ public class FightJobTests
     }
 
     /// <summary>A weapon of the table lies on the floor by the player, who picks it up.</summary>
-    static void PickUpWeapon(PlayerObject player, int id)
+    internal static void PickUpWeapon(PlayerObject player, int id)
     {
         GameObject weapon = UnityEngine.Object.Instantiate(GameManager.GetManager<DataManager>().GetPrefabByID(id));
         NetworkServer.Spawn(weapon);
@@ -1094,7 +1094,7 @@ public class FightJobTests
         EngineHost.Step(Frame);
     }
 
-    static void Hurt(CreatureObject creature, float damage, Faction from = Faction.Player)
+    internal static void Hurt(CreatureObject creature, float damage, Faction from = Faction.Player)
     {
         creature.OnDamage(new DamageInfo { ownerID = -1, faction = from, damage = damage });
     }

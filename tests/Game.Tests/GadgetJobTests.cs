@@ -6,6 +6,7 @@ using NorbeVex;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
+using static FightJobTests;
 
 /// <summary>
 /// J19, the gadget: each character presses MainSkill in a started run and the gadget does what its
@@ -67,7 +68,7 @@ public class GadgetJobTests
     public void J19_AppleMansHealingAreaHealsWhoStandsInIt()
     {
         PlayerObject player = StartRun(Character.player_appleMan);
-        Hurt(player, 3);
+        Hurt(player, 3, Faction.Monster);
         Assert.Equal(1f, player.CurrentHp);
 
         // Heal 1 a second for 3 s; the tick on the first frame comes before anyone has entered.
@@ -187,7 +188,7 @@ public class GadgetJobTests
         float x = mirai.transform.position.x;
         Hold(0, "Horizontal", 1f);
         Assert.InRange(mirai.transform.position.x - x, 4.2f, 4.8f);
-        Hurt(mirai, 1);
+        Hurt(mirai, 1, Faction.Monster);
         Assert.Equal(2f, robot.currentHp);
         Assert.Equal(hp, mirai.CurrentHp);
 
@@ -211,7 +212,7 @@ public class GadgetJobTests
         // Nothing hurts her while she climbs in.
         EngineHost.Run(0.2f, Frame);
 
-        Hurt(mirai, 3);
+        Hurt(mirai, 3, Faction.Monster);
         EngineHost.Step(Frame);
         Assert.False(mirai.IsRobotDriver);
         Assert.True(robot == null);
@@ -289,50 +290,5 @@ public class GadgetJobTests
         bullet.Init(-1, Faction.Monster, damage);
         bullet.Setup(10, 8);
         return bullet;
-    }
-
-    static void Hurt(CreatureObject creature, float damage)
-    {
-        creature.OnDamage(new DamageInfo { ownerID = -1, faction = Faction.Monster, damage = damage });
-    }
-
-    static void PickUpWeapon(PlayerObject player, int id)
-    {
-        GameObject weapon = UnityEngine.Object.Instantiate(GameManager.GetManager<DataManager>().GetPrefabByID(id));
-        NetworkServer.Spawn(weapon);
-        player.GetLoot(weapon);
-        EngineHost.Step(Frame);
-    }
-
-    static bool FindActive(string namePrefix)
-    {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith(namePrefix) && t.gameObject.activeInHierarchy);
-    }
-
-    /// <summary>Presses and releases an action, one frame each.</summary>
-    static void Press(int player, string action)
-    {
-        EngineHost.SetButton(player, action, true);
-        EngineHost.Step(Frame);
-        EngineHost.SetButton(player, action, false);
-        EngineHost.Step(Frame);
-    }
-
-    /// <summary>A click lasts a few frames: the frame it goes down does not yet fire.</summary>
-    static void Click(int player, string action)
-    {
-        EngineHost.SetButton(player, action, true);
-        EngineHost.Run(0.1f, Frame);
-        EngineHost.SetButton(player, action, false);
-        EngineHost.Step(Frame);
-    }
-
-    /// <summary>Tilts an axis fully for a while, then lets it go.</summary>
-    static void Hold(int player, string axis, float seconds)
-    {
-        EngineHost.SetAxis(player, axis, 1);
-        EngineHost.Run(seconds, Frame);
-        EngineHost.SetAxis(player, axis, 0);
-        EngineHost.Step(Frame);
     }
 }
