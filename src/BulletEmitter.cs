@@ -1,5 +1,8 @@
+using System;
+using System.Collections;
 using Mirror;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// 子弹发射器
@@ -84,6 +87,64 @@ public class BulletEmitter : DamageEmitter
 
         InitSetBullet(pos, rot);
 
+    }
+
+    /// <summary>
+    /// The rotation a set of bullets fires along: the direction, else the emitter's own rotation.
+    /// It is taken once, so later volleys follow the same path even if the emitter turns.
+    /// </summary>
+    protected Quaternion BaseRotation(Vector2? direction)
+    {
+        return direction == null ? transform.rotation : Quaternion.FromToRotation(Vector2.right, direction.Value);
+    }
+
+    /// <summary>
+    /// One bullet along rot turned by up to accuracy degrees, starting offset units out.
+    /// </summary>
+    protected void EmitAlong(Quaternion rot)
+    {
+        rot = rot * Quaternion.Euler(0f, 0f, Random.Range(-accuracy, accuracy));
+        InitSetBullet(transform.position + rot * Vector3.right * offset, rot);
+    }
+
+    /// <summary>
+    /// count bullets spread evenly over width degrees centred on baseRot (BulletSetSector.SectorAngle).
+    /// </summary>
+    protected void EmitFan(Quaternion baseRot, int count, float width)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EmitAlong(baseRot * Quaternion.Euler(0f, 0f, BulletSetSector.SectorAngle(i, count, width)));
+        }
+    }
+
+    /// <summary>
+    /// Fires count volleys interval seconds apart, the first at once; all at once when interval is
+    /// not positive. With 3 volleys and 0.1 the last leaves at 0.2 s.
+    /// </summary>
+    protected void EmitVolleys(int count, float interval, Action volley)
+    {
+        if (interval <= 0)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                volley();
+            }
+            return;
+        }
+        StartCoroutine(EmitVolleysOverTime(count, interval, volley));
+    }
+
+    private IEnumerator EmitVolleysOverTime(int count, float interval, Action volley)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            if (i > 0)
+            {
+                yield return new WaitForSeconds(interval);
+            }
+            volley();
+        }
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -20,35 +19,7 @@ public class BulletSetLine : BulletEmitter
     /// </summary>
     public override void Emit(Vector2? direction = null)
     {
-        Quaternion baseRot = direction == null ? transform.rotation : Quaternion.FromToRotation(Vector2.right, direction.Value);
-        if (interval <= 0)
-        {
-            for (int i = 0; i < bulletCount; i++)
-            {
-                EmitOne(baseRot);
-            }
-            return;
-        }
-        StartCoroutine(EmitLine(baseRot));
-    }
-
-    private IEnumerator EmitLine(Quaternion baseRot)
-    {
-        // The first bullet leaves at once; with 3 bullets and 0.1 the last leaves at 0.2 s.
-        for (int i = 0; i < bulletCount; i++)
-        {
-            if (i > 0)
-            {
-                yield return new WaitForSeconds(interval);
-            }
-            EmitOne(baseRot);
-        }
-    }
-
-    private void EmitOne(Quaternion baseRot)
-    {
-        var rot = baseRot * Quaternion.Euler(0f, 0f, Random.Range(-accuracy, accuracy));
-        Vector3 pos = transform.position + rot * Vector3.right * offset;
-        InitSetBullet(pos, rot);
+        Quaternion baseRot = BaseRotation(direction);
+        EmitVolleys(bulletCount, interval, () => EmitAlong(baseRot));
     }
 }

@@ -19,13 +19,7 @@ public class BulletSetSector : BulletEmitter
     /// </summary>
     public override void Emit(Vector2? direction = null)
     {
-        Quaternion baseRot = direction == null ? transform.rotation : Quaternion.FromToRotation(Vector2.right, direction.Value);
-        for (int i = 0; i < bulletCount; i++)
-        {
-            var rot = baseRot * Quaternion.Euler(0f, 0f, SectorAngle(i, bulletCount, angle)) * Quaternion.Euler(0f, 0f, Random.Range(-accuracy, accuracy));
-            Vector3 pos = transform.position + rot * Vector3.right * offset;
-            InitSetBullet(pos, rot);
-        }
+        EmitFan(BaseRotation(direction), bulletCount, angle);
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -25,38 +24,7 @@ public class BulletSetSectorAndLine : BulletEmitter
     /// </summary>
     public override void Emit(Vector2? direction = null)
     {
-        Quaternion baseRot = direction == null ? transform.rotation : Quaternion.FromToRotation(Vector2.right, direction.Value);
-        if (interval <= 0)
-        {
-            for (int i = 0; i < bulletLineCount; i++)
-            {
-                EmitSector(baseRot);
-            }
-            return;
-        }
-        StartCoroutine(EmitLines(baseRot));
-    }
-
-    private IEnumerator EmitLines(Quaternion baseRot)
-    {
-        // The first fan leaves at once; 3 fans at 0.15 take 0.3 s.
-        for (int i = 0; i < bulletLineCount; i++)
-        {
-            if (i > 0)
-            {
-                yield return new WaitForSeconds(interval);
-            }
-            EmitSector(baseRot);
-        }
-    }
-
-    private void EmitSector(Quaternion baseRot)
-    {
-        for (int i = 0; i < bulletSectorCount; i++)
-        {
-            var rot = baseRot * Quaternion.Euler(0f, 0f, BulletSetSector.SectorAngle(i, bulletSectorCount, angle)) * Quaternion.Euler(0f, 0f, Random.Range(-accuracy, accuracy));
-            Vector3 pos = transform.position + rot * Vector3.right * offset;
-            InitSetBullet(pos, rot);
-        }
+        Quaternion baseRot = BaseRotation(direction);
+        EmitVolleys(bulletLineCount, interval, () => EmitFan(baseRot, bulletSectorCount, angle));
     }
 }
