@@ -11,6 +11,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
     {
         SkeletonAnimation spine = null;
         BossObject boss = null;
+        Coroutine spawnRoutine = null;
 
         public override void OnStart()
         {
@@ -23,7 +24,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 spine = Owner.GetComponent<SkeletonAnimation>();
 
             // The task finishes after one play of hit_ground; OnUpdate only reports isFinished.
-            StartCoroutine(SpawnMonster());
+            spawnRoutine = StartCoroutine(SpawnMonster());
         }
 
         public override TaskStatus OnUpdate()
@@ -37,6 +38,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         public override void OnEnd()
         {
             // The boss returns to idle whether the clip completed or the task was interrupted.
+            if (spawnRoutine != null)
+            {
+                Owner.StopCoroutine(spawnRoutine);
+                spawnRoutine = null;
+            }
             boss.Idle();
         }
 
