@@ -27,7 +27,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			// Weak status is entered before the sequence and is left in OnEnd only if the boss is
 			// still alive.
 			boss.EnterWeakStatus();
-			creature.StartCoroutine(WeakStatus());
+			task = creature.StartCoroutine(WeakStatus());
 		}
 
 		public override TaskStatus OnUpdate()
@@ -41,6 +41,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnEnd()
 		{
+			base.OnEnd();
 			if (boss.isAlive)
 			{
 				boss.ExitWeakStatus();
