@@ -37,7 +37,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             }
             boss.Idle();
             // The coroutine sets isFinished, and OnUpdate keeps the task Running until then.
-            creature.StartCoroutine(WeakStatus());
+            task = creature.StartCoroutine(WeakStatus());
         }
 
         public override TaskStatus OnUpdate()
