@@ -58,7 +58,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			isStop = true;
 			creature.Idle();
 			TrackEntry s = creature.PlayAnimation(0, "sing_HP", false);
-			creature.StartCoroutine(HealingTarget(s.Animation.Duration));
+			task = creature.StartCoroutine(HealingTarget(s.Animation.Duration));
 		}
 
 		private IEnumerator HealingTarget(float waitTime)
