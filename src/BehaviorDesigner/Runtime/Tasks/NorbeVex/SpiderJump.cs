@@ -28,7 +28,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             {
                 spine = Owner.GetComponent<SkeletonAnimation>();
             }
-            creature.StartCoroutine(JumpAndBite());
+            task = creature.StartCoroutine(JumpAndBite());
         }
 
         public override TaskStatus OnUpdate()
