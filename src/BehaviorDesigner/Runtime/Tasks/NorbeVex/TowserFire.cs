@@ -28,6 +28,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         SkeletonAnimation spine;
         BossTowserObject towser;
         Coroutine coroutine;
+        TrackEntry readyEntry;
 
         public override void OnStart()
         {
@@ -42,9 +43,11 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
             }
             // Needs a target at start; the loop checks for a target again before every sneeze.
             creature.FlipX(creature.target.position - transform.position);
-            spine.state.SetAnimation(0, "sneeze_ready", false).Complete += (a) =>
+            readyEntry = spine.state.SetAnimation(0, "sneeze_ready", false);
+            readyEntry.Complete += (a) =>
             {
-                coroutine = creature.StartCoroutine(Sneeze());
+                if (a == readyEntry)
+                    coroutine = creature.StartCoroutine(Sneeze());
             };
         }
 
@@ -58,6 +61,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         public override void OnEnd()
         {
             base.OnEnd();
+            readyEntry = null;
             // Stops the sneeze loop if the task ends early.
             if (coroutine != null)
             {
