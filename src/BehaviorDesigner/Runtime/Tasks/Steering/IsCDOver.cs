@@ -25,12 +25,12 @@ namespace BehaviorDesigner.Runtime.Tasks.Steering
 			{
 				// Starts the cooldown at awake, so the first success comes cdDuration seconds
 				// later.
-				lastTime = Time.time;
+				lastTime.Value = Time.time;
 			}
 			else
 			{
 				// Backdates the time so the first check can pass at once.
-				lastTime = Time.time - cdDuration;
+				lastTime.Value = Time.time - cdDuration;
 			}
 		}
 
