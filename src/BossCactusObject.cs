@@ -14,6 +14,7 @@ public class BossCactusObject : BossObject, ISummonControl
     public int summonMaxCount;
     public SpriteRenderer desertSpriteRenderer;
     private int summonCount;
+    private int[] baseBulletLineCounts;
 
     protected override void Awake()
     {
@@ -31,11 +32,17 @@ public class BossCactusObject : BossObject, ISummonControl
         //读取难度degree
         int hardModeDegree = NorbeVex.GameManager.GetManager<NorbeVex.LogicManager>().HardModeDegree;
         //增加拳头发射弹道数值
-        foreach(var f in fists)
+        if (baseBulletLineCounts == null)
+        {
+            baseBulletLineCounts = new int[fists.Length];
+            for (int i = 0; i < fists.Length; i++)
+                baseBulletLineCounts[i] = fists[i].bulletSet.bulletLineCount;
+        }
+        for (int i = 0; i < fists.Length; i++)
         {
             // Integer division: degree 4 adds no lines, 5 to 9 add one, and 12 adds two. Each Init
-            // adds to the current count again.
-            f.bulletSet.bulletLineCount += hardModeDegree / 5;
+            // adds to the original count.
+            fists[i].bulletSet.bulletLineCount = baseBulletLineCounts[i] + hardModeDegree / 5;
         }
         idleAnimation = "idle";
         moveAnimation = "dive_idle";
