@@ -15,6 +15,8 @@ public class BossCakeObject : BossObject
 {
     public BulletSetSectorAndLine[] emitter1F;
     private int emitterStep;
+    private float[] baseSpeeds1F;
+    private float baseUfoSpeed;
     public BulletEmitter ufoEmitter;
     public DamageObject blade_zone;
     public GameObject vaccumCleaner;
@@ -32,11 +34,20 @@ public class BossCakeObject : BossObject
         int multiple = GameManager.GetManager<LogicManager>().HardModeDegree;
         // Hard mode speeds bullets up before the emitters are initialised, e.g. degree 2 adds 0.6
         // to each 1F emitter and 0.8 to the UFO emitter.
+        if (baseSpeeds1F == null)
+        {
+            baseSpeeds1F = new float[emitter1F.Length];
+            for (int i = 0; i < emitter1F.Length; ++i)
+            {
+                baseSpeeds1F[i] = emitter1F[i].speed;
+            }
+            baseUfoSpeed = ufoEmitter.speed;
+        }
         for (int i = 0; i < emitter1F.Length; ++i)
         {
-            emitter1F[i].speed += (0.3f * multiple);
+            emitter1F[i].speed = baseSpeeds1F[i] + (0.3f * multiple);
         }
-        ufoEmitter.speed += (0.4f * multiple);
+        ufoEmitter.speed = baseUfoSpeed + (0.4f * multiple);
 
         for (int i = 0; i < emitter1F.Length; ++i)
         {
