@@ -15,6 +15,9 @@ public class BossDurianObject : BossObject, ISummonControl
 
     public GameObject shellBreak;
 
+    private int appliedBulletBonus;
+    private float appliedSpeedBonus;
+
     protected override void Awake()
     {
         base.Awake();
@@ -29,8 +32,12 @@ public class BossDurianObject : BossObject, ISummonControl
         int multiple = GameManager.GetManager<LogicManager>().HardModeDegree;
         // Integer division adds one bullet per 5 hard-mode degrees, e.g. degree 7 gives +1 bullet
         // and +1.4 speed.
-        emitter.bulletCount += (multiple / 5);
-        emitter.speed += (multiple / 5f);
+        emitter.bulletCount -= appliedBulletBonus;
+        emitter.speed -= appliedSpeedBonus;
+        appliedBulletBonus = multiple / 5;
+        appliedSpeedBonus = multiple / 5f;
+        emitter.bulletCount += appliedBulletBonus;
+        emitter.speed += appliedSpeedBonus;
         emitter.Init(ID, Faction);
         // Unsubscribing first keeps repeated Init calls from registering the handler twice.
         spine.state.Event -= SpineEvent;
