@@ -23,7 +23,11 @@ public class BossObject : CreatureObject, ITask
         base.Awake();
         // Reuses an existing StorageItem so the IsAlive save and restore callbacks are only set up
         // on one component.
-        var storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageItem = GetComponent<StorageItem>();
+        if (storageItem == null)
+        {
+            storageItem = gameObject.AddComponent<StorageItem>();
+        }
         storageItem.Setup(() => storageItem.SetData("IsAlive", isAlive),
             () => NetworkisAlive = (bool)storageItem.GetData("IsAlive"));
         canRepel = false;
