@@ -249,8 +249,7 @@ public class BossPearGodObject : BossObject
             laser.damage.Charge(this, 999, 0);
             if (target == null)
             {
-                callback?.Invoke();
-                yield break;
+                break;
             }
 
             yield return StartCoroutine(LaserFollowCoroutine(laser, initalPos, rate, duration / followCount,
@@ -314,7 +313,7 @@ public class BossPearGodObject : BossObject
         var i = 0;
         for (i = 0; i < lasers.Length; i++)
         {
-            if (!lasers[i].IsUsing)
+            if (lasers[i] != null && !lasers[i].IsUsing)
             {
                 break;
             }
