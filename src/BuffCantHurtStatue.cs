@@ -12,10 +12,10 @@ public class BuffCantHurtStatue : Buff {
 
     public override bool OnCast(CreatureObject target)
     {
-        // Protection is applied even when the base cast fails, and the base result is returned as
+        // Protection is applied only when the base cast succeeds, and the base result is returned as
         // is.
         var b = base.OnCast(target);
-        target.SetCanNotBeHurt(key);
+        if (b) target.SetCanNotBeHurt(key);
         return b;
     }
 
