@@ -15,7 +15,7 @@ public class ClientManager : NetworkBehaviour
     {
         if (isLocalPlayer) Instance = this;
         DontDestroyOnLoad(gameObject);
-        if (!NetworkServer.active) return;
+        if (!NetworkServer.active || !isLocalPlayer) return;
 
         EventDispatcher.Instance.AddListener<GamePrepairEvent>(OnGamePrepair);
         EventDispatcher.Instance.AddListener<GameStartEvent>(OnGameStart);
@@ -570,7 +570,7 @@ public class ClientManager : NetworkBehaviour
                 {
                     foreach (var connection in NetworkServer.connections)
                     {
-                        if (connection.Value == NetworkServer.connections[0]) continue;
+                        if (connection.Value != connectionToClient) continue;
                         TargetOpenMenu(connection.Value);
                         return;
                     }

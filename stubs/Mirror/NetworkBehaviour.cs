@@ -60,6 +60,15 @@ namespace Mirror
             }
         }
 
+        public NetworkConnectionToClient connectionToClient
+        {
+            get
+            {
+                NetworkIdentity identity = netIdentity;
+                return identity != null ? identity.connectionToClient : null;
+            }
+        }
+
         public virtual void OnStartServer() { }
         public virtual void OnStopServer() { }
         public virtual void OnStartClient() { }
