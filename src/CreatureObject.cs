@@ -570,6 +570,13 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
         if(movePath != null  && isSeeking && !CanNotMove) {
             List<Vector3> path = movePath.vectorPath;
 
+            // A destination the search cannot reach yields no waypoints, so movement stops here.
+            if(path.Count == 0) {
+                velocity = Vector3.zero;
+                movePath = null;
+                return;
+            }
+
             // A one-point path gets the current position prepended, so that currentPathIdx
             // starting at 1 stays valid.
             if(path.Count == 1) {
