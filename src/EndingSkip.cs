@@ -11,7 +11,7 @@ public class EndingSkip : MonoBehaviour
     void Awake()
     {
         this.gameObject.SetActive(false);
-        GetComponentInChildren<SkipTip>().OnSkip += ()=> {
+        GetComponentInChildren<SkipTip>(true).OnSkip += ()=> {
             ending.SetActive(false);
             resultBoard.SetActive(true);
         };
