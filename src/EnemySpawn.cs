@@ -180,8 +180,8 @@ public class EnemySpawn : MonoBehaviour
 
     public static GameObject CreateEnemy(string prefabName, Vector2 position, bool isAlert = false, bool canWander = true, int? hp = null)
     {
-        // The safe position is only used for the map check; the enemy is still placed at the
-        // requested position.
+        // The safe position, when one is found, is used for the map check and for placing the
+        // enemy; otherwise the requested position is used.
         var realPos = GlobalFunction.FindSafePos(position);
         if (IsOutMap(realPos ?? position))
         {
@@ -195,7 +195,7 @@ public class EnemySpawn : MonoBehaviour
             return null;
         }
         var enemy = PoolManager.SharedInstance.GetEntity(prefab, 1);
-        enemy.transform.position = position;
+        enemy.transform.position = realPos ?? position;
         enemy.transform.rotation = Quaternion.identity;
         Mirror.NetworkServer.Spawn(enemy);
         var creature = enemy.GetComponent<CreatureObject>();

@@ -100,11 +100,14 @@ public class FightJobTests
         StartHost();
         CreateFloor();
         RoomExit exit = CreateExit();
+        // A rock stands on the first spawn point.
+        new GameObject("Rock").AddComponent<BoxCollider2D>().transform.position = new Vector3(-3, 2, 0);
         CreateSpawnGroup(new[] { EnemyType.Whatmelon, EnemyType.Whatmelon }, new[] { EnemyType.Whatmelon });
         var logic = GameManager.GetManager<LogicManager>();
 
-        // The first wave appears at once and the exit closes.
+        // The first wave appears at once, its first foe beside the rock, and the exit closes.
         Assert.True(EngineHost.RunUntil(() => logic.monsterList.Count == 2, 1f, Frame));
+        Assert.DoesNotContain(logic.monsterList, monster => monster.transform.position == new Vector3(-3, 2, 0));
         Assert.False(exit.GetComponent<BoxCollider2D>().isTrigger);
         Assert.True(FindActive("UIEnemyRader"));
 
