@@ -184,9 +184,9 @@ public class GlobalFunction
 
     public static float GetDbByRatio(float ratio)
     {
-        // Mathf.Log is the natural log, so a ratio of 0.5 gives about -13.9. A ratio of 0 gives
+        // Mathf.Log10 is the base 10 log, so a ratio of 0.5 gives about -6. A ratio of 0 gives
         // negative infinity, which is floored at -80.
-        return Mathf.Max(-80, 20 * Mathf.Log(ratio));
+        return Mathf.Max(-80, 20 * Mathf.Log10(ratio));
     }
 
     public static void CanDestroyOnLoad(GameObject go)

@@ -238,11 +238,11 @@ public class FrontEndJobTests : IDisposable
         UISettingCategory game = (UISettingCategory)settings.categoryContainers[0];
         Assert.Equal(Highlighted, game.settingList[0].highlightArray[0].color);
 
-        // Music from 8 down to 5 is heard at once: a ratio of 0.5 is about -13.9 dB.
+        // Music from 8 down to 5 is heard at once: a ratio of 0.5 is about -6 dB.
         for (int i = 0; i < 3; i++)
             Push("UIHorizontal", -1f);
         Assert.Equal("5", game.settingList[0].listText.text);
-        Assert.Equal(-13.86f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
+        Assert.Equal(-6.02f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
 
         // The language, last row of the game tab, goes from English to the next one at once.
         for (int i = 0; i < 6; i++)
@@ -286,7 +286,7 @@ public class FrontEndJobTests : IDisposable
         Assert.Equal(1600, Screen.width);
         Assert.Equal(900, Screen.height);
         Assert.False(Screen.fullScreen);
-        Assert.Equal(-13.86f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
+        Assert.Equal(-6.02f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
     }
 
     // ---- J39 Replay the opening from the credits ----
