@@ -26,6 +26,9 @@ public class HitParticle : NetworkBehaviour, IDamageable {
 
     [ClientRpc]
     private void RpcOnDamage(Vector3 targetPos) {
+        if (isServer) {
+            return;
+        }
         OnDamageFunction(targetPos);
     }
 
