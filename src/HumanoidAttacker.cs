@@ -184,7 +184,7 @@ public class HumanoidAttacker {
             if (weapon.attackTime == Weapon.AttackTime.end) {
                 WeaponAttack(creature, weapon, level);
             }
-            ClientManager.Instance.AddForce(creature, creature.faceDirection * creature.RecoilRatio * weapon.recoil * 10);
+            ClientManager.Instance.AddForce(creature, creature.faceDirection.normalized * creature.RecoilRatio * weapon.recoil * 10);
 
             if (weapon.attackTime == Weapon.AttackTime.end) {
                 TrackEntry track = SpineAnimationHelper.PlayAnimation(spine, 1, creature.GetAttackAnimation(weapon), false, isInterrupt: true);
