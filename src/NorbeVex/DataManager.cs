@@ -139,6 +139,7 @@ namespace NorbeVex
             // These files are cleared explicitly because they are stored through
             // MultiPlatformFileIO, which DeleteAll on preferences does not touch.
             MultiPlatformFileIO.Clear(ROUND_DATA);
+            roundData = new JSONObject();
             MultiPlatformFileIO.Clear(HARD_MODE);
             MultiPlatformFileIO.Clear(BOSS_RUSH_RECORD_SOLO);
             MultiPlatformFileIO.Clear(BOSS_RUSH_RECORD_COUPLE);
