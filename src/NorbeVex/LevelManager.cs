@@ -394,7 +394,6 @@ namespace NorbeVex
                     ClientManager.Instance.RpcDOMove(pet.gameObject, start, start, time);
                 }
             }
-            ClientManager.Instance.RpcInitRoomInvoke();
             // The wait matches the 0.7 second move time. Trails, hurtability and idle animations
             // are restored only after it.
             yield return new WaitForSeconds(time);
@@ -839,7 +838,8 @@ namespace NorbeVex
             json["LevelMap"] = Map == null ? new JSONObject() : Map.Serialize();
             // Enums are stored as their integer values, so reordering LevelCategory,
             // RoomExit.Location or TrapCage.Task changes what existing saves mean.
-            json["CurrentRoomPos"] = (Vector3)currentRoom.pos;
+            if (currentRoom != null)
+                json["CurrentRoomPos"] = (Vector3)currentRoom.pos;
 
             json["MonumentTimeTask"] = MonumentTimeTask == null ? new JSONObject() : MonumentTimeTask.Serialize();
             JSONArray levelTypeArr = new JSONArray();
@@ -865,7 +865,7 @@ namespace NorbeVex
             LevelManager manager = new LevelManager();
             foreach (var gameModeJson in json["GameModes"])
             {
-                manager.AddGameMode(GameMode.Deserialize(gameModeJson.Value));
+                manager.gamemodes.Add(GameMode.Deserialize(gameModeJson.Value));
             }
             manager.IsShopFree = json["IsShopFree"];
             manager.IsWeaponIncreaseDiscount = json["IsWeaponIncreaseDiscount"];

@@ -101,10 +101,13 @@ public class RunJobTests
             Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
             Press("Map");
 
-            // Out of the boss room's top exit: the Forest's bridge, a rest room; out of its right
-            // exit: the Desert's first room.
+            // Out of the boss room's top exit: the Forest's bridge, a rest room, set up once; out of
+            // its right exit: the Desert's first room.
+            int roomInits = 0;
+            level.OnInitRoom += type => roomInits++;
             Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Top].transform.position, () => SceneManager.GetActiveScene().name == "Forest_Rest1", 5f));
             WaitForEntry();
+            Assert.Equal(1, roomInits);
             Assert.Equal(RoomCategory.Rest, level.CurrentRoom.type);
             Assert.Equal(LevelCategory.Forest, level.LevelType);
             Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Right].transform.position, () => SceneManager.GetActiveScene().name.StartsWith("Desert"), 5f));
