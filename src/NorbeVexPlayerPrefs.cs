@@ -36,6 +36,10 @@ public static class NorbeVexPlayerPrefs
 
     public static void DeleteKey(string key)
     {
+        if (JSON == null)
+        {
+            return;
+        }
         JSON[key] = null;
     }
 
