@@ -65,9 +65,11 @@ public class PandaaPlayerObject : PlayerObject
 
                 bambooHpMax = value;
             }
-            // Base max HP always gets the value, filtered by buffs in bamboo form, so it changes
-            // in both forms.
-            base.HpMax = value;
+            else
+            {
+                // Base max HP changes only in panda form, so the bamboo value never replaces it.
+                base.HpMax = value;
+            }
         }
     }
 

@@ -239,6 +239,13 @@ public class GadgetJobTests
 
         EngineHost.Run(6.5f, Frame);
         Assert.False(pandaa.IsRage);
+
+        // A max-HP boost taken as bamboo leaves the panda's own max HP as it was.
+        float pandaMax = pandaa.HpMax;
+        pandaa.AddBuff(new BuffBamboo());
+        pandaa.AddBuff(new BuffHpUp());
+        pandaa.RemoveBuff<BuffBamboo>();
+        Assert.Equal(pandaMax, pandaa.HpMax);
     }
 
     // ---------------------------------------------------------------- harness
