@@ -64,15 +64,18 @@ public class PlayerController : NetworkBehaviour
         }
     }
 
+    bool listenersAdded = false;
+
     void Awake()
     {
         controlTarget = GetComponent<IPlayerControl>();
 
-        // The pause and cutscene listeners exist only on the server; OnDestroy removes them under
-        // the same check.
+        // The pause and cutscene listeners exist only on the server; OnDestroy removes them if
+        // they were added here.
         if (!NetworkServer.active)
             return;
 
+        listenersAdded = true;
         EventDispatcher.Instance.AddListener<GamePauseEvent>(OnGamePause);
         EventDispatcher.Instance.AddListener<GameResumeEvent>(OnGameResume);
         EventDispatcher.Instance.AddListener<CutscenePlayEvent>(OnCutscenePlay);
@@ -98,7 +101,7 @@ public class PlayerController : NetworkBehaviour
 
     void OnDestroy()
     {
-        if (!NetworkServer.active)
+        if (!listenersAdded)
             return;
 
         EventDispatcher.Instance.RemoveListener<GamePauseEvent>(OnGamePause);
@@ -188,7 +191,7 @@ public class PlayerController : NetworkBehaviour
         controlTarget.CommandMove(direction);
 
         // If the style setting is not 0, 1 or 2, no assist aim runs for gamepads.
-        if (controller != null && !canNotAim)
+        if (controller != null && !canNotAimValue)
         {
             if (controller.type == ControllerType.Keyboard || controller.type == ControllerType.Mouse)
             {
