@@ -36,7 +36,7 @@ public class SCboyObject : BreakableObject
 
     [ClientRpc]
     private void RpcOnDamage(Vector3 dir) {
-        if (NetworkClient.active) {
+        if (NetworkServer.active) {
             return;
         }
 
