@@ -14,6 +14,7 @@ public class SeagullPet : CreatureObject
     private bool isLock;
     private float lastAttackTime;
     private float lastOpenAttackTime;
+    private System.Action unsubscribeFromMaster;
 
     public float attackCoolDown = 5f;
     public float openAttackDuration = 10f;
@@ -36,6 +37,9 @@ public class SeagullPet : CreatureObject
 
         EventDispatcher.Instance.RemoveListener<LockRoomEvent>(LockRoom);
         EventDispatcher.Instance.RemoveListener<UnlockRoomEvent>(OnUnlockRoom);
+
+        unsubscribeFromMaster?.Invoke();
+        unsubscribeFromMaster = null;
     }
 
     public override void Init(int? id = null)
@@ -59,17 +63,23 @@ public class SeagullPet : CreatureObject
         // Attack damage starts disabled and is switched on only between AttackStart and AttackEnd.
         attackDamage.gameObject.SetActive(false);
 
+        unsubscribeFromMaster?.Invoke();
+        unsubscribeFromMaster = null;
+
         var master = GetComponent<PetObjectAddon>().master;
         // Without a master the pet never opens attacks by itself.
         if (master != null)
         {
-            master.OnHurt += damageInfo =>
-            {
-                if (isLock)
-                {
-                    OpenAttack();
-                }
-            };
+            master.OnHurt += OnMasterHurt;
+            unsubscribeFromMaster = () => master.OnHurt -= OnMasterHurt;
+        }
+    }
+
+    private void OnMasterHurt(DamageInfo damageInfo)
+    {
+        if (isLock)
+        {
+            OpenAttack();
         }
     }
 
