@@ -24,7 +24,10 @@ public class SkeletonUpdater : MonoBehaviour
         // Only runs while time is stopped; at any positive timeScale the regular Spine update
         // drives the animation.
         if (Time.timeScale > 0)
+        {
+            lastInterval = 0;
             return;
+        }
         // The first paused frame only seeds the timestamp, so the first step is zero rather than
         // the whole time since startup.
         if (lastInterval == 0)
