@@ -50,6 +50,11 @@ public class SpiderFlame : NetworkBehaviour, IDamageable
     [ClientRpc]
     private void RpcFire()
     {
+        if (isFiring)
+        {
+            return;
+        }
+
         StartCoroutine(Firing());
     }
 
