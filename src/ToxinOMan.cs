@@ -130,7 +130,9 @@ public class ToxinOMan : NetworkBehaviour, IDamageable
 
         poolScale.transform.localScale = Vector3.one * Mathf.Pow(value, 1f / flowOutEaseFactor) * maxScale;
 
-        // Alpha moves linearly with ratio and is not clamped here.
-        poolColor.color += ratio * new Color(0, 0, 0, 100f / 255f);
+        // Alpha moves linearly with ratio and is kept within 0 to 1.
+        Color color = poolColor.color + ratio * new Color(0, 0, 0, 100f / 255f);
+        color.a = Mathf.Clamp01(color.a);
+        poolColor.color = color;
     }
 }
