@@ -78,6 +78,8 @@ public class TreasureChest : InteractiveObject, IDamageable
         if (loot != null)
         {
             lootList.Add(loot);
+            // Spawned before the RPC so clients already have the object it refers to.
+            if (loot.GetComponent<NetworkIdentity>().netId == 0) NetworkServer.Spawn(loot);
             // Clients parent the item to the display and keep it hidden until DropLoot activates
             // it.
             RpcSetLoot(loot);
@@ -146,7 +148,7 @@ public class TreasureChest : InteractiveObject, IDamageable
         {
             GameObject loot = lootList[i];
             // Spawned before the RPC so clients already have the object it refers to.
-            NetworkServer.Spawn(loot);
+            if (loot.GetComponent<NetworkIdentity>().netId == 0) NetworkServer.Spawn(loot);
 
             Vector3 endPos = loot.transform.position;
             float radius = Random.Range(1.4f, 1.6f);
