@@ -150,6 +150,7 @@ public class TreasureTrapTask : InteractiveObject, ITask
     {
 
         GameManager.GetManager<LevelManager>().UnregisterTask(this);
+        EventDispatcher.Instance.RemoveListener<MonsterReduceEvent>(OnMonsterReduce);
         RpcOnFinishTask();
         GameManager.GetManager<LootManager>().ShowChest(chest, transform.position);
         isTasking = false;

@@ -458,6 +458,13 @@ public class LootJobTests
         Assert.Equal(pos, chest.transform.position);
         Assert.Equal(2, chest.GetComponentsInChildren<LootObject>(true).Length);
         Assert.True(trap.IsEndInteraction);
+
+        // A foe killed later elsewhere does not show the chest again.
+        EngineHost.Run(1.5f, Frame);
+        CreatureObject other = EnemySpawn.CreateEnemy(EnemyType.Whatmelon, new Vector2(-5, 0), false, false).GetComponent<CreatureObject>();
+        other.OnDamage(new DamageInfo { damage = 1000, faction = Faction.Player, ownerID = player.ID });
+        EngineHost.Run(0.2f, Frame);
+        Assert.DoesNotContain(Object.FindObjectsOfType<DelayHideObject>(), smoke => smoke.name.StartsWith("FX_SmokeM") && smoke.transform.position == pos);
     }
 
     // ---------------------------------------------------------------------------------------------
