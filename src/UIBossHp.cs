@@ -20,7 +20,10 @@ public class UIBossHp : MonoBehaviour
     {
         curCanvas = GetComponent<Canvas>();
         //记录最大宽度
-        hpWidthMax = hpBar.rectTransform.rect.width;
+        if (hpWidthMax == 0)
+        {
+            hpWidthMax = hpBar.rectTransform.rect.width;
+        }
         NorbeVex.EventDispatcher.Instance.AddListener<NorbeVex.GamePauseEvent>(OnGamePause);
         NorbeVex.EventDispatcher.Instance.AddListener<NorbeVex.GameResumeEvent>(OnGameResume);
         NorbeVex.EventDispatcher.Instance.AddListener<NorbeVex.GameOverEvent>(OnGameOver);
