@@ -71,7 +71,7 @@ public class UIHeart : MonoBehaviour {
     {
         // Uses the last max from SetHp, so SetHp must run before this; shields never exceed the
         // visible heart count.
-        for (int i = 0; i < currentMax; ++i)
+        for (int i = 0; i < currentMax && i < heartGOs.Count; ++i)
         {
             if (i < current)
             {
