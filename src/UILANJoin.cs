@@ -195,7 +195,7 @@ public class UILANJoin : UIBase
     private void OnJoinRoom(){
         if (isIpPage) {
             if (IPAddress.TryParse(UILANGame.CodeToIp(ipInput.Text), out _)) {
-                Uri uri = new Uri("tcp4://" + ipInput.Text + ":7777");
+                Uri uri = new Uri("tcp4://" + UILANGame.CodeToIp(ipInput.Text) + ":7777");
                 Mirror.NetworkManager.singleton.StartClient(uri);
                 buttons[index].Pressed();
                 tryJoining = true;
