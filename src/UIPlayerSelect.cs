@@ -148,6 +148,8 @@ public class UIPlayerSelect : UIBase {
     /// </summary>
     private void OnPlayerChange() {
         highlightCharacters = new Character[] { Character.unknown, Character.unknown };
+        for (int j = 0; j < chosenCharacters.Length; j++)
+            CancelPickCharacter(j);
         chosenCharacters = new Character[] { Character.unknown, Character.unknown };
 
         foreach (UIPlayerSelectItem item in pickList) {
