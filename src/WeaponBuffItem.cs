@@ -86,7 +86,8 @@ public class WeaponBuffItem : ConsumableItem
         obj.transform.localScale = Vector3.one * 0.01f;
         obj.GetComponentInChildren<UIPackBuffShow>().UpdateView(className, level);
         // Pooled panels may already carry a FollowTarget; reuse it instead of stacking another.
-        var follower = obj.GetComponent<FollowTarget>() ?? obj.AddComponent<FollowTarget>();
+        var follower = obj.GetComponent<FollowTarget>();
+        if (follower == null) follower = obj.AddComponent<FollowTarget>();
         follower.SetTarget(readyplayer.Center, Vector3.up * 1f);
     }
 }
