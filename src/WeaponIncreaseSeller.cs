@@ -21,7 +21,11 @@ public class WeaponIncreaseSeller : InteractiveObject
 
 	private void Awake()
 	{
-		StorageItem storageItem = this.GetComponent<StorageItem>() ?? this.gameObject.AddComponent<StorageItem>();
+		StorageItem storageItem = this.GetComponent<StorageItem>();
+		if (storageItem == null)
+		{
+			storageItem = this.gameObject.AddComponent<StorageItem>();
+		}
 		// The store and read callbacks are registered before the empty check below, so an offer
 		// restored by the read callback is kept instead of rerolled.
 		storageItem.Setup(delegate
