@@ -26,6 +26,7 @@ public class BossPearGodObject : BossObject
     /// gives 8.
     /// </summary>
     private int followCount = 6;
+    private int baseFollowCount;
 
     public AudioSource laserAudio;
 
@@ -38,6 +39,7 @@ public class BossPearGodObject : BossObject
         int number = 15;
         // The pool holds 15 lasers. When all of them are in use, GetLaser returns null.
         lasers = new PearGodLaser[number];
+        baseFollowCount = followCount;
     }
 
     #region Init
@@ -96,7 +98,7 @@ public class BossPearGodObject : BossObject
         // Both ratios are 1, so warning time, rotate rate and rotate duration are used as given.
         warningRatio = 1;
         rotateRateRatio = 1;
-        followCount += (int)(hardModeRatio / 2f);
+        followCount = baseFollowCount + (int)(hardModeRatio / 2f);
         StopLaser();
         BodyDamageActive(false);
         OnDead += StopLaser;

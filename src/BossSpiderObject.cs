@@ -11,11 +11,15 @@ public class BossSpiderObject : BossObject, ISummonControl
     public BulletSetSectorAndLine emitter;
     public GameObject net;
     public GameObject poison;
+    private int baseBulletLineCount;
+    private float baseSpeed;
 
     protected override void Awake()
     {
         base.Awake();
         EnemySpawn.PreloadEnemy(EnemyType.TinySpider);
+        baseBulletLineCount = emitter.bulletLineCount;
+        baseSpeed = emitter.speed;
     }
 
     public override void Init(int? id = null)
@@ -24,8 +28,8 @@ public class BossSpiderObject : BossObject, ISummonControl
         int degree = GameManager.GetManager<LogicManager>().HardModeDegree;
         // Integer division: the extra bullet line comes only every 5 degrees and extra speed every
         // 3, so degree 7 adds 1 line and 2 speed.
-        emitter.bulletLineCount += degree / 5;
-        emitter.speed += degree / 3;
+        emitter.bulletLineCount = baseBulletLineCount + degree / 5;
+        emitter.speed = baseSpeed + degree / 3;
 
         // Removing before adding keeps one handler even when Init runs again on the same object.
         spine.state.Event -= OnEvent;

@@ -31,11 +31,19 @@ public class BossTowserObject : BossObject, ISummonControl
     public bool CanHealWeak{ get => isWeak && healCoolDown + weakTime < Time.time;  }
 
     private bool isMinionAlert;
+    private float baseSpeed;
+    private float baseAngle;
+    private int baseBulletCount;
+    private float baseBesiegeRange;
 
     protected override void Awake()
     {
         base.Awake();
         EnemySpawn.PreloadEnemy(minion);
+        baseSpeed = sector.speed;
+        baseAngle = sector.angle;
+        baseBulletCount = sector.bulletCount;
+        baseBesiegeRange = besiegeRange;
     }
 
     public override void Init(int? id = null)
@@ -45,12 +53,12 @@ public class BossTowserObject : BossObject, ISummonControl
         int degree = GameManager.GetManager<LogicManager>().HardModeDegree;
         // Degree 4 adds 1.6 speed, 30 degrees of spread and 2 bullets; besiege range shrinks by 2
         // but never below zero.
-        sector.speed += degree * 0.4f;
-        sector.angle += (int)(degree * 15 / 2f);
-        sector.bulletCount += (int)(degree * 0.5f);
+        sector.speed = baseSpeed + degree * 0.4f;
+        sector.angle = baseAngle + (int)(degree * 15 / 2f);
+        sector.bulletCount = baseBulletCount + (int)(degree * 0.5f);
         // From degree 5 on, summoned minions spawn already alert.
         isMinionAlert = degree >= 5;
-        besiegeRange = Mathf.Max(0f, besiegeRange - degree * 0.5f);
+        besiegeRange = Mathf.Max(0f, baseBesiegeRange - degree * 0.5f);
 
         sector.Init(ID, Faction);
 
