@@ -79,7 +79,8 @@ public class CantHurtStatue : NetworkBehaviour, IDamageable, IAimable, IPetAttac
         yield return new WaitUntil(() => JRNetworkManager.Instance.IsClientsReady);
 
         // hp and isBreak are the state this statue hands to StorageItem to save and restore.
-        var storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             storageItem.Data["hp"] = hp;

@@ -1313,7 +1313,8 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
         obj.transform.localScale = Vector3.one;
         obj.transform.rotation = Quaternion.identity;
 
-        FollowTarget followTarget = obj.GetComponent<FollowTarget>() ?? obj.AddComponent<FollowTarget>();
+        FollowTarget followTarget = obj.GetComponent<FollowTarget>();
+        if (followTarget == null) followTarget = obj.AddComponent<FollowTarget>();
         followTarget.SetTarget(Center);
 
         foreach(var fxTarget in obj.GetComponents<IFXTarget>()) {
@@ -1402,12 +1403,14 @@ public class CreatureObject : NetworkBehaviour, IDamageable, IFaction, IPlayerCo
     public void AttachFollowFX(string fxKey) {
         // Local Method.
         GameObject barObj = PoolManager.SharedInstance.GetEntity(fxKey);
-        FollowTarget followTarget = barObj.GetComponent<FollowTarget>() ?? barObj.AddComponent<FollowTarget>();
+        FollowTarget followTarget = barObj.GetComponent<FollowTarget>();
+        if (followTarget == null) followTarget = barObj.AddComponent<FollowTarget>();
         followTarget.SetTarget(Center, barOffset);
     }
 
     public void AttachFollowUI(GameObject ui) {
-        FollowTarget followTarget = ui.GetComponent<FollowTarget>() ?? ui.AddComponent<FollowTarget>();
+        FollowTarget followTarget = ui.GetComponent<FollowTarget>();
+        if (followTarget == null) followTarget = ui.AddComponent<FollowTarget>();
         followTarget.SetTarget(Center, barOffset);
     }
 

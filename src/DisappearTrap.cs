@@ -15,7 +15,8 @@ public class DisappearTrap : MonoBehaviour
     private void Awake() {
         EventDispatcher.Instance.AddListener<UnlockRoomEvent>(OnUnlockRoomEvent);
 
-        var storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             storageItem.Data["IsClose"] = isClose;

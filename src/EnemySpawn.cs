@@ -260,7 +260,8 @@ public class EnemySpawnFinal : EnemySpawn
         obj.GetComponent<CreatureObject>().DropCoin = coinValue;
         if (isLoadHpBar)
         {
-            var hpBar = obj.GetComponent<HpBarAddon>() ?? obj.AddComponent<HpBarAddon>();
+            var hpBar = obj.GetComponent<HpBarAddon>();
+            if (hpBar == null) hpBar = obj.AddComponent<HpBarAddon>();
             hpBar.Active();
         }
         return obj;

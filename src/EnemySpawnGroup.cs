@@ -21,7 +21,8 @@ public class EnemySpawnGroup : MonoBehaviour, ITask
     {
         // Only SpawnIndex is saved, which lets a reloaded room carry on from the wave it had
         // reached.
-        var storage = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storage = GetComponent<StorageItem>();
+        if (storage == null) storage = gameObject.AddComponent<StorageItem>();
         storage.Setup(delegate()
         {
             storage.SetData("SpawnIndex", spawnIndex);

@@ -62,7 +62,8 @@ public class GamblingSeller : InteractiveObject
     {
         // Save and load must use the same keys. The casts expect a bool, a float and an int as
         // stored.
-        StorageItem storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        StorageItem storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(delegate
         {
             storageItem.SetData("HadDestroy", hadDestroy);

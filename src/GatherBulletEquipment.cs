@@ -55,7 +55,8 @@ public class GatherBulletEquipment : DamageObject
         EventDispatcher.Instance.AddListener<UnlockRoomEvent>(OnUnlockRoomEvent);
 
         // The save stores isClose; if it was saved closed, the device goes straight to rest.
-        var sItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var sItem = GetComponent<StorageItem>();
+        if (sItem == null) sItem = gameObject.AddComponent<StorageItem>();
         sItem.Setup(
             () =>
             {

@@ -28,7 +28,8 @@ public class MonumentTimeRoom : NetworkBehaviour
         yield return new WaitUntil(() => JRNetworkManager.Instance.IsClientsReady);
 
         var lootManager = GameManager.GetManager<LootManager>();
-        var source = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var source = GetComponent<StorageItem>();
+        if (source == null) source = gameObject.AddComponent<StorageItem>();
         source.Setup(() => 
         {
             // Saves whether the tip is showing, plus one item id per slot, with -1 for a slot that

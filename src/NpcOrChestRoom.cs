@@ -17,7 +17,8 @@ public class NpcOrChestRoom:NetworkBehaviour
                 // RpcSetActive.
                 if(!NetworkServer.active) return;
 
-                StorageItem storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+                StorageItem storageItem = GetComponent<StorageItem>();
+                if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
                 // The first callback saves the index with the level; the second restores it, or -1
                 // when nothing was saved.
                 storageItem.Setup(() => {

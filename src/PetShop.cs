@@ -24,7 +24,8 @@ public class PetShop : MonoBehaviour
 	{
 		// Saves and restores each booth's pet index and sold flag under keys "Index0", "HadSold0"
 		// and so on.
-		StorageItem storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+		StorageItem storageItem = GetComponent<StorageItem>();
+		if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
 		storageItem.Setup(() =>
 		{
 			for (int i = 0; i < petSoldBooths.Length; i++)

@@ -14,7 +14,8 @@ public class RandomActiveChild:NetworkBehaviour
 
         private void Awake()
         {
-                StorageItem storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+                StorageItem storageItem = GetComponent<StorageItem>();
+                if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
                 storageItem.Setup(() => {
                         storageItem.SetData("Index", this.index);
                 }, () => {

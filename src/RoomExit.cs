@@ -102,7 +102,8 @@ public class RoomExit : NetworkBehaviour
 
         // On save, the lock flag is written. On load, a locked exit is locked again. That Close
         // still needs the component active and enabled.
-        StorageItem storageItem = GetComponent<StorageItem>() ?? (gameObject.AddComponent<StorageItem>());
+        StorageItem storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             storageItem.SetData("Lockdown", isLockdown);

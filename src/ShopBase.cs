@@ -23,7 +23,8 @@ public abstract class ShopBase : NetworkBehaviour
         yield return new WaitUntil(() => JRNetworkManager.Instance.IsClientsReady);
         // Allocated before Setup because the load callback writes into saleItems.
         saleItems = new SaleItem[saleSlot.Length];
-        var storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             var array = new JSONArray();

@@ -166,7 +166,8 @@ public class SmallViewGameMode : GameMode
             instance = PoolManager.SharedInstance.TakeOutEntity(template, 1, false);
             GameObject.DontDestroyOnLoad(instance);
             data.Add(creature.Center, instance);
-            var follow = instance.GetComponent<FollowTarget>() ?? instance.AddComponent<FollowTarget>();
+            var follow = instance.GetComponent<FollowTarget>();
+            if (follow == null) follow = instance.AddComponent<FollowTarget>();
             follow.SetTarget(creature.Center, offset);
             //死亡就回收
             creature.OnDestroyCreature += () => { RemoveFogItem(creature); };
@@ -174,7 +175,8 @@ public class SmallViewGameMode : GameMode
         else
         {
             instance = PoolManager.SharedInstance.GetEntity(template, 1, false);
-            var follow = instance.GetComponent<FollowTarget>() ?? instance.AddComponent<FollowTarget>();
+            var follow = instance.GetComponent<FollowTarget>();
+            if (follow == null) follow = instance.AddComponent<FollowTarget>();
             // Clears any target left on a pooled instance so the item stays put.
             follow.SetTarget(null, null);
             instance.transform.position = creature.Center.position + offset;

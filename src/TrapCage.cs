@@ -65,7 +65,8 @@ public class TrapCage : InteractiveObject, ITask
         if (NetworkServer.active == false) return;
 
         //寫入
-        var storageComponent = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageComponent = GetComponent<StorageItem>();
+        if (storageComponent == null) storageComponent = gameObject.AddComponent<StorageItem>();
         storageComponent.Setup( ()=>
         {
             storageComponent.SetData("Task", (int)task);

@@ -15,7 +15,8 @@ public class TreasureHurtTask : MonoBehaviour
     private void Awake()
     {
         // Registered in Awake so restored data applies before Start checks hadLoad.
-        var source = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var source = GetComponent<StorageItem>();
+        if (source == null) source = gameObject.AddComponent<StorageItem>();
         source.Setup(() =>
         {
             // Always true when saved, so any reload skips making the chest again.

@@ -26,7 +26,8 @@ public class TreasureTrapTask : InteractiveObject, ITask
     private void Awake()
     {
         // Done in Awake so a restored isUnlock is set before Init runs.
-        var source = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var source = GetComponent<StorageItem>();
+        if (source == null) source = gameObject.AddComponent<StorageItem>();
         source.Setup(() =>
         {
             source.SetData("IsUnlock", isUnlock);

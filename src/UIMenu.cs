@@ -27,9 +27,9 @@ public abstract class UIMenu : UIBase
     {
         base.Init();
         
-        // Unity overloads == so a missing component may not be null to ??, and AddComponent could
-        // then be skipped.
-        menuCanvas = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+        // Unity overloads ==, so the missing component is tested with == rather than ??.
+        menuCanvas = GetComponent<CanvasGroup>();
+        if (menuCanvas == null) menuCanvas = gameObject.AddComponent<CanvasGroup>();
         
         for (var i = 0; i < allButtons.Count; i++)
         {

@@ -24,7 +24,8 @@ public class UnknownRoom : NetworkBehaviour
 
     private void Awake()
     {
-        var source = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var source = GetComponent<StorageItem>();
+        if (source == null) source = gameObject.AddComponent<StorageItem>();
         source.Setup(() =>
          {
              source.SetData("Index", index);

@@ -45,7 +45,8 @@ public class Weight : NetworkBehaviour
 
         EventDispatcher.Instance.AddListener<UnlockRoomEvent>(OnUnlockRoomEvent);
 
-        var storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        var storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             storageItem.Data["IsClose"] = isClose;

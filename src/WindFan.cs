@@ -40,7 +40,8 @@ public class WindFan : NetworkBehaviour
 
         // isClose is saved and restored with the storage data, so a fan already closed stays
         // hidden after a reload.
-        StorageItem storageItem = GetComponent<StorageItem>() ?? gameObject.AddComponent<StorageItem>();
+        StorageItem storageItem = GetComponent<StorageItem>();
+        if (storageItem == null) storageItem = gameObject.AddComponent<StorageItem>();
         storageItem.Setup(() =>
         {
             storageItem.Data[$"IsClose"] = isClose;
