@@ -21,15 +21,14 @@ public class TreasureChest : InteractiveObject, IDamageable
 
     protected virtual void Awake()
     {
-        // Only the server tracks scene loads, and OnDestroy unsubscribes under the same condition.
+        // Only the server tracks scene loads. OnDestroy unsubscribes whether or not the server is
+        // still running, since the host may stop before the chest is destroyed.
         if (!NetworkServer.active) return;
 
         SceneManager.sceneLoaded += OnSceneLoad;
     }
     protected override void OnDestroy()
     {
-        if (!NetworkServer.active) return;
-
         SceneManager.sceneLoaded -= OnSceneLoad;
     }
 
