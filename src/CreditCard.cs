@@ -72,22 +72,22 @@ public class CreditCard : AutomaticRangedWeapon
     {
         Destroy(gameObject);
         int value = GetWeaponSellPrice();
-        List<SCPlayer> coineere = GameManager.GetManager<LogicManager>().GetPlayers();
+        List<SCPlayer> players = GameManager.GetManager<LogicManager>().GetPlayers();
 
         //人人都是超级银行家
-        for (int i = 0; i < coineere.Count; i++)
+        for (int i = 0; i < players.Count; i++)
         {
-            int coin = coineere[i].creature.Coin;
+            int coin = players[i].creature.Coin;
             if (coin < 0)
             {
                 if (value > -coin)
                 {
                     value += coin;
-                    coineere[i].creature.Coin = 0;
+                    players[i].creature.Coin = 0;
                 }
                 else
                 {
-                    coineere[i].creature.Coin += value;
+                    players[i].creature.Coin += value;
                     value = 0;
                 }
             }
