@@ -34,9 +34,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			// Weak status is entered before the coroutine starts, so the boss is weak for the
 			// whole knock-down sequence; OnEnd undoes it only while the boss is alive.
 			boss.EnterWeakStatus();
-			// Runs on the creature, so the sequence keeps going if the task ends early; isFinished
-			// is set only when the last wait completes.
-			creature.StartCoroutine(WeakStatus());
+			// Runs on the creature and stops when the task ends; isFinished is set only when the
+			// last wait completes.
+			task = creature.StartCoroutine(WeakStatus());
 		}
 
 		public override TaskStatus OnUpdate()
@@ -50,6 +50,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 
 		public override void OnEnd()
 		{
+			base.OnEnd();
 			if (boss.isAlive)
 			{
 				boss.ExitWeakStatus();

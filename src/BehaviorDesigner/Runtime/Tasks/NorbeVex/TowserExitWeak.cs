@@ -46,7 +46,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 return TaskStatus.Running;
             if (boss.CanHealWeak)
             {
-                creature.StartCoroutine(WeakStatus());
+                task = creature.StartCoroutine(WeakStatus());
                 return TaskStatus.Running;
             }
             return TaskStatus.Failure;

@@ -32,7 +32,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
                 spine = Owner.GetComponent<SkeletonAnimation>();
             }
             boss.EnterWeakStatus();
-            creature.StartCoroutine(WeakStatus());
+            task = creature.StartCoroutine(WeakStatus());
         }
 
         public override TaskStatus OnUpdate()
@@ -47,6 +47,7 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
         /// </summary>
         public override void OnEnd()
         {
+            base.OnEnd();
             if (boss.isAlive)
             {
                 boss.ExitWeakStatus();
