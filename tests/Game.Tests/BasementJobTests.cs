@@ -20,7 +20,7 @@ public class BasementJobTests
     const float Frame = 1f / 30f;
 
     [Fact]
-    public void J13_StoneMenAtTheAltarChooseHardModesThatTheRunLoads()
+    public void StoneMenAtTheAltarChooseHardModesThatTheRunLoads()
     {
         PlayerObject player = StartBasement();
         DataManager data = GameManager.GetManager<DataManager>();
@@ -59,7 +59,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J14_TheBossRushEntranceAsksAndFliesThePlayerToBossRushForTenCores()
+    public void TheBossRushEntranceAsksAndFliesThePlayerToBossRushForTenCores()
     {
         PlayerObject player = StartBasement();
         DataManager data = GameManager.GetManager<DataManager>();
@@ -86,7 +86,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J15_TheManualBookOpensTheCompendiumWithAPageForWeaponsEnemiesAndBosses()
+    public void TheManualBookOpensTheCompendiumWithAPageForWeaponsEnemiesAndBosses()
     {
         PlayerObject player = StartBasement();
         // Earlier sessions unlocked the pistol and made 12 kills with the SMG.
@@ -134,7 +134,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J16_TheAchievementBookOpensTheStampsWithTheProgressOfEach()
+    public void TheAchievementBookOpensTheStampsWithTheProgressOfEach()
     {
         PlayerObject player = StartBasement();
         // Earlier sessions won the apple stamp and killed 42 pears.
@@ -174,7 +174,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J17_ThePianoTheChairTheNoteAndTheNpcAnswerThePlayer()
+    public void ThePianoTheChairTheNoteAndTheNpcAnswerThePlayer()
     {
         PlayerObject player = StartBasement();
         var hideEvents = new List<bool>();
@@ -224,7 +224,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J36_KillingTowserUnlocksItsAchievementWithATipAndTheBookShowsIt()
+    public void KillingTowserUnlocksItsAchievementWithATipAndTheBookShowsIt()
     {
         PlayerObject player = StartBasement();
         MakeTerrain();
@@ -249,7 +249,7 @@ public class BasementJobTests
     }
 
     [Fact]
-    public void J37_ThreeTowserKillsUnlockItsCompendiumEntry()
+    public void ThreeTowserKillsUnlockItsCompendiumEntry()
     {
         PlayerObject player = StartBasement();
         MakeTerrain();

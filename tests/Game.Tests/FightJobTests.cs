@@ -22,10 +22,10 @@ public class FightJobTests
 {
     const float Frame = 1f / 30f;
 
-    // ---------------------------------------------------------------- J19 fight
+    // ---------------------------------------------------------------- fight
 
     [Fact]
-    public void J19_MoveAimShootReloadSwitchMeleeDodgeAndUseAGadget()
+    public void MoveAimShootReloadSwitchMeleeDodgeAndUseAGadget()
     {
         StartHost();
         CreateFloor();
@@ -92,10 +92,10 @@ public class FightJobTests
         Assert.False(player.currentSkill.CanUse());
     }
 
-    // ---------------------------------------------------------------- J20 combat rooms, bosses
+    // ---------------------------------------------------------------- combat rooms, bosses
 
     [Fact]
-    public void J20_ACombatRoomLocksForItsWavesAndOpensOnceCleared()
+    public void ACombatRoomLocksForItsWavesAndOpensOnceCleared()
     {
         StartHost();
         CreateFloor();
@@ -125,7 +125,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J20_ABossHoldsTheRoomAndLeavesItsProChestWhenKilled()
+    public void ABossHoldsTheRoomAndLeavesItsProChestWhenKilled()
     {
         StartHost();
         CreateFloor();
@@ -161,10 +161,10 @@ public class FightJobTests
         Assert.False(player.ContainBuff<BuffBossWithoutBeHurt>());
     }
 
-    // ---------------------------------------------------------------- J28 special rooms
+    // ---------------------------------------------------------------- special rooms
 
     [Fact]
-    public void J28_SpecialRoomsShowOneOfTheirVariants()
+    public void SpecialRoomsShowOneOfTheirVariants()
     {
         StartHost();
         var level = GameManager.GetManager<LevelManager>();
@@ -188,7 +188,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J28_ATimedMonumentRoomReachedLateShowsOnlyItsNote()
+    public void ATimedMonumentRoomReachedLateShowsOnlyItsNote()
     {
         StartHost();
         var level = GameManager.GetManager<LevelManager>();
@@ -214,7 +214,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J28_ATrapCageRunsItsWavesThenFreesTheNpcAndAPrisonCageBreaks()
+    public void ATrapCageRunsItsWavesThenFreesTheNpcAndAPrisonCageBreaks()
     {
         StartHost();
         CreateFloor();
@@ -258,10 +258,10 @@ public class FightJobTests
         Assert.True(cage.lockObject == null);
     }
 
-    // ---------------------------------------------------------------- J30 pause
+    // ---------------------------------------------------------------- pause
 
     [Fact]
-    public void J30_TheMenuButtonPausesTheGameAndThePauseMenuResumesOpensTheSettingsOrSavesAndQuits()
+    public void TheMenuButtonPausesTheGameAndThePauseMenuResumesOpensTheSettingsOrSavesAndQuits()
     {
         string dir = StartHost();
         var logic = GameManager.GetManager<LogicManager>();
@@ -317,10 +317,10 @@ public class FightJobTests
         Assert.True(GameManager.GetManager<DataManager>().IsRoundExist);
     }
 
-    // ---------------------------------------------------------------- J10 tutorial
+    // ---------------------------------------------------------------- tutorial
 
     [Fact]
-    public void J10_TheTutorialOpensEachDoorOnceItsLessonIsDone()
+    public void TheTutorialOpensEachDoorOnceItsLessonIsDone()
     {
         StartHost();
         CreateFloor();
@@ -383,10 +383,10 @@ public class FightJobTests
         Assert.True(GameManager.GetManager<DataManager>().PassGuide);
     }
 
-    // ---------------------------------------------------------------- J8, J9 LAN
+    // ---------------------------------------------------------------- LAN
 
     [Fact]
-    public void J8_HostingALanGameStartsAHostForTwoAndWaitsForTheSecondPlayer()
+    public void HostingALanGameStartsAHostForTwoAndWaitsForTheSecondPlayer()
     {
         StartHost();
         NetworkManager.singleton.StopHost();
@@ -415,7 +415,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J9_JoiningALanGameByAddressShowsThatItCannotConnect()
+    public void JoiningALanGameByAddressShowsThatItCannotConnect()
     {
         StartHost();
         NetworkManager.singleton.StopHost();
@@ -451,10 +451,10 @@ public class FightJobTests
         Assert.False(lan.host.gameObject.activeSelf);
     }
 
-    // ---------------------------------------------------------------- J41 debug hotkeys
+    // ---------------------------------------------------------------- debug hotkeys
 
     [Fact]
-    public void J41_DebugHotkeysJumpToALevelAndItsBossRoomOnlyWhenTestingIsEnabled()
+    public void DebugHotkeysJumpToALevelAndItsBossRoomOnlyWhenTestingIsEnabled()
     {
         StartHost();
         PlayerObject player = CreatePlayer(Character.player_alpha, prepairOnly: true);

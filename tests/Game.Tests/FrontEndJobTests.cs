@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// The front end: the opening, the home menu, quitting, the account and real-name checks, and the
-/// settings windows (J2-J5, J38-J40). The game boots from EmptyScene as the start does; the tests
+/// settings windows. The game boots from EmptyScene as the start does; the tests
 /// put in the scripts the absent scenes hold (SplashScene, the opening's OpeningSkip with its
 /// SkipTip, BasementScene) and drive the windows with Rewired UI actions.
 /// </summary>
@@ -24,7 +24,7 @@ public class FrontEndJobTests : IDisposable
         SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
-    // ---- J2 Watch or skip the opening ----
+    // ---- Watch or skip the opening ----
 
     [Fact]
     public void CancelPressedTwiceSkipsTheOpeningToTheBasement()
@@ -63,7 +63,7 @@ public class FrontEndJobTests : IDisposable
         Assert.True(EngineHost.RunUntil(() => basement != null, 1.5f, Frame));
     }
 
-    // ---- J3 Use the home menu ----
+    // ---- Use the home menu ----
 
     [Fact]
     public void TheSingleEntryOfTheHomeMenuOpensTheCharacterSelection()
@@ -124,7 +124,7 @@ public class FrontEndJobTests : IDisposable
         Assert.False(menu.gameObject.activeSelf);
     }
 
-    // ---- J4 Quit the game ----
+    // ---- Quit the game ----
 
     [Fact]
     public void CancelOnTheHomeMenuAsksToQuitAndYesQuits()
@@ -160,7 +160,7 @@ public class FrontEndJobTests : IDisposable
         Assert.False(popup.gameObject.activeSelf);
     }
 
-    // ---- J5 Account, age rating and real-name check ----
+    // ---- Account, age rating and real-name check ----
 
     [Fact]
     public void WithoutThePublisherSdkTheAgeTipAndAccountButtonsAreHiddenAndTheAgeTipOpensItsWindow()
@@ -223,7 +223,7 @@ public class FrontEndJobTests : IDisposable
         Assert.False(UIIdCheck.CheckIdCard("1101051949123100"));
     }
 
-    // ---- J38 Change settings on desktop ----
+    // ---- Change settings on desktop ----
 
     [Fact]
     public void SettingsChangedInTheWindowApplyAtOnceAreSavedOnCloseAndApplyOnTheNextLaunch()
@@ -289,7 +289,7 @@ public class FrontEndJobTests : IDisposable
         Assert.Equal(-6.02f, MixerDb(BGMManager.SharedInstance.bgmMixer), 2);
     }
 
-    // ---- J39 Replay the opening from the credits ----
+    // ---- Replay the opening from the credits ----
 
     [Fact]
     public void TheCreditsReplayTheOpeningAndCloseTheMenus()
@@ -313,7 +313,7 @@ public class FrontEndJobTests : IDisposable
         Assert.Null(GameManager.GetManager<UIManager>().TopUI);
     }
 
-    // ---- J40 Mobile settings and on-screen HUD layout ----
+    // ---- Mobile settings and on-screen HUD layout ----
 
     [Fact]
     public void DraggedHudButtonsStayInTheirAreaAreSavedAndResetToDefaults()

@@ -9,7 +9,7 @@ using Xunit;
 using static FightJobTests;
 
 /// <summary>
-/// J19, the gadget: each character presses MainSkill in a started run and the gadget does what its
+/// The gadget: each character presses MainSkill in a started run and the gadget does what its
 /// code states, then waits for its cooldown. Behavior Designer trees are content and are not
 /// written, so summoned creatures do not pick targets or attack; the Spine stand-in fires no
 /// animation events, so what an event starts (Ponpon's fist) is called as its handler would.
@@ -21,7 +21,7 @@ public class GadgetJobTests
     [Theory]
     [InlineData(Character.player_alpha, typeof(BBShooter))]
     [InlineData(Character.player_tokoroa, typeof(TokoroaReflectionObject))]
-    public void J19_ASummonStandsBesideItsMasterForTheGadgetsTimeThenGoes(Character character, Type summonType)
+    public void ASummonStandsBesideItsMasterForTheGadgetsTimeThenGoes(Character character, Type summonType)
     {
         PlayerObject player = StartRun(character);
 
@@ -41,7 +41,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_PonponsFistStunsAndHurtsEnemiesInRange()
+    public void PonponsFistStunsAndHurtsEnemiesInRange()
     {
         PlayerObject player = StartRun(Character.player_ponpon);
         CreatureObject near = Enemy(new Vector2(3, 0));
@@ -65,7 +65,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_AppleMansHealingAreaHealsWhoStandsInIt()
+    public void AppleMansHealingAreaHealsWhoStandsInIt()
     {
         PlayerObject player = StartRun(Character.player_appleMan);
         Hurt(player, 3, Faction.Monster);
@@ -81,7 +81,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_BoborotsShieldStopsBulletsUntilItsHpRunsOut()
+    public void BoborotsShieldStopsBulletsUntilItsHpRunsOut()
     {
         PlayerObject player = StartRun(Character.player_boborot);
         float hp = player.CurrentHp;
@@ -106,7 +106,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_EmysBulletsHomeInWhileHerTrackerLasts()
+    public void EmysBulletsHomeInWhileHerTrackerLasts()
     {
         PlayerObject player = StartRun(Character.player_emy);
         CreatureObject enemy = Enemy(new Vector2(5, 2));
@@ -125,7 +125,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_HuntersHoundGetsACopyForAWhile()
+    public void HuntersHoundGetsACopyForAWhile()
     {
         PlayerObject player = StartRun(Character.player_hunter);
         Assert.Single(Hounds());
@@ -142,7 +142,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_LilysSecondGunTakesHerOtherWeaponAndHerTalentLeavesFire()
+    public void LilysSecondGunTakesHerOtherWeaponAndHerTalentLeavesFire()
     {
         TestGame.Reset();
         GameManager.GetManager<DataManager>().UpgradeTalent("player_lily");
@@ -173,7 +173,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_MiraiRidesHerRobotAndClimbsOutWithPartOfTheCooldownBack()
+    public void MiraiRidesHerRobotAndClimbsOutWithPartOfTheCooldownBack()
     {
         var mirai = StartRun(Character.player_mirai);
         float hp = mirai.CurrentHp;
@@ -203,7 +203,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_MiraisRobotBreaksAtZeroHpAndDropsHerOut()
+    public void MiraisRobotBreaksAtZeroHpAndDropsHerOut()
     {
         var mirai = StartRun(Character.player_mirai);
         float hp = mirai.CurrentHp;
@@ -221,7 +221,7 @@ public class GadgetJobTests
     }
 
     [Fact]
-    public void J19_PandaasKongfuRageStrikesWithoutBeingHurt()
+    public void PandaasKongfuRageStrikesWithoutBeingHurt()
     {
         var pandaa = (PandaaPlayerObject)StartRun(Character.player_pandaa);
         CreatureObject enemy = Enemy(new Vector2(1, 0));

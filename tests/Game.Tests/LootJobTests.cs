@@ -12,7 +12,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs J21-J27: loot, chests, shops, vending and gambling machines, the chip seller, the pack tab
+/// Loot, chests, shops, vending and gambling machines, the chip seller, the pack tab
 /// and the info tab, each played through the player's Interaction button or the UI actions, in a
 /// prepared run with a solo (or two-player) host. Objects a room scene would hold (shops, sellers)
 /// are made here with the fields the scene sets.
@@ -22,10 +22,10 @@ public class LootJobTests
     const float Frame = 1f / 30f;
 
     // ---------------------------------------------------------------------------------------------
-    // J21 Pick up loot, coins and cores; swap weapons.
+    // Pick up loot, coins and cores; swap weapons.
 
     [Fact]
-    public void J21_CoinsAndCoresFlyToThePlayerAndATapPicksUpOrSwapsAWeapon()
+    public void CoinsAndCoresFlyToThePlayerAndATapPicksUpOrSwapsAWeapon()
     {
         PlayerObject player = StartRun();
         LootManager loot = GameManager.GetManager<LootManager>();
@@ -142,10 +142,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J22 Open chests.
+    // Open chests.
 
     [Fact]
-    public void J22_AChestOpensOnInteractionAndDropsItsLootAroundIt()
+    public void AChestOpensOnInteractionAndDropsItsLootAroundIt()
     {
         PlayerObject player = StartRun();
         LootManager loot = GameManager.GetManager<LootManager>();
@@ -205,7 +205,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J22_APetRolledIntoAChestLiesStillUntilLootedAndThenFollowsItsPlayer()
+    public void APetRolledIntoAChestLiesStillUntilLootedAndThenFollowsItsPlayer()
     {
         PlayerObject player = StartRun();
         MakeFloor();
@@ -269,7 +269,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J22_ARandomChestShowsThreeCardsAndItsDrawIsOneOfThem()
+    public void ARandomChestShowsThreeCardsAndItsDrawIsOneOfThem()
     {
         PlayerObject player = StartRun();
         TreasureChestRandom chest = MakeRandomChest(player.transform.position + Vector3.right);
@@ -405,7 +405,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J22_ATrapChestSendsTwoWavesAndThenShowsItsChest()
+    public void ATrapChestSendsTwoWavesAndThenShowsItsChest()
     {
         PlayerObject player = StartRun();
         MakeFloor();
@@ -468,10 +468,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J23 Buy at shops.
+    // Buy at shops.
 
     [Fact]
-    public void J23_AWeaponShopSellsAWeaponForItsCoinPriceAndShowsSoldOut()
+    public void AWeaponShopSellsAWeaponForItsCoinPriceAndShowsSoldOut()
     {
         PlayerObject player = StartRun();
         SaleItem[] onSale = MakeWeaponShop<WeaponShop>(player.transform.position + new Vector3(0, 2, 0));
@@ -496,7 +496,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J23_TheBossRushWeaponShopFillsEveryStandWithWeaponsOfRisingLevelAndABossWeaponForCores()
+    public void TheBossRushWeaponShopFillsEveryStandWithWeaponsOfRisingLevelAndABossWeaponForCores()
     {
         PlayerObject player = StartRun();
         // An earlier Boss Rush clear made the melon hammer, a boss weapon, available.
@@ -561,7 +561,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J23_JimsPetShopSellsPetsForCoinsAndEachSaleRaisesThePriceOfTheRest()
+    public void JimsPetShopSellsPetsForCoinsAndEachSaleRaisesThePriceOfTheRest()
     {
         PlayerObject player = StartRun();
         Vector3 pos = player.transform.position + new Vector3(0, 2, 0);
@@ -605,7 +605,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J23_TheStarShopSellsAStarThatAddsOneToTheWeaponInHand()
+    public void TheStarShopSellsAStarThatAddsOneToTheWeaponInHand()
     {
         PlayerObject player = StartRun();
         StarShop shop = SceneObject<StarShop>("StarShop", player.transform.position + new Vector3(0, 2, 0), s =>
@@ -634,7 +634,7 @@ public class LootJobTests
     }
 
     [Fact]
-    public void J23_TheMonumentShopSellsRelicsForThreeHundredCoinsAndARelicGivesItsBuff()
+    public void TheMonumentShopSellsRelicsForThreeHundredCoinsAndARelicGivesItsBuff()
     {
         PlayerObject player = StartRun();
         MonumentShop shop = SceneObject<MonumentShop>("MonumentShop", player.transform.position + new Vector3(0, 2, 0), s =>
@@ -689,10 +689,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J24 Vending machines and gambling.
+    // Vending machines and gambling.
 
     [Fact]
-    public void J24_AVendingMachineDropsItsItemForCoinsAndTheBloodMachinePaysThirtyCoinsForTwoHp()
+    public void AVendingMachineDropsItsItemForCoinsAndTheBloodMachinePaysThirtyCoinsForTwoHp()
     {
         PlayerObject player = StartRun();
 
@@ -787,10 +787,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J25 Upgrade chips at the WeaponIncreaseSeller.
+    // Upgrade chips at the WeaponIncreaseSeller.
 
     [Fact]
-    public void J25_TheChipSellerOpensThePackTabInSellModeAndAChipBoughtThereUpgradesTheSameChip()
+    public void TheChipSellerOpensThePackTabInSellModeAndAChipBoughtThereUpgradesTheSameChip()
     {
         PlayerObject player = StartRun();
         WeaponIncreaseSeller seller = SceneObject<WeaponIncreaseSeller>("WeaponIncreaseSeller", player.transform.position + Vector3.right, s =>
@@ -835,10 +835,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J26 Manage weapon-buff chips in the pack tab.
+    // Manage weapon-buff chips in the pack tab.
 
     [Fact]
-    public void J26_InThePackTabAChipIsMovedFromTheInventoryToAWeaponSlotWithTheUIActions()
+    public void InThePackTabAChipIsMovedFromTheInventoryToAWeaponSlotWithTheUIActions()
     {
         PlayerObject player = StartRun();
         ClientManager.Instance.PutInInventory(new BuffAddWeaponBuff("weaponBuff_addForce", 1, -1));
@@ -885,10 +885,10 @@ public class LootJobTests
     }
 
     // ---------------------------------------------------------------------------------------------
-    // J27 View run info.
+    // View run info.
 
     [Fact]
-    public void J27_TheInfoTabShowsBothPlayersCardsAndTheRunsCoresAndStars()
+    public void TheInfoTabShowsBothPlayersCardsAndTheRunsCoresAndStars()
     {
         PlayerObject[] players = StartRun(2);
         EventDispatcher.Instance.Raise(new CoreDropEvent(3, players[0].transform.position));

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs of the players: a solo run with a chosen character (J6), local co-op (J7), switching
-/// character at an NPC (J11), training a talent (J12) and reviving a partner (J29); then the rules
+/// Jobs of the players: a solo run with a chosen character, local co-op, switching
+/// character at an NPC, training a talent and reviving a partner; then the rules
 /// they rest on. Each starts the game from its first scene into the Basement, with the objects the
 /// Basement scene would hold, and plays through the home menu and the selection window.
 /// </summary>
@@ -22,7 +22,7 @@ public class PlayerJobTests
     // ---------------------------------------------------------------- jobs
 
     [Fact]
-    public void J6_SoloRunStartsWithTheChosenCharacterWhoWalksOutOfTheTent()
+    public void SoloRunStartsWithTheChosenCharacterWhoWalksOutOfTheTent()
     {
         var lobby = Lobby.Boot(passGuide: true);
         lobby.OpenHomeMenu();
@@ -65,7 +65,7 @@ public class PlayerJobTests
     }
 
     [Fact]
-    public void J7_LocalCoopGivesEachPlayerTheirOwnDeviceCharacterAndHud()
+    public void LocalCoopGivesEachPlayerTheirOwnDeviceCharacterAndHud()
     {
         var lobby = Lobby.Boot(passGuide: true);
         GameObject fnpc = lobby.Scene.hideInMultiPlayer[0];
@@ -98,7 +98,7 @@ public class PlayerJobTests
     }
 
     [Fact]
-    public void J11_TheCharacterNpcSwitchesToItsHeroAndSellsALockedOne()
+    public void TheCharacterNpcSwitchesToItsHeroAndSellsALockedOne()
     {
         var lobby = Lobby.Boot(passGuide: true, cores: 150, npcs: new[]
         {
@@ -145,7 +145,7 @@ public class PlayerJobTests
     }
 
     [Fact]
-    public void J12_TrainingAtTheBodyIncreaserSpendsCoresAndRaisesTheTalent()
+    public void TrainingAtTheBodyIncreaserSpendsCoresAndRaisesTheTalent()
     {
         var lobby = Lobby.Boot(passGuide: true, cores: 80, bodyIncreaserAt: new Vector3(1.2f, 0, 0));
         lobby.StartSolo();
@@ -175,7 +175,7 @@ public class PlayerJobTests
     }
 
     [Fact]
-    public void J12_PonponsSecondTalentWidensHisStun()
+    public void PonponsSecondTalentWidensHisStun()
     {
         var lobby = Lobby.Boot(passGuide: true, cores: 100, bodyIncreaserAt: new Vector3(1.2f, 0, 0));
         // Ponpon's first level was trained in an earlier session; he is the first player's pick.
@@ -193,7 +193,7 @@ public class PlayerJobTests
     }
 
     [Fact]
-    public void J29_RepeatedInteractionPressesReviveAFallenPartner()
+    public void RepeatedInteractionPressesReviveAFallenPartner()
     {
         var lobby = Lobby.Boot(passGuide: true);
         lobby.StartLocalCoop();

@@ -12,7 +12,7 @@ using Xunit;
 public class RunJobTests
 {
     [Fact]
-    public void J18_ExitsLeadFromTheBasementThroughTheForestAndItsBridgeToTheDesert()
+    public void ExitsLeadFromTheBasementThroughTheForestAndItsBridgeToTheDesert()
     {
         using (var rooms = new RoomScenes())
         {
@@ -120,7 +120,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J31_ATeamWipeShowsTheGameOverScreenAndRestartBeginsAgainInTheBasement()
+    public void ATeamWipeShowsTheGameOverScreenAndRestartBeginsAgainInTheBasement()
     {
         using (var rooms = new RoomScenes())
         {
@@ -153,7 +153,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J32_BreakingTheFinalGrassFinishesTheRunAndTheFirstClearShowsItsTipBeforeTheBasement()
+    public void BreakingTheFinalGrassFinishesTheRunAndTheFirstClearShowsItsTipBeforeTheBasement()
     {
         using (var rooms = new RoomScenes())
         {
@@ -207,7 +207,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J33_ClearingBossRushSetsTheRecordUnlocksAWeaponAndGoesBackToTheBasement()
+    public void ClearingBossRushSetsTheRecordUnlocksAWeaponAndGoesBackToTheBasement()
     {
         using (var rooms = new RoomScenes())
         {
@@ -216,7 +216,7 @@ public class RunJobTests
             var level = GameManager.GetManager<LevelManager>();
             var data = GameManager.GetManager<DataManager>();
 
-            // The Boss Rush map, as the entrance's launch loads it (J14): its first room holds
+            // The Boss Rush map, as the entrance's launch loads it: its first room holds
             // the Boss Rush start trigger; its top exit leads to the Boss Rush room, where the
             // run starts with the timer on screen and one wave of one monster comes.
             level.LoadBossRush(null);
@@ -261,7 +261,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J34_SaveAndQuitFromThePauseMenuThenContinueFromTheHomeMenu()
+    public void SaveAndQuitFromThePauseMenuThenContinueFromTheHomeMenu()
     {
         using (var rooms = new RoomScenes())
         {
@@ -307,7 +307,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void J35_CoinsAndCoresOfARunBecomeFruitCoresAtItsEndAndSpendingThemShowsAtOnce()
+    public void CoinsAndCoresOfARunBecomeFruitCoresAtItsEndAndSpendingThemShowsAtOnce()
     {
         using (var rooms = new RoomScenes())
         {
