@@ -14,37 +14,37 @@ public class AttractiveForceBullet : MonoBehaviour
 	private void Update()
 	{
 		// At most 20 overlapping colliders are handled per frame; any beyond that are ignored.
-		Collider2D[] array = new Collider2D[20];
-		int num = Physics2D.OverlapCollider(area, contactFilter, array);
-		for (int i = 0; i < num; i++)
+		Collider2D[] colliders = new Collider2D[20];
+		int overlapCount = Physics2D.OverlapCollider(area, contactFilter, colliders);
+		for (int i = 0; i < overlapCount; i++)
 		{
-			Bullet component = array[i].GetComponent<Bullet>();
-			if (!(component == null) && (Faction != component.Faction || Faction == Faction.None))
+			Bullet bullet = colliders[i].GetComponent<Bullet>();
+			if (!(bullet == null) && (Faction != bullet.Faction || Faction == Faction.None))
 			{
-				Vector2 b = base.transform.position - component.transform.position;
+				Vector2 direction = base.transform.position - bullet.transform.position;
 				if (!isAttractive)
 				{
-					b = -b;
+					direction = -direction;
 				}
 				// Wraps the signed turn into -180..180 so the projectile turns the short way.
-				float num2 = Quaternion.FromToRotation(component.transform.right, b).eulerAngles.z;
-				if (num2 > 180f)
+				float turn = Quaternion.FromToRotation(bullet.transform.right, direction).eulerAngles.z;
+				if (turn > 180f)
 				{
-					num2 -= 360f;
+					turn -= 360f;
 				}
-				if (num2 < -180f)
+				if (turn < -180f)
 				{
-					num2 += 360f;
+					turn += 360f;
 				}
 				// Turning is capped at attractiveAngle degrees per second (90 at 0.02 s gives 1.8°
 				// per frame). Speed grows only once the projectile is aligned.
-				if (Mathf.Abs(num2) > attractiveAngle * Time.deltaTime)
+				if (Mathf.Abs(turn) > attractiveAngle * Time.deltaTime)
 				{
-					component.transform.Rotate(new Vector3(0f, 0f, Mathf.Sign(num2) * attractiveAngle * Time.deltaTime));
+					bullet.transform.Rotate(new Vector3(0f, 0f, Mathf.Sign(turn) * attractiveAngle * Time.deltaTime));
 				}
 				else
 				{
-					component.Networkspeed = component.speed + attractiveSpeed * Time.deltaTime;
+					bullet.Networkspeed = bullet.speed + attractiveSpeed * Time.deltaTime;
 				}
 			}
 		}

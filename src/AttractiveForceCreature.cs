@@ -13,24 +13,24 @@ public class AttractiveForceCreature : MonoBehaviour
 
 	private void Update()
 	{
-		Collider2D[] array = new Collider2D[20];
-		int num = Physics2D.OverlapCollider(area, contactFilter, array);
-		for (int i = 0; i < num; i++)
+		Collider2D[] colliders = new Collider2D[20];
+		int overlapCount = Physics2D.OverlapCollider(area, contactFilter, colliders);
+		for (int i = 0; i < overlapCount; i++)
 		{
-			CreatureObject component = array[i].GetComponent<CreatureObject>();
+			CreatureObject creature = colliders[i].GetComponent<CreatureObject>();
 			// Trigger colliders are skipped. Faction.None affects every side.
-			if (!array[i].isTrigger && !(component == null) && !component.IsIgnoreForceBuff && (Faction != component.Faction || Faction == Faction.None))
+			if (!colliders[i].isTrigger && !(creature == null) && !creature.IsIgnoreForceBuff && (Faction != creature.Faction || Faction == Faction.None))
 			{
-				Vector3 a = base.transform.position - component.transform.position;
+				Vector3 offset = base.transform.position - creature.transform.position;
 				if (!isAttractive)
 				{
-					a = -a;
+					offset = -offset;
 				}
 				// Within one frame's step of the centre nothing moves, so attracted creatures
 				// don't overshoot and repelled ones that close to the centre stay put.
-				if (a.magnitude > attractiveSpeed * Time.deltaTime)
+				if (offset.magnitude > attractiveSpeed * Time.deltaTime)
 				{
-					component.transform.Translate(a.normalized * attractiveSpeed * Time.deltaTime, Space.World);
+					creature.transform.Translate(offset.normalized * attractiveSpeed * Time.deltaTime, Space.World);
 				}
 			}
 		}
