@@ -99,24 +99,24 @@ public class CakeUFOShield : NetworkBehaviour, IDamageable, IFaction
 
 	private void UpdateView()
 	{
-		int num = 0;
+		int stateIndex = 0;
 		if (hp == maxHp)
 		{
 			// Index 0 is the broken stage, the last is full health, and the ones between are
 			// partial damage.
-			num = states.Length - 1;
+			stateIndex = states.Length - 1;
 		}
 		else if (hp <= 0f)
 		{
-			num = 0;
+			stateIndex = 0;
 		}
 		else
 		{
-			float num2 = hp / maxHp;
+			float hpRatio = hp / maxHp;
 			// With 5 states and half hp: (int)(0.5 * 3) + 1 = 2.
-			num = Mathf.Clamp((int)(num2 * (float)(states.Length - 2)) + 1, 1, states.Length - 2);
+			stateIndex = Mathf.Clamp((int)(hpRatio * (states.Length - 2)) + 1, 1, states.Length - 2);
 		}
-		RpcUpdateView(num);
+		RpcUpdateView(stateIndex);
 	}
 
 	[ClientRpc]
