@@ -50,11 +50,11 @@ public class DollDollGu : BreakableObject
         normalGo.SetActive(true);
     }
 
-    private static Color GetColor(int num)
+    private static Color GetColor(int remainTime)
     {
         // Brightness runs from 0.35 at 0 to 1.0 at 5; 3 gives 0.74. Alpha is forced to 1 because
         // the multiply scaled it too.
-        var color = (num / 5f * 0.65f + 0.35f) * new Color(1, 1, 1, 1);
+        var color = (remainTime / 5f * 0.65f + 0.35f) * new Color(1, 1, 1, 1);
         color.a = 1;
         return color;
     }
