@@ -23,9 +23,9 @@ public class BeginnersGuideRoomTrigger : MonoBehaviour {
         // At most five overlaps are read. Extra colliders are dropped, so a crowded area may
         // under-count players.
         var contacts = new Collider2D[5];
-        var num = Physics2D.OverlapCollider(area, contactFilter, contacts);
+        var overlapCount = Physics2D.OverlapCollider(area, contactFilter, contacts);
         var playerColliderCount = 0;
-        for (int i = 0; i < num; i++) {
+        for (int i = 0; i < overlapCount; i++) {
             if (contacts[i].isTrigger == false) {
                 playerColliderCount++;
             }
