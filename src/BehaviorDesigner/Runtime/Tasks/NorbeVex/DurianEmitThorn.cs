@@ -32,10 +32,9 @@ namespace BehaviorDesigner.Runtime.Tasks.NorbeVex
 			{
 				// 360 / 24 is integer division giving 15 degrees per step; a density that does not
 				// divide 360 would leave a gap in the circle.
-				Vector2 direction = Quaternion.Euler(0f, 0f, (float)(360 / density * step)) * Vector2.right;
+				Vector2 direction = Quaternion.Euler(0f, 0f, 360 / density * step) * Vector2.right;
 				boss.EmitThorn(direction);
-				int num = step;
-				step = num + 1;
+				step++;
 				yield return new WaitForSeconds(0.05f);
 			}
 			trackEntry = creature.PlayAnimation(0, "endAttack", loop: false);
