@@ -276,10 +276,10 @@ namespace NorbeVex
 
         public void PlusPassGameCount(int hardModeDegree)
         {
-            int num = GetPassGameCount(hardModeDegree);
-            num++;
+            int passCount = GetPassGameCount(hardModeDegree);
+            passCount++;
 
-            NorbeVexPlayerPrefs.SetInt(PASS_GAME_PREFIX + hardModeDegree, num);
+            NorbeVexPlayerPrefs.SetInt(PASS_GAME_PREFIX + hardModeDegree, passCount);
         }
 
         // 设置BossRush记录
@@ -476,10 +476,10 @@ namespace NorbeVex
                 return;
             }
 
-            int num = GetCreatureDeadCount(e.creature.key);
-            num++;
+            int deadCount = GetCreatureDeadCount(e.creature.key);
+            deadCount++;
             // 记录击杀次数
-            NorbeVexPlayerPrefs.SetInt(CREATURE_DEAD_PREFIX + e.creature.key, num);
+            NorbeVexPlayerPrefs.SetInt(CREATURE_DEAD_PREFIX + e.creature.key, deadCount);
 
             // Player deaths are counted but never unlock a compendium entry.
             if (e.creature is PlayerObject) {
@@ -487,7 +487,7 @@ namespace NorbeVex
             }
 
             // 图鉴解锁
-            if (num >= GetCreatureUnlockNeedCount(e.creature.key)) {
+            if (deadCount >= GetCreatureUnlockNeedCount(e.creature.key)) {
                 SetManualItemUnlock(e.creature.key);
             }
 
