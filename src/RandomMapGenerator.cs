@@ -59,7 +59,7 @@ public class RandomMapGenerator
             current = new List<RoomNode>();
             // Random.Range with float arguments, rounded, gives a room count. For example, (3,5)
             // can give 3, 4 or 5.
-            int num = Mathf.RoundToInt(UnityEngine.Random.Range(configs[d].y, configs[d].z));//主线路数量
+            int roomCount = Mathf.RoundToInt(UnityEngine.Random.Range(configs[d].y, configs[d].z));//主线路数量
             while (prev.Count > configs[d].x)//上一代节点数太多则剔除一个
             {
                 prev.RemoveAt(Random.Range(0, prev.Count));
@@ -69,7 +69,7 @@ public class RandomMapGenerator
             // The rooms are spread at random over the surviving parents, and each parent grows a
             // chain of that length.
             int[] numList = new int[prev.Count];//随机数搞个分布
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < roomCount; i++)
             {
                 int j = Random.Range(0, prev.Count);
                 numList[j]++;
