@@ -101,10 +101,10 @@ namespace NorbeVex
 
 		public GameObject GenerateItem(int lootId)
 		{
-			GameObject gameObject = Object.Instantiate(GameManager.GetManager<DataManager>().GetPrefabByID(lootId));
-			NetworkServer.Spawn(gameObject);
-			AddLootObject(gameObject);
-			return gameObject;
+			GameObject itemObject = Object.Instantiate(GameManager.GetManager<DataManager>().GetPrefabByID(lootId));
+			NetworkServer.Spawn(itemObject);
+			AddLootObject(itemObject);
+			return itemObject;
 		}
 
 		private void ResetWeaponLoot()
@@ -136,29 +136,29 @@ namespace NorbeVex
 
 		private List<KeyValuePair<int, int>> GetWeapons(System.Func<KeyValuePair<int, int>, bool> filter)
 		{
-			List<KeyValuePair<int, int>> list = new List<KeyValuePair<int, int>>();
+			List<KeyValuePair<int, int>> matches = new List<KeyValuePair<int, int>>();
 			foreach (KeyValuePair<int, int> item in weaponList)
 			{
 				if (filter(item))
 				{
-					list.Add(item);
+					matches.Add(item);
 				}
 			}
 			// When nothing in the remaining pool matches, the pool is rebuilt once and filtered
 			// again; the result can still be empty.
-			if (list.Count == 0)
+			if (matches.Count == 0)
 			{
 				Debug.Log("武器库重洗牌");
 				ResetWeaponLoot();
-				foreach (KeyValuePair<int, int> item2 in weaponList)
+				foreach (KeyValuePair<int, int> item in weaponList)
 				{
-					if (filter(item2))
+					if (filter(item))
 					{
-						list.Add(item2);
+						matches.Add(item);
 					}
 				}
 			}
-			return list;
+			return matches;
 		}
 
 		public GameObject GenerateBossWeapon(LevelCategory level)
@@ -184,18 +184,18 @@ namespace NorbeVex
 			{
 				return null;
 			}
-			GameObject gameObject = Object.Instantiate(dataManager.GetPrefabByID(weapons[Random.Range(0, weapons.Count)].ID));
-			NetworkServer.Spawn(gameObject);
-			AddLootObject(gameObject);
-			return gameObject;
+			GameObject weaponObject = Object.Instantiate(dataManager.GetPrefabByID(weapons[Random.Range(0, weapons.Count)].ID));
+			NetworkServer.Spawn(weaponObject);
+			AddLootObject(weaponObject);
+			return weaponObject;
 		}
 
 		public GameObject GenerateLevelWeapon(int minOffsetLevel, int maxOffsetLevel, int extraId = 0)
 		{
 			DataManager dataManager = GameManager.GetManager<DataManager>();
-			int num = 0;
-			int num2 = 0;
-			bool flag = false;
+			int weaponId = 0;
+			int starCount = 0;
+			bool useExtraWeapon = false;
 			if (extraId != 0)
 			{
 				WeaponDefine weaponDefine = dataManager.config.Weapon.Find((WeaponDefine x) => x.ID == extraId);
@@ -205,13 +205,13 @@ namespace NorbeVex
 					// not manually unlocked yet.
 					if (!(Random.Range(0f, 1f) >= 0.1f) || !dataManager.IsManualItemUnlock(weaponDefine.Key))
 					{
-						flag = true;
+						useExtraWeapon = true;
 					}
 				}
 			}
-			if (flag)
+			if (useExtraWeapon)
 			{
-				num = extraId;
+				weaponId = extraId;
 			}
 			else
 			{
@@ -225,37 +225,37 @@ namespace NorbeVex
 					Debug.LogError("没有这个范围内的武器:LV" + realMinLevel + "-" + realMaxLevel);
 					return null;
 				}
-				num = weapons[Random.Range(0, weapons.Count)].Key;
+				weaponId = weapons[Random.Range(0, weapons.Count)].Key;
 			}
 			// Chosen weapons leave the pool so they do not repeat until GetWeapons reshuffles on
 			// an empty match.
-			if (weaponList.ContainsKey(num))
+			if (weaponList.ContainsKey(weaponId))
 			{
-				weaponList.Remove(num);
+				weaponList.Remove(weaponId);
 			}
-			GameObject gameObject = Object.Instantiate(dataManager.GetPrefabByID(num));
-			NetworkServer.Spawn(gameObject);
+			GameObject weaponObject = Object.Instantiate(dataManager.GetPrefabByID(weaponId));
+			NetworkServer.Spawn(weaponObject);
 			// Star roll: under 0.4 gives 0 stars, 0.4 to 0.7 gives 1, 0.7 to 0.9 gives 2, 0.9 and
 			// above gives 3.
-			float num3 = Random.Range(0f, 1f);
-			if (num3 >= 0.4f)
+			float starRoll = Random.Range(0f, 1f);
+			if (starRoll >= 0.4f)
 			{
-				if (num3 < 0.7f)
+				if (starRoll < 0.7f)
 				{
-					num2++;
+					starCount++;
 				}
-				else if (num3 < 0.9f)
+				else if (starRoll < 0.9f)
 				{
-					num2 += 2;
+					starCount += 2;
 				}
 				else
 				{
-					num2 += 3;
+					starCount += 3;
 				}
 			}
-			gameObject.GetComponent<Weapon>().InitalStarRate = num2;
-			AddLootObject(gameObject);
-			return gameObject;
+			weaponObject.GetComponent<Weapon>().InitalStarRate = starCount;
+			AddLootObject(weaponObject);
+			return weaponObject;
 		}
 
 		public GameObject GenerateChest(ChestType chestType = ChestType.Nice, int offsetLevelMin = 0, int offsetLevelMax = 0, int coreCount = 0, int addID = 0)
@@ -284,31 +284,31 @@ namespace NorbeVex
 			}
 			// Chests come from the pool, and are spawned hidden on clients until ShowChest reveals
 			// them.
-			GameObject gameObject = PoolManager.SharedInstance.TakeOutEntity(Resources.Load<GameObject>(path), 1);
-			NetworkServer.Spawn(gameObject);
-			TreasureChest component = gameObject.GetComponent<TreasureChest>();
-			List<GameObject> list = new List<GameObject>();
-			int num = 0;
+			GameObject chestObject = PoolManager.SharedInstance.TakeOutEntity(Resources.Load<GameObject>(path), 1);
+			NetworkServer.Spawn(chestObject);
+			TreasureChest chest = chestObject.GetComponent<TreasureChest>();
+			List<GameObject> loots = new List<GameObject>();
+			int coinCount = 0;
 			switch (chestType)
 			{
 				case ChestType.Normal:
 				{
 					// Normal chest weights 2:1:1:2 over coins, weapon, candy or shield, and
 					// compose loot.
-					int num4 = GlobalFunction.Choose(new float[] { 2f, 1f, 1f, 2f });
-					switch (num4)
+					int choice = GlobalFunction.Choose(new float[] { 2f, 1f, 1f, 2f });
+					switch (choice)
 					{
 						case 0:
-							num += Random.Range(17, 40);
+							coinCount += Random.Range(17, 40);
 							break;
 						case 1:
-							list.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
+							loots.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
 							break;
 						case 2:
-							list.Add(GenerateCandyOrShield());
+							loots.Add(GenerateCandyOrShield());
 							break;
 						case 3:
-							list.Add(GenerateComposeLoot());
+							loots.Add(GenerateComposeLoot());
 							break;
 					}
 					break;
@@ -316,43 +316,43 @@ namespace NorbeVex
 				case ChestType.Nice:
 				case ChestType.Trap:
 				{
-					int num3 = GlobalFunction.Choose(new float[] { 1f, 1f });
-					switch (num3)
+					int choice = GlobalFunction.Choose(new float[] { 1f, 1f });
+					switch (choice)
 					{
 						case 0:
-							list.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
+							loots.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
 							break;
 						case 1:
-							list.Add(GenerateCandyOrShield());
+							loots.Add(GenerateCandyOrShield());
 							break;
 					}
-					list.Add(GenerateComposeLoot());
+					loots.Add(GenerateComposeLoot());
 					break;
 				}
 				case ChestType.Pro:
-					list.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
-					list.Add(GenerateComposeLoot());
+					loots.Add(GenerateWeaponLoot(offsetLevelMin, offsetLevelMax, addID));
+					loots.Add(GenerateComposeLoot());
 					switch (GlobalFunction.Choose(new float[] { 1f, 1f }))
 					{
 						case 0:
-							list.Add(GenerateComposeLoot());
+							loots.Add(GenerateComposeLoot());
 							break;
 						case 1:
-							list.Add(GenerateCandyOrShield());
+							loots.Add(GenerateCandyOrShield());
 							break;
 					}
 					break;
 				case ChestType.Hurt:
-					list.Add(GenerateComposeLoot());
+					loots.Add(GenerateComposeLoot());
 					break;
 				case ChestType.Guide:
-					list.Add(GenerateChestWeaponBuffItem());
+					loots.Add(GenerateChestWeaponBuffItem());
 					break;
 			}
-			component.SetLoot(list, num, coreCount);
-			AddLootObject(gameObject);
-			ClientManager.Instance.RpcSetActive(gameObject, false);
-			return gameObject;
+			chest.SetLoot(loots, coinCount, coreCount);
+			AddLootObject(chestObject);
+			ClientManager.Instance.RpcSetActive(chestObject, false);
+			return chestObject;
 		}
 
 		public void ShowChest(GameObject chestObj, Vector3? pos = null)
@@ -365,14 +365,14 @@ namespace NorbeVex
 				if (!pos.HasValue)
 				{
 					List<SCPlayer> players = manager.GetPlayers();
-					int num = Random.Range(0, players.Count);
+					int playerIndex = Random.Range(0, players.Count);
 					// Up to 10 rerolls to pick a living player; if none is found, the last pick is
 					// used anyway.
-					for (int i = 0;  i < 10 && !players[num].creature.isAlive; i++)
+					for (int i = 0;  i < 10 && !players[playerIndex].creature.isAlive; i++)
 					{
-						num = Random.Range(0, players.Count);
+						playerIndex = Random.Range(0, players.Count);
 					}
-					pos = GlobalFunction.FindSafePos(players[num].creature.Center.position, 4f, 2f, 10f) ?? players[num].creature.Center.position;
+					pos = GlobalFunction.FindSafePos(players[playerIndex].creature.Center.position, 4f, 2f, 10f) ?? players[playerIndex].creature.Center.position;
 				}
 				ClientManager.Instance.RpcSetPosition(chestObj, pos.Value);
 			}
@@ -380,19 +380,19 @@ namespace NorbeVex
 
 		public GameObject GenerateWeaponLoot(int offsetLevelMin, int offsetLevelMax, int addID)
 		{
-			GameObject gameObject = null;
+			GameObject weaponObject = null;
 			if (addID != 0)
 			{
-				gameObject = GenerateLevelWeapon(offsetLevelMin, offsetLevelMax, addID);
+				weaponObject = GenerateLevelWeapon(offsetLevelMin, offsetLevelMax, addID);
 			}
 			else
 			{
-				gameObject = GenerateLevelWeapon(offsetLevelMin, offsetLevelMax);
+				weaponObject = GenerateLevelWeapon(offsetLevelMin, offsetLevelMax);
 			}
-			if (gameObject != null)
+			if (weaponObject != null)
 			{
-				gameObject.GetComponent<LootObject>().enabled = true;
-				return gameObject;
+				weaponObject.GetComponent<LootObject>().enabled = true;
+				return weaponObject;
 			}
 			return null;
 		}
@@ -400,33 +400,30 @@ namespace NorbeVex
 		public GameObject GenerateComposeLoot()
 		{
 			List<SCPlayer> players = GameManager.GetManager<LogicManager>().GetPlayers();
-			float num = 0f;
-			bool flag = true;
+			float averageHpRatio = 0f;
+			bool allSlotsFull = true;
 			foreach (SCPlayer player in players)
 			{
-				num += player.creature.HpRatio;
+				averageHpRatio += player.creature.HpRatio;
 				if (player.creature.weaponBuffCountMax < 9)
 				{
-					flag = false;
+					allSlotsFull = false;
 				}
 			}
 			// Divides by player count, so an empty player list yields NaN here.
-			num /= (float)players.Count;
+			averageHpRatio /= players.Count;
 			// The buff-count item is excluded once every player already has at least 9 weapon-buff
 			// slots.
-			float a = (flag ? 0f : addBuffCountRateAdd);
-			float b = 18f;
-			float c = 2f;
-			float[] weights = new float[3] { a, b, c };
+			float[] weights = new float[3] { allSlotsFull ? 0f : addBuffCountRateAdd, 18f, 2f };
 			// Weight index 1, the weapon-buff item, may repeat; the other two outcomes are blocked
 			// right after being chosen.
 			if (lastIndex != 1)
 			{
 				weights[lastIndex] = 0f;
 			}
-			int num2 = GlobalFunction.Choose(weights);
-			lastIndex = num2;
-			switch (num2)
+			int choice = GlobalFunction.Choose(weights);
+			lastIndex = choice;
+			switch (choice)
 			{
 				case 0:
 					return GenerateItem("AddBuffCountItem");
@@ -437,7 +434,7 @@ namespace NorbeVex
 				default:
 					// Only reached when Choose returns an index outside 0..2, in which case no
 					// loot is made.
-					addBuffCountRateAdd = ((num2 == 0) ? 2f : (addBuffCountRateAdd += 2f));
+					addBuffCountRateAdd = ((choice == 0) ? 2f : (addBuffCountRateAdd += 2f));
 					return null;
 			}
 		}
@@ -453,13 +450,13 @@ namespace NorbeVex
 
 		public GameObject GenerateItem(string prefabName, bool isLoot = true)
 		{
-			Item component = Resources.Load<GameObject>("Item/" + prefabName).GetComponent<Item>();
-			GameObject gameObject = GenerateItem(component.id);
+			Item itemPrefab = Resources.Load<GameObject>("Item/" + prefabName).GetComponent<Item>();
+			GameObject itemObject = GenerateItem(itemPrefab.id);
 			if (isLoot)
 			{
-				gameObject.GetComponent<LootObject>().enabled = true;
+				itemObject.GetComponent<LootObject>().enabled = true;
 			}
-			return gameObject;
+			return itemObject;
 		}
 
 		private void ResetPets()
@@ -486,92 +483,90 @@ namespace NorbeVex
 			Config config = GameManager.GetManager<DataManager>().config;
 			PetDefine pet = config.Pet.Find((PetDefine x) => x.Key == key);
 			GameObject original = Resources.Load<GameObject>("Pet/" + pet.Prefab);
-			GameObject gameObject = PoolManager.SharedInstance.TakeOutEntity(original);
-			NetworkServer.Spawn(gameObject);
+			GameObject petObject = PoolManager.SharedInstance.TakeOutEntity(original);
+			NetworkServer.Spawn(petObject);
 			if (isLoot)
 			{
-				LootObject component = gameObject.GetComponent<LootObject>();
-				component.enabled = true;
-				DynamicY dynamic = gameObject.GetComponent<DynamicY>();
+				LootObject lootObject = petObject.GetComponent<LootObject>();
+				lootObject.enabled = true;
+				DynamicY dynamic = petObject.GetComponent<DynamicY>();
 				if (dynamic != null)
 				{
 					dynamic.enabled = false;
 					// Floating animation is held off while the pet lies as loot and resumes when
 					// it is picked up.
-					component.OnLoot += delegate
+					lootObject.OnLoot += delegate
 					{
 						dynamic.enabled = true;
 					};
 				}
 			}
-			return gameObject;
+			return petObject;
 		}
 
 		public GameObject GenerateChestWeaponBuffItem()
 		{
 			Config config = GameManager.GetManager<DataManager>().config;
 			LogicManager manager = GameManager.GetManager<LogicManager>();
-			List<WeaponBuffDefine> list = new List<WeaponBuffDefine>();
-			list.AddRange(config.WeaponBuff);
-			List<BuffAddWeaponBuff> list2 = new List<BuffAddWeaponBuff>();
+			List<WeaponBuffDefine> buffPool = new List<WeaponBuffDefine>();
+			buffPool.AddRange(config.WeaponBuff);
+			List<BuffAddWeaponBuff> heldBuffs = new List<BuffAddWeaponBuff>();
 			foreach (SCPlayer player in manager.GetPlayers())
 			{
-				list2.AddRange(player.creature.GetBuffWeaponBuffs());
+				heldBuffs.AddRange(player.creature.GetBuffWeaponBuffs());
 			}
-			list2.AddRange(manager.GetInventory().buffs);
-			BuffAddWeaponBuff[] array = list2.ToArray();
-			foreach (BuffAddWeaponBuff buffAddWeaponBuff in array)
+			heldBuffs.AddRange(manager.GetInventory().buffs);
+			foreach (BuffAddWeaponBuff buffAddWeaponBuff in heldBuffs.ToArray())
 			{
 				if (buffAddWeaponBuff == null)
 				{
-					list2.Remove(buffAddWeaponBuff);
+					heldBuffs.Remove(buffAddWeaponBuff);
 				}
 			}
-			WeaponBuffDefine[] array2 = list.ToArray();
-			foreach (WeaponBuffDefine weaponBuffDefine in array2)
+			foreach (WeaponBuffDefine weaponBuffDefine in buffPool.ToArray())
 			{
-				bool flag = false;
-				bool flag2 = false;
-				foreach (BuffAddWeaponBuff item in list2)
+				bool hasMaxedCopy = false;
+				bool hasLowerCopy = false;
+				foreach (BuffAddWeaponBuff heldBuff in heldBuffs)
 				{
-					if (item.BuffKey == weaponBuffDefine.Key)
+					if (heldBuff.BuffKey == weaponBuffDefine.Key)
 					{
-						if (item.Level >= 3)
+						if (heldBuff.Level >= 3)
 						{
-							flag = true;
+							hasMaxedCopy = true;
 						}
 						else
 						{
-							flag2 = true;
+							hasLowerCopy = true;
 						}
 					}
 				}
 				// A buff is dropped from the pool only when every held copy is at level 3 or more;
 				// any lower copy keeps it eligible.
-				if (flag && !flag2)
+				if (hasMaxedCopy && !hasLowerCopy)
 				{
-					list.Remove(weaponBuffDefine);
+					buffPool.Remove(weaponBuffDefine);
 				}
 			}
 			// If every buff is maxed, the full list is used again so a buff item is still
 			// produced.
-			if (list.Count == 0)
+			if (buffPool.Count == 0)
 			{
-				list.AddRange(config.WeaponBuff);
+				buffPool.AddRange(config.WeaponBuff);
 			}
-			WeaponBuffDefine weaponBuffDefine2 = list[Random.Range(0, list.Count)];
-			return GenerateChestWeaponBuffItem(weaponBuffDefine2.Key);
+			WeaponBuffDefine chosenBuff = buffPool[Random.Range(0, buffPool.Count)];
+			return GenerateChestWeaponBuffItem(chosenBuff.Key);
 		}
 
 		public GameObject GenerateChestWeaponBuffItem(string key)
 		{
 			Config config = GameManager.GetManager<DataManager>().config;
-			Item component = Resources.Load<GameObject>("Item/ItemWeaponBuff").GetComponent<Item>();
-			GameObject gameObject = GenerateItem(component.id);
+			Item itemPrefab = Resources.Load<GameObject>("Item/ItemWeaponBuff").GetComponent<Item>();
+			GameObject itemObject = GenerateItem(itemPrefab.id);
 			WeaponBuffDefine weaponBuffData = config.WeaponBuff.Find((WeaponBuffDefine x) => x.Key == key);
-			gameObject.GetComponent<WeaponBuffItem>().Setup(weaponBuffData);
-			gameObject.GetComponent<LootObject>().enabled = true;
-			return gameObject;
+			itemObject.GetComponent<WeaponBuffItem>().Setup(weaponBuffData);
+			itemObject.GetComponent<LootObject>().enabled = true;
+			return itemObject;
 		}
 
 		public void DropCoin(int value, Vector2 pos, Vector2? direction = null, bool isDropFromPlayer = false, bool isDropAlone = false, bool isDropFixed = false)
@@ -582,45 +577,45 @@ namespace NorbeVex
 			}
 			// Player and fixed drops ignore the money multiplier; e.g. 25 coins with UpgradeMoney
 			// 1.2 give 30.000002 in single precision, so ceil gives 31: 3 gold and 1 silver.
-			int num = Mathf.CeilToInt((float)value * ((isDropFromPlayer || isDropFixed) ? 1f : UpgradeMoney));
+			int total = Mathf.CeilToInt(value * ((isDropFromPlayer || isDropFixed) ? 1f : UpgradeMoney));
 			// Each gold coin counts for 10, the remainder is paid in silver.
-			int num2 = num / 10;
-			int num3 = num % 10;
+			int goldCount = total / 10;
+			int silverCount = total % 10;
 			// A lone drop pays everything in silver pieces.
 			if (isDropAlone)
 			{
-				num2 = 0;
-				num3 = num;
+				goldCount = 0;
+				silverCount = total;
 			}
-			for (int i = 0; i < num2; i++)
+			for (int i = 0; i < goldCount; i++)
 			{
-				GameObject entity = PoolManager.SharedInstance.GetEntity(GlobalConstant.KeyCoinGold);
+				GameObject goldCoin = PoolManager.SharedInstance.GetEntity(GlobalConstant.KeyCoinGold);
 				if (isDropFromPlayer)
 				{
-					entity.GetComponent<Coin>().DropByPlayer(pos);
+					goldCoin.GetComponent<Coin>().DropByPlayer(pos);
 				}
 				else
 				{
-					entity.GetComponent<Coin>().Drop(pos, direction);
+					goldCoin.GetComponent<Coin>().Drop(pos, direction);
 				}
-				NetworkServer.Spawn(entity);
-				entity.GetComponent<AutoFlashOut>().enabled = IsMoneyFlashOut;
+				NetworkServer.Spawn(goldCoin);
+				goldCoin.GetComponent<AutoFlashOut>().enabled = IsMoneyFlashOut;
 			}
-			for (int j = 0; j < num3; j++)
+			for (int j = 0; j < silverCount; j++)
 			{
-				GameObject entity2 = PoolManager.SharedInstance.GetEntity(GlobalConstant.KeyCoinSilver);
+				GameObject silverCoin = PoolManager.SharedInstance.GetEntity(GlobalConstant.KeyCoinSilver);
 				if (isDropFromPlayer)
 				{
-					entity2.GetComponent<Coin>().DropByPlayer(pos);
+					silverCoin.GetComponent<Coin>().DropByPlayer(pos);
 				}
 				else
 				{
-					entity2.GetComponent<Coin>().Drop(pos, direction);
+					silverCoin.GetComponent<Coin>().Drop(pos, direction);
 				}
-				NetworkServer.Spawn(entity2);
-				entity2.GetComponent<AutoFlashOut>().enabled = IsMoneyFlashOut;
+				NetworkServer.Spawn(silverCoin);
+				silverCoin.GetComponent<AutoFlashOut>().enabled = IsMoneyFlashOut;
 			}
-			if (num > 40)
+			if (total > 40)
 			{
 				ClientManager.Instance.RpcPlay3DSound(GlobalConstant.KeySoundSoMuchMoney, pos);
 			}
@@ -634,12 +629,12 @@ namespace NorbeVex
 		{
 			// The multiplier is applied before the zero check, so a small positive value still
 			// yields at least one core while UpgradeCore is positive.
-			int num = Mathf.CeilToInt((float)value * UpgradeCore);
-			if (num <= 0)
+			int coreCount = Mathf.CeilToInt(value * UpgradeCore);
+			if (coreCount <= 0)
 			{
 				return;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < coreCount; i++)
 			{
 				GameObject entity = PoolManager.SharedInstance.GetEntity(GlobalConstant.KeyCore);
 				entity.GetComponent<BossCore>().Drop(pos, direction);
@@ -652,8 +647,7 @@ namespace NorbeVex
 		{
 			MonumentItem[] monumentItems = Resources.Load<MonumentItemData>("Item/MonumentItemData").monumentItems;
 			monumentItemList.Clear();
-			MonumentItem[] array = monumentItems;
-			foreach (MonumentItem item in array)
+			foreach (MonumentItem item in monumentItems)
 			{
 				monumentItemList.Add(item);
 			}
@@ -661,25 +655,24 @@ namespace NorbeVex
 
 		public GameObject GenerateMonumentItem(System.Func<MonumentItem, bool> filter = null, bool canLoot = true)
 		{
-			List<MonumentItem> list = null;
 			// Without a filter the live list is used directly, so the removal below shrinks it.
-			list = ((filter != null) ? monumentItemList.FindAll((MonumentItem x) => filter(x)) : monumentItemList);
-			if (list.Count == 0)
+			List<MonumentItem> candidates = ((filter != null) ? monumentItemList.FindAll((MonumentItem x) => filter(x)) : monumentItemList);
+			if (candidates.Count == 0)
 			{
 				Debug.LogWarning("道具不足");
 				ResetMonumentItem();
-				list = ((filter != null) ? monumentItemList.FindAll((MonumentItem x) => filter(x)) : monumentItemList);
+				candidates = ((filter != null) ? monumentItemList.FindAll((MonumentItem x) => filter(x)) : monumentItemList);
 			}
-			MonumentItem monumentItem = list[Random.Range(0, list.Count)];
+			MonumentItem monumentItem = candidates[Random.Range(0, candidates.Count)];
 			// Monument items are drawn without replacement until the pool refills when nothing
 			// matches.
 			monumentItemList.Remove(monumentItem);
-			GameObject gameObject = GenerateItem(monumentItem.id);
+			GameObject itemObject = GenerateItem(monumentItem.id);
 			if (canLoot)
 			{
-				gameObject.GetComponent<LootObject>().enabled = true;
+				itemObject.GetComponent<LootObject>().enabled = true;
 			}
-			return gameObject;
+			return itemObject;
 		}
 
 		public List<MonumentItem> GetNewMonumentItems()
@@ -695,10 +688,10 @@ namespace NorbeVex
 
 		public void OpenLootObject(Vector3Int pos)
 		{
-			Transform value;
-			if (lootList.TryGetValue(pos, out value))
+			Transform roomHolder;
+			if (lootList.TryGetValue(pos, out roomHolder))
 			{
-				value.gameObject.SetActive(true);
+				roomHolder.gameObject.SetActive(true);
 			}
 		}
 
@@ -727,15 +720,15 @@ namespace NorbeVex
 		{
 			if (!(newLootObject == null))
 			{
-				Transform value;
-				if (!lootList.TryGetValue(pos, out value))
+				Transform roomHolder;
+				if (!lootList.TryGetValue(pos, out roomHolder))
 				{
-					value = new GameObject(pos.ToString()).transform;
-					value.parent = lootParent;
-					lootList.Add(pos, value);
+					roomHolder = new GameObject(pos.ToString()).transform;
+					roomHolder.parent = lootParent;
+					lootList.Add(pos, roomHolder);
 				}
 				// Reparenting can inherit the holder's scale, so scale is reset to one.
-				newLootObject.transform.parent = value;
+				newLootObject.transform.parent = roomHolder;
 				newLootObject.transform.localScale = Vector3.one;
 			}
 		}
@@ -747,48 +740,48 @@ namespace NorbeVex
 			{
 				return list;
 			}
-			Transform value;
-			if (!lootList.TryGetValue(node.pos, out value))
+			Transform roomHolder;
+			if (!lootList.TryGetValue(node.pos, out roomHolder))
 			{
 				return list;
 			}
-			MonoBehaviour monoBehaviour = value.GetComponentInChildren<TreasureChest>(true);
+			MonoBehaviour monoBehaviour = roomHolder.GetComponentInChildren<TreasureChest>(true);
 			// Only direct children of the room holder count, so loot nested inside a chest is not
 			// reported separately.
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.Chest);
 			}
-			monoBehaviour = value.GetComponentInChildren<HealItem>(true);
+			monoBehaviour = roomHolder.GetComponentInChildren<HealItem>(true);
 			if (monoBehaviour == null || !monoBehaviour.gameObject.activeSelf)
 			{
-				monoBehaviour = value.GetComponentInChildren<HealShieldItem>(true);
+				monoBehaviour = roomHolder.GetComponentInChildren<HealShieldItem>(true);
 			}
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.Heal);
 			}
-			monoBehaviour = value.GetComponentInChildren<Weapon>(true);
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			monoBehaviour = roomHolder.GetComponentInChildren<Weapon>(true);
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.Weapon);
 			}
-			monoBehaviour = value.GetComponentInChildren<WeaponBuffItem>(true);
+			monoBehaviour = roomHolder.GetComponentInChildren<WeaponBuffItem>(true);
 			if (monoBehaviour == null || !monoBehaviour.gameObject.activeSelf)
 			{
-				monoBehaviour = value.GetComponentInChildren<AddBuffCountItem>(true);
+				monoBehaviour = roomHolder.GetComponentInChildren<AddBuffCountItem>(true);
 			}
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.WeaponBuff);
 			}
-			monoBehaviour = value.GetComponentInChildren<PetItem>(true);
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			monoBehaviour = roomHolder.GetComponentInChildren<PetItem>(true);
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.Pet);
 			}
-			monoBehaviour = value.GetComponentInChildren<MonumentItem>(true);
-			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == value)
+			monoBehaviour = roomHolder.GetComponentInChildren<MonumentItem>(true);
+			if (monoBehaviour != null && monoBehaviour.gameObject.activeSelf && monoBehaviour.transform.parent == roomHolder)
 			{
 				list.Add(LootTipType.Monument);
 			}
@@ -824,33 +817,33 @@ namespace NorbeVex
 
 		public JSONNode SerializeLootList()
 		{
-			JSONArray jSONArray = new JSONArray();
+			JSONArray rooms = new JSONArray();
 			foreach (KeyValuePair<Vector3Int, Transform> loot in lootList)
 			{
-				JSONObject jSONObject = new JSONObject();
-				jSONObject["Key"] = (Vector3)loot.Key;
-				jSONObject["Name"] = loot.Value.gameObject.name;
-				JSONArray jSONArray2 = new JSONArray();
-				bool activeSelf = loot.Value.gameObject.activeSelf;
+				JSONObject room = new JSONObject();
+				room["Key"] = (Vector3)loot.Key;
+				room["Name"] = loot.Value.gameObject.name;
+				JSONArray lootArray = new JSONArray();
+				bool wasActive = loot.Value.gameObject.activeSelf;
 				// Children of an inactive room holder report activeSelf normally, but the holder
 				// is activated for the scan and then put back to its earlier state so
 				// serialization leaves the scene unchanged.
 				loot.Value.gameObject.SetActive(value: true);
 				for (int i = 0; i < loot.Value.childCount; i++)
 				{
-					GameObject gameObject = loot.Value.GetChild(i).gameObject;
+					GameObject child = loot.Value.GetChild(i).gameObject;
 					// Only active children are saved, so loot already taken or hidden is not
 					// restored.
-					if (gameObject.activeSelf)
+					if (child.activeSelf)
 					{
-						jSONArray2.Add(SerializeLoot(gameObject));
+						lootArray.Add(SerializeLoot(child));
 					}
 				}
-				loot.Value.gameObject.SetActive(activeSelf);
-				jSONObject["LootArray"] = jSONArray2;
-				jSONArray.Add(jSONObject);
+				loot.Value.gameObject.SetActive(wasActive);
+				room["LootArray"] = lootArray;
+				rooms.Add(room);
 			}
-			return jSONArray;
+			return rooms;
 		}
 
 		public Transform DeserializeLootList(JSONNode json)
@@ -859,37 +852,37 @@ namespace NorbeVex
 			// reused; LoadData later destroys the live manager's parent and adopts this one.
 			lootParent = new GameObject("LootParent").transform;
 			Object.DontDestroyOnLoad(lootParent.gameObject);
-			foreach (JSONNode value in json.Values)
+			foreach (JSONNode room in json.Values)
 			{
-				Transform transform = new GameObject((string)value["Name"]).transform;
-				transform.SetParent(lootParent);
-				lootList.Add(value["Key"].ReadVector3Int(), transform);
-				foreach (KeyValuePair<string, JSONNode> item in value["LootArray"])
+				Transform roomHolder = new GameObject((string)room["Name"]).transform;
+				roomHolder.SetParent(lootParent);
+				lootList.Add(room["Key"].ReadVector3Int(), roomHolder);
+				foreach (KeyValuePair<string, JSONNode> item in room["LootArray"])
 				{
-					GameObject gameObject = DeserializeLoot(item.Value);
-					if (gameObject != null)
+					GameObject lootObject = DeserializeLoot(item.Value);
+					if (lootObject != null)
 					{
-						gameObject.transform.SetParent(transform);
+						lootObject.transform.SetParent(roomHolder);
 					}
 				}
 				// Restored rooms start hidden; OpenLootObject reveals a room's loot when its
 				// position is entered.
-				transform.gameObject.SetActive(value: false);
+				roomHolder.gameObject.SetActive(value: false);
 			}
 			return lootParent;
 		}
 
 		public JSONNode SerializeLoot(GameObject loot)
 		{
-			JSONObject jSONObject = new JSONObject();
-			jSONObject["Position"] = loot.transform.position;
+			JSONObject entry = new JSONObject();
+			entry["Position"] = loot.transform.position;
 			MonoBehaviour monoBehaviour = loot.GetComponent<TreasureChest>();
 			if (monoBehaviour != null)
 			{
 				// Type codes here must match the LootType enum order used by DeserializeLoot.
-				jSONObject["Type"] = 5;
-				jSONObject["Data"] = (monoBehaviour as TreasureChest).Serialize();
-				return jSONObject;
+				entry["Type"] = 5;
+				entry["Data"] = (monoBehaviour as TreasureChest).Serialize();
+				return entry;
 			}
 			monoBehaviour = loot.GetComponent<HealItem>();
 			if (monoBehaviour == null)
@@ -908,76 +901,76 @@ namespace NorbeVex
 			{
 				// Heal, shield, buff-count and monument items are all stored only by item id and
 				// rebuilt generically through GenerateItem(int).
-				jSONObject["Type"] = 1;
-				jSONObject["Data"] = (monoBehaviour as Item).id;
-				return jSONObject;
+				entry["Type"] = 1;
+				entry["Data"] = (monoBehaviour as Item).id;
+				return entry;
 			}
 			monoBehaviour = loot.GetComponent<Weapon>();
 			if (monoBehaviour != null)
 			{
-				jSONObject["Type"] = 3;
-				jSONObject["Data"] = (monoBehaviour as Weapon).Serialize();
-				return jSONObject;
+				entry["Type"] = 3;
+				entry["Data"] = (monoBehaviour as Weapon).Serialize();
+				return entry;
 			}
 			monoBehaviour = loot.GetComponent<PetItem>();
 			if (monoBehaviour != null)
 			{
-				jSONObject["Type"] = 2;
-				jSONObject["Data"] = monoBehaviour.GetComponent<CreatureObject>().key;
-				return jSONObject;
+				entry["Type"] = 2;
+				entry["Data"] = monoBehaviour.GetComponent<CreatureObject>().key;
+				return entry;
 			}
 			monoBehaviour = loot.GetComponent<WeaponBuffItem>();
 			if (monoBehaviour != null)
 			{
-				jSONObject["Type"] = 4;
-				jSONObject["Data"] = (monoBehaviour as WeaponBuffItem).weaponBuff.BuffKey;
-				return jSONObject;
+				entry["Type"] = 4;
+				entry["Data"] = (monoBehaviour as WeaponBuffItem).weaponBuff.BuffKey;
+				return entry;
 			}
 			monoBehaviour = loot.GetComponent<SCboyObjectBossAward>();
 			if (monoBehaviour != null)
 			{
-				jSONObject["Type"] = 6;
-				return jSONObject;
+				entry["Type"] = 6;
+				return entry;
 			}
 			// Unrecognised objects still produce an entry with a position but no Type, which
 			// DeserializeLoot reads as 0 and skips.
 			Debug.Log("UnknownThing:" + loot);
-			return jSONObject;
+			return entry;
 		}
 
 		public GameObject DeserializeLoot(JSONNode json)
 		{
-			GameObject gameObject = null;
+			GameObject loot = null;
 			// The numeric Type values written by SerializeLoot map onto this enum by position: 1
 			// ID, 2 Pet, 3 Weapon, 4 WeaponBuff, 5 Chest, 6 SCBoy. Reordering the enum breaks
 			// saved runs; Unknown (0) and any unmatched value restore nothing and return null.
 			switch ((LootType)json["Type"].AsInt)
 			{
 				case LootType.ID:
-					gameObject = GenerateItem((int)json["Data"]);
-					gameObject.GetComponent<LootObject>().enabled = true;
+					loot = GenerateItem((int)json["Data"]);
+					loot.GetComponent<LootObject>().enabled = true;
 					break;
 				case LootType.Pet:
-					gameObject = GenerateChestPet((string)json["Data"]);
+					loot = GenerateChestPet((string)json["Data"]);
 					break;
 				case LootType.Weapon:
-					gameObject = Weapon.Deserialize(json["Data"]).gameObject;
+					loot = Weapon.Deserialize(json["Data"]).gameObject;
 					break;
 				case LootType.WeaponBuff:
-					gameObject = GenerateChestWeaponBuffItem((string)json["Data"]);
+					loot = GenerateChestWeaponBuffItem((string)json["Data"]);
 					break;
 				case LootType.Chest:
-					gameObject = TreasureChest.Deserialize(json["Data"]);
+					loot = TreasureChest.Deserialize(json["Data"]);
 					break;
 				case LootType.SCBoy:
-					gameObject = PoolManager.SharedInstance.TakeOutEntity(GlobalConstant.KeySCboy);
+					loot = PoolManager.SharedInstance.TakeOutEntity(GlobalConstant.KeySCboy);
 					break;
 			}
-			if (gameObject != null)
+			if (loot != null)
 			{
-				gameObject.transform.position = json["Position"];
+				loot.transform.position = json["Position"];
 			}
-			return gameObject;
+			return loot;
 		}
 
 		private void OnMonsterDeadBefore(CreatureDeadBeforeEvent e)
@@ -987,10 +980,10 @@ namespace NorbeVex
 				LogicManager manager = GameManager.GetManager<LogicManager>();
 				if (!manager.IsBossRush())
 				{
-					int num = 0;
+					int coins = 0;
 					if (e.dropCoin.HasValue)
 					{
-						num = e.dropCoin.Value;
+						coins = e.dropCoin.Value;
 					}
 					else
 					{
@@ -999,21 +992,21 @@ namespace NorbeVex
 						{
 							return;
 						}
-						EnemyDefine enemyByKey = config.GetEnemyByKey(e.creature.key);
-						if (enemyByKey == null || enemyByKey.DropCoin < 1)
+						EnemyDefine enemyDefine = config.GetEnemyByKey(e.creature.key);
+						if (enemyDefine == null || enemyDefine.DropCoin < 1)
 						{
 							return;
 						}
-						num = enemyByKey.DropCoin;
+						coins = enemyDefine.DropCoin;
 					}
 					// Bosses vary by ±10, leaders by ±5, and ordinary enemies roll anywhere from 0
 					// up to the base; boss and leader rolls can go negative, which DropCoin
 					// ignores.
-					num = ((e.creature is BossObject) ? Random.Range(num - 10, num + 10 + 1) : ((!e.creature.IsLeader) ? Random.Range(0, num + 1) : Random.Range(num - 5, num + 5 + 1)));
+					coins = ((e.creature is BossObject) ? Random.Range(coins - 10, coins + 10 + 1) : ((!e.creature.IsLeader) ? Random.Range(0, coins + 1) : Random.Range(coins - 5, coins + 5 + 1)));
 					// Minions and deaths that were not kills give no coins.
 					if (e.isKilled && !e.creature.isMinoin)
 					{
-						DropCoin(num, e.creature.transform.position);
+						DropCoin(coins, e.creature.transform.position);
 					}
 				}
 			}
