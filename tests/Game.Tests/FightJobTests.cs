@@ -234,7 +234,7 @@ public class FightJobTests
         foreach (CreatureObject monster in logic.monsterList.ToArray())
             Hurt(monster, 100);
         Assert.True(EngineHost.RunUntil(() => trap.CanInteractive(player), 1f, Frame));
-        Assert.Equal(0, logic.monsterList.Count);
+        Assert.Empty(logic.monsterList);
 
         // The second interaction starts the rescue; when the cage's animation reports it, the
         // freed NPC drops the prize (here coins).
