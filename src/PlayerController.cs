@@ -64,18 +64,15 @@ public class PlayerController : NetworkBehaviour
         }
     }
 
-    bool listenersAdded = false;
-
     void Awake()
     {
         controlTarget = GetComponent<IPlayerControl>();
 
-        // The pause and cutscene listeners exist only on the server; OnDestroy removes them if
-        // they were added here.
+        // The pause and cutscene listeners exist only on the server; OnDestroy removes them
+        // whether or not the server is still running, since the host may stop first.
         if (!NetworkServer.active)
             return;
 
-        listenersAdded = true;
         EventDispatcher.Instance.AddListener<GamePauseEvent>(OnGamePause);
         EventDispatcher.Instance.AddListener<GameResumeEvent>(OnGameResume);
         EventDispatcher.Instance.AddListener<CutscenePlayEvent>(OnCutscenePlay);
@@ -101,9 +98,6 @@ public class PlayerController : NetworkBehaviour
 
     void OnDestroy()
     {
-        if (!listenersAdded)
-            return;
-
         EventDispatcher.Instance.RemoveListener<GamePauseEvent>(OnGamePause);
         EventDispatcher.Instance.RemoveListener<GameResumeEvent>(OnGameResume);
         EventDispatcher.Instance.RemoveListener<CutscenePlayEvent>(OnCutscenePlay);
