@@ -146,8 +146,8 @@ public class TreasureChest : InteractiveObject, IDamageable
         for (int i = 0; i < lootList.Count; i++)
         {
             GameObject loot = lootList[i];
-            // Spawned before the RPC so clients already have the object it refers to.
-            if (loot.GetComponent<NetworkIdentity>().netId == 0) NetworkServer.Spawn(loot);
+            // AddLoot has spawned every item already, so clients have the object the RPC refers
+            // to.
 
             Vector3 endPos = loot.transform.position;
             float radius = Random.Range(1.4f, 1.6f);
