@@ -23,6 +23,9 @@ public class BossCactusObject : BossObject, ISummonControl
         {
             EnemySpawn.PreloadEnemy(e);
         }
+        baseBulletLineCounts = new int[fists.Length];
+        for (int i = 0; i < fists.Length; i++)
+            baseBulletLineCounts[i] = fists[i].bulletSet.bulletLineCount;
     }
 
     public override void Init(int? id = null)
@@ -32,12 +35,6 @@ public class BossCactusObject : BossObject, ISummonControl
         //读取难度degree
         int hardModeDegree = NorbeVex.GameManager.GetManager<NorbeVex.LogicManager>().HardModeDegree;
         //增加拳头发射弹道数值
-        if (baseBulletLineCounts == null)
-        {
-            baseBulletLineCounts = new int[fists.Length];
-            for (int i = 0; i < fists.Length; i++)
-                baseBulletLineCounts[i] = fists[i].bulletSet.bulletLineCount;
-        }
         for (int i = 0; i < fists.Length; i++)
         {
             // Integer division: degree 4 adds no lines, 5 to 9 add one, and 12 adds two. Each Init

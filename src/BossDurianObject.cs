@@ -15,8 +15,8 @@ public class BossDurianObject : BossObject, ISummonControl
 
     public GameObject shellBreak;
 
-    private int appliedBulletBonus;
-    private float appliedSpeedBonus;
+    private int baseBulletCount;
+    private float baseSpeed;
 
     protected override void Awake()
     {
@@ -24,6 +24,8 @@ public class BossDurianObject : BossObject, ISummonControl
         // 因為 Preload 有手動 = false 禁用，在這邊打開
         EnemySpawn.PreloadEnemy(EnemyType.DurianBeetle);
         EnemySpawn.PreloadEnemy(EnemyType.DurianBomber);
+        baseBulletCount = emitter.bulletCount;
+        baseSpeed = emitter.speed;
     }
 
     public override void Init(int? id = null)
@@ -32,12 +34,8 @@ public class BossDurianObject : BossObject, ISummonControl
         int multiple = GameManager.GetManager<LogicManager>().HardModeDegree;
         // Integer division adds one bullet per 5 hard-mode degrees, e.g. degree 7 gives +1 bullet
         // and +1.4 speed.
-        emitter.bulletCount -= appliedBulletBonus;
-        emitter.speed -= appliedSpeedBonus;
-        appliedBulletBonus = multiple / 5;
-        appliedSpeedBonus = multiple / 5f;
-        emitter.bulletCount += appliedBulletBonus;
-        emitter.speed += appliedSpeedBonus;
+        emitter.bulletCount = baseBulletCount + (multiple / 5);
+        emitter.speed = baseSpeed + (multiple / 5f);
         emitter.Init(ID, Faction);
         // Unsubscribing first keeps repeated Init calls from registering the handler twice.
         spine.state.Event -= SpineEvent;
