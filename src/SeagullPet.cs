@@ -14,7 +14,7 @@ public class SeagullPet : CreatureObject
     private bool isLock;
     private float lastAttackTime;
     private float lastOpenAttackTime;
-    private System.Action unsubscribeFromMaster;
+    private CreatureObject hurtMaster;
 
     public float attackCoolDown = 5f;
     public float openAttackDuration = 10f;
@@ -38,8 +38,8 @@ public class SeagullPet : CreatureObject
         EventDispatcher.Instance.RemoveListener<LockRoomEvent>(LockRoom);
         EventDispatcher.Instance.RemoveListener<UnlockRoomEvent>(OnUnlockRoom);
 
-        unsubscribeFromMaster?.Invoke();
-        unsubscribeFromMaster = null;
+        if (hurtMaster != null)
+            hurtMaster.OnHurt -= OnMasterHurt;
     }
 
     public override void Init(int? id = null)
@@ -63,15 +63,14 @@ public class SeagullPet : CreatureObject
         // Attack damage starts disabled and is switched on only between AttackStart and AttackEnd.
         attackDamage.gameObject.SetActive(false);
 
-        unsubscribeFromMaster?.Invoke();
-        unsubscribeFromMaster = null;
+        if (hurtMaster != null)
+            hurtMaster.OnHurt -= OnMasterHurt;
 
-        var master = GetComponent<PetObjectAddon>().master;
+        hurtMaster = GetComponent<PetObjectAddon>().master;
         // Without a master the pet never opens attacks by itself.
-        if (master != null)
+        if (hurtMaster != null)
         {
-            master.OnHurt += OnMasterHurt;
-            unsubscribeFromMaster = () => master.OnHurt -= OnMasterHurt;
+            hurtMaster.OnHurt += OnMasterHurt;
         }
     }
 
