@@ -24,9 +24,9 @@ public class BuffDOTPoison : BuffDOT
     /// <param name="sameBuff"></param>
     public override void Merge(Buff sameBuff)
     {
-        base.Merge(sameBuff);
         BuffDOT dot = sameBuff as BuffDOT;
         float leftDamage = (tick - tickCounter) * tickDamage;
+        base.Merge(sameBuff);
         // Assumes the merged buff is a BuffDOT with tick not zero.
         tickDamage = leftDamage / dot.tick + dot.tickDamage;
         tick = dot.tick;

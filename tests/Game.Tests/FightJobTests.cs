@@ -540,6 +540,23 @@ public class FightJobTests
     }
 
     [Fact]
+    public void PoisonTakenAgainAddsTheDamageLeftToTheNewTicks()
+    {
+        StartHost();
+        CreateFloor();
+        CreatureObject enemy = EnemySpawn.CreateEnemy(EnemyType.Whatmelon, new Vector2(5, 0), false, false).GetComponent<CreatureObject>();
+
+        // Poison ticks every 3 s: 10 of 3 ticks, then taken again with one tick dealt, the 20 left
+        // are spread over the new 3 ticks of 10, 16.67 a tick.
+        enemy.AddBuff(new BuffDOTPoison(10, 3));
+        EngineHost.Run(3.1f, Frame);
+        Assert.Equal(50f, enemy.CurrentHp);
+        enemy.AddBuff(new BuffDOTPoison(10, 3));
+        EngineHost.Run(3f, Frame);
+        Assert.Equal(50f - 20f / 3 - 10f, enemy.CurrentHp, 3);
+    }
+
+    [Fact]
     public void HitsShowDamageNumbersOnlyOnEnemiesAndFromHalfAPoint()
     {
         StartHost();
