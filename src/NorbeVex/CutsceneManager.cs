@@ -68,8 +68,8 @@ namespace NorbeVex
                 taskState.Finished += (TaskState x) => { callback(); };
             }
             taskState.Finished += TaskEnd;
-            taskState.Start();
             taskList.Add(taskState);
+            taskState.Start();
         }
 
         void TaskEnd(TaskState ts)

@@ -101,6 +101,15 @@ public class RunJobTests
             Assert.IsType<UITab>(GameManager.GetManager<UIManager>().TopUI);
             Press("Map");
 
+            // A cutscene task that ends without waiting is over at once, and one that waits a frame
+            // after it is over a frame later.
+            CutsceneManager.Instance.AddTask(new object[0].GetEnumerator());
+            Assert.False(CutsceneManager.Instance.IsCutSceneRunning);
+            CutsceneManager.Instance.AddTask(new object[] { null }.GetEnumerator());
+            Assert.True(CutsceneManager.Instance.IsCutSceneRunning);
+            EngineHost.Step(Frame);
+            Assert.False(CutsceneManager.Instance.IsCutSceneRunning);
+
             // Out of the boss room's top exit: the Forest's bridge, a rest room, set up once; out of
             // its right exit: the Desert's first room.
             int roomInits = 0;
