@@ -144,9 +144,9 @@ public class UIGameClear : UIBase
         Tween tween1 = null, tween2 = null;
         // 中场金币转核心动画
         var scale = coinText.rectTransform.localScale;
-        // Each step converts one rate's worth of gold into one core; with any leftover gold the
-        // last step takes gold below zero and ratio can pass 1.
-        while (gold > 0)
+        // Each step converts one rate's worth of gold into one core; leftover gold below the rate
+        // adds none, so ratio ends at 1.
+        while (gold >= goldToCoreRate)
         {
             // 旧数小和大时有不同的渐变时间
             var time = Mathf.Max(0.05f, 50f / gold);

@@ -183,6 +183,7 @@ public class RunJobTests
             Assert.True(WalkTo(player, rooms.exits[RoomExit.Location.Top].transform.position, () => SceneManager.GetActiveScene().name == "EndingRoom", 5f));
             WaitForEntry();
             var grass = UnityEngine.Object.FindObjectOfType<FinalGrass>();
+            GameManager.GetManager<StatisticManager>().onceGold = 120;
 
             // The pistol fires every 0.3 s, but only hits more than minHurtDuration (0.5 s) apart
             // count down the grass's maxCount of 3: the third counted hit, a second or more after
@@ -196,6 +197,13 @@ public class RunJobTests
             Assert.True(data.PassGame);
             Assert.Equal(1, data.GetPassGameCount(0));
             Assert.False(data.IsRoundExist);
+
+            // After 5.5 s the board counts the run's 120 coins into cores at 50 a core: 2, the 20
+            // left over make none.
+            var clear = (UIGameClear)GameManager.GetManager<UIManager>().TopUI;
+            Assert.Equal("120", clear.coinText.text);
+            EngineHost.Run(10f, Frame);
+            Assert.Equal("002", clear.coreText.text);
 
             // The result board takes submit after 2 s. A first clear at degree 0 goes by the tip
             // that hard modes are open, and that tip's submit (after 1 s) back to the Basement,
