@@ -34,9 +34,9 @@ public class UIPlayerHUDShield : MonoBehaviour
     {
         // A pending heal takes the first pip as a partial fill, so shown pips become shield plus
         // one, e.g. shield 1 with healing fills pips 0 and 1.
+        items[0].UpdateHealSignValue(healValue);
         if (healValue != 0)
         {
-            items[0].UpdateHealSignValue(healValue);
             items[0].UpdateValue(false);
         }
         for (int i = 0; i < items.Length; i++)

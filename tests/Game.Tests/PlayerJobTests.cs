@@ -95,6 +95,16 @@ public class PlayerJobTests
         lobby.Hold(1, "Horizontal", away, 0.5f, ControllerType.Joystick);
         Assert.InRange(Vector3.Distance(a, first.creature.transform.position), 0f, 0.01f);
         Assert.InRange((second.creature.transform.position.x - b.x) * away, 1.5f, 2.5f);
+
+        // Ponpon's lost shield point refills over 10 s, shown as a growing fill on his first pip;
+        // once it is whole again the pip is full and keeps no part fill.
+        first.creature.CurrentShield = 0;
+        EngineHost.Run(10.5f, Frame);
+        Assert.Equal(1f, first.creature.CurrentShield);
+        UIPlayerHUD hud = Object.FindObjectsOfType<UIPlayerHUD>().Single(h => h.name == "UIPlayerHUD(Clone)");
+        UIPlayerHUDShieldItem pip = hud.shield.GetComponentsInChildren<UIPlayerHUDShieldItem>(true)[0];
+        Assert.True(pip.okGO.activeSelf);
+        Assert.Equal(0f, pip.fill.fillAmount);
     }
 
     [Fact]
